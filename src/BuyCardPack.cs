@@ -1,0 +1,333 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using SimpleJSON;
+
+using GameSparks.Core;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
+
+public class BuyCardPack : MonoBehaviour
+{
+    public GameObject PlayerLibrary;
+    public GameObject MenuCardList;
+
+    public GameObject Card1;
+    public GameObject Card2;
+    public GameObject Card3;
+    public GameObject Card4;
+    public GameObject Card5;
+
+    public GameObject GoldIndicator;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+    public void CloseWindow()
+    {
+        GetComponent<UIWindow>().Hide();
+    }
+
+    void SaveCardDatabase()
+    {
+        // Save the card collection for this player
+
+        JSONClass playerCardDatabase = new JSONClass();
+
+        playerCardDatabase["cards"]["standard"]["name"] = "Standard Cards";
+        for (int i = 0; i < PlayerLibrary.transform.childCount; i++)
+        {
+            playerCardDatabase["cards"]["standard"]["cards"][i]["name"] = new JSONData(PlayerLibrary.transform.GetChild(i).gameObject.name);
+            playerCardDatabase["cards"]["standard"]["cards"][i]["count"] = new JSONData(PlayerLibrary.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
+
+        }
+        new LogEventRequest().SetEventKey("SAVE_CARDS").SetEventAttribute("PLAYER_CARDS", playerCardDatabase.ToString()).Send((response2) =>
+        {
+            if (!response2.HasErrors)
+            {
+                Debug.Log("Card database saved!");
+            }
+            else
+            {
+                Debug.Log("Error saving card database!");
+            }
+        });
+
+        // unique card count
+        int UniqueCardCount = 0;
+        for (int i = 0; i < PlayerLibrary.transform.childCount; i++)
+        {
+            if (PlayerLibrary.transform.GetChild(i).GetComponent<CardTemplate>().NumberInDeck > 0)
+                UniqueCardCount++;
+        }
+
+        // get all player stats
+
+        // number of nations owned
+        int numNations = 0;
+        new AccountDetailsRequest().Send((responses) =>
+        {
+            if (!responses.HasErrors)
+            {
+                if(responses.VirtualGoods.ContainsKey("NATION_GERMANY"))
+                    numNations++;
+                if(responses.VirtualGoods.ContainsKey("NATION_ENGLAND"))
+                    numNations++;
+                if(responses.VirtualGoods.ContainsKey("NATION_FRANCE"))
+                    numNations++;
+                if(responses.VirtualGoods.ContainsKey("NATION_ITALY"))
+                    numNations++;
+                if(responses.VirtualGoods.ContainsKey("NATION_RUSSIA"))
+                    numNations++;
+                if(responses.VirtualGoods.ContainsKey("NATION_USA"))
+                    numNations++;
+            }
+            else
+            {
+                Debug.Log("Error Retrieving Account Details...");
+            }
+        });
+
+        new LogEventRequest().SetEventKey("LOAD_PLAYER_STATS").Send((response) =>
+        {
+            if (!response.HasErrors)
+            {
+                Debug.Log("Received Player Data From GameSparks...");
+
+                string jsonCardDatabase = response.ScriptData.ToString();
+                if (jsonCardDatabase != null)
+                {
+                    // wins, games played, exp, campaign stars,
+
+                    int playerCampaignStars = 0;
+                    
+                    int playerLevel = response.ScriptData.GetInt("playerLevel").Value;
+                    int playerExp = response.ScriptData.GetInt("playerEXP").Value;
+                    int playerGamesPlayed = response.ScriptData.GetInt("playerGamesPlayed").Value;
+                    int playerGamesWon = response.ScriptData.GetInt("playerGamesWon").Value;
+                    playerCampaignStars = response.ScriptData.GetInt("playerCampaignStars").Value;
+
+                    GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = "" + playerLevel;
+                    GameObject.Find("PlayerStats").GetComponent<Text>().text = "Experience:\n\n " + playerExp + " / 2500" + "\n" + "\n\nCampaign Stars:" + "\n\n" + playerCampaignStars
+                        + "\n" + "\n\nWins:" + "\n\n" + playerGamesWon + "\n" + "\n\nCards:" + "\n\n" + UniqueCardCount + "\n" + "\n\nNations:" + "\n\n" + numNations + " / 6" + "\n\n" + "\n";
+
+                }
+            }
+            else
+            {
+                Debug.Log("Error Loading Player Data...");
+            }
+        });
+        // update owned values on the card list...
+        for (int i = 0; i < MenuCardList.transform.childCount; i++)
+        {
+            GameObject TemplateCard = MenuCardList.transform.GetChild(i).gameObject;
+            int NumberUnlocked = PlayerLibrary.transform.GetChild(i).GetComponent<CardTemplate>().NumberInDeck;
+
+            if (NumberUnlocked <= 0)
+            {
+                TemplateCard.transform.GetChild(0).GetChild(0).FindChild("Owned").gameObject.SetActive(false);
+            }
+            else
+            {
+                TemplateCard.transform.GetChild(0).GetChild(0).FindChild("Owned").gameObject.SetActive(true);
+            }
+
+        }
+
+        GoldIndicator.GetComponent<GoldIndicator>().UpdateValue();
+
+    }
+
+    public void BuyCivilianCardPack()
+    {
+        new BuyVirtualGoodsRequest()
+                 .SetCurrencyType(1)
+                 .SetQuantity(1)
+                 .SetShortCode("CIVILIAN_CARD_PACK")
+                 .Send((response) => {
+                     
+                     if (!response.HasErrors)
+                     {
+                         GetComponent<UIWindow>().Show();
+
+                         List<GameObject> cards = new List<GameObject>();
+                         for (int i = 0; i < PlayerLibrary.transform.childCount; i++)
+                         {
+                             int category = PlayerLibrary.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().Category;
+
+                             // choose only civilian cards for pack
+
+                             // civ, both and event cards
+                             if (category == 0 || category == 1 || category == 3)
+                             {
+
+                                 cards.Add(PlayerLibrary.transform.GetChild(i).gameObject);
+                             }
+                         }
+
+                         UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
+                         UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
+                         UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
+                         UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
+                         UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                         SaveCardDatabase();
+                         
+                         Debug.Log("Civilian Card Pack Bought Successfully...");
+                        
+                     }
+                     else
+                     {
+                         Debug.Log("Error Buying Civilian Card Pack...");
+                     }
+                 });
+    }
+    public void BuyMilitaryCardPack()
+    {
+        new BuyVirtualGoodsRequest()
+             .SetCurrencyType(1)
+             .SetQuantity(1)
+             .SetShortCode("MILITARY_CARD_PACK")
+             .Send((response) => {
+
+                 if (!response.HasErrors)
+                 {
+                     GetComponent<UIWindow>().Show();
+
+                     List<GameObject> cards = new List<GameObject>();
+                     for (int i = 0; i < PlayerLibrary.transform.childCount; i++)
+                     {
+                         int category = PlayerLibrary.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().Category;
+
+                         // choose only mil cards for pack
+                         // mil and event cards
+                         if (category == 2 || category == 3)
+                         {
+
+                             cards.Add(PlayerLibrary.transform.GetChild(i).gameObject);
+                         }
+                     }
+
+                     UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                     SaveCardDatabase();
+
+                     Debug.Log("Military Card Pack Bought Successfully...");
+                     
+                 }
+                 else
+                 {
+                     Debug.Log("Error Buying Military Card Pack...");
+                 }
+             });
+    }
+    public void BuyMixedCardPack()
+    {
+        new BuyVirtualGoodsRequest()
+             .SetCurrencyType(1)
+             .SetQuantity(1)
+             .SetShortCode("MIXED_CARD_PACK")
+             .Send((response) => {
+
+                 if (!response.HasErrors)
+                 {
+                     GetComponent<UIWindow>().Show();
+
+                     List<GameObject> cards = new List<GameObject>();
+                     for (int i = 0; i < PlayerLibrary.transform.childCount; i++)
+                     {
+                         int category = PlayerLibrary.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().Category;
+                         
+                         // mil, event and civillian cards
+                         if (category >= 0)
+                         {
+
+                             cards.Add(PlayerLibrary.transform.GetChild(i).gameObject);
+                         }
+                     }
+
+                     UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                     SaveCardDatabase();
+
+                     Debug.Log("Mixed Card Pack Bought Successfully...");
+                     
+                 }
+                 else
+                 {
+                     Debug.Log("Error Buying Mixed Card Pack...");
+                 }
+             });
+    }
+
+    // display the front of the card
+    void UpdateCard(GameObject GivenCard, GameObject CardTemplate)
+    {
+        // get text components
+        Text[] tx = GivenCard.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Text>();
+        tx[0].text = CardTemplate.GetComponent<CardTemplate>().CardName;
+        tx[1].text = CardTemplate.GetComponent<CardTemplate>().ActionPointCost.ToString();
+        tx[2].text = CardTemplate.GetComponent<CardTemplate>().CardDescriptionTop;
+
+        int extrarows = 0;
+
+        if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0 || CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+        {
+            GameObject GoldCR = GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardGoldCost").gameObject;
+            GoldCR.transform.GetChild(0).gameObject.SetActive(true);
+            if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0 && CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+            {
+                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCost.ToString() + " + " + CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget + "X";
+            }
+            else if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0)
+            {
+                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCost.ToString();
+            }
+            else if (CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+            {
+                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget + "x";
+            }
+            extrarows++;
+        }
+        if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0 || CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+        {
+            GameObject ManpowerCR = GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardMPCost").gameObject;
+            ManpowerCR.transform.GetChild(0).gameObject.SetActive(true);
+            if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0 && CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+            {
+                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCost.ToString() + " + " + CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget + "X";
+            }
+            else if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0)
+            {
+                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCost.ToString();
+            }
+            else if (CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+            {
+                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget + "x";
+            }
+            ManpowerCR.transform.GetChild(0).localPosition = new Vector3(42, 26 + (40 * extrarows), 0);
+            extrarows++;
+        }
+
+        GivenCard.transform.GetChild(0).GetChild(0).GetComponentInChildren<Image>().sprite = CardTemplate.GetComponent<CardTemplate>().CardImage;
+        GivenCard.transform.GetChild(0).GetChild(0).FindChild("Front").GetComponent<Image>().color = CardTemplate.GetComponent<CardTemplate>().CardColor;
+
+        CardTemplate.GetComponent<CardTemplate>().NumberInDeck++;
+        CardTemplate.GetComponent<CardTemplate>().TempNumberInDeck = CardTemplate.GetComponent<CardTemplate>().NumberInDeck;
+
+    }
+}

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using UnityEngine;
+using HoneyFramework;
+using System.Linq;
+
+
+public class Church : CardTemplate {
+    public Church() {
+
+    }
+
+    void Start() {
+
+    }
+
+    public override int AIEvaluate(Player CastingPlayer) {
+        Select(CastingPlayer);
+        TargetPosition.Clear();
+        if (ValidTargets.Count>0 && CastingPlayer.MilitaryPower>=ManpowerCost
+            && CastingPlayer.Money>=GoldCost) {
+            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count*UnityEngine.Random.value)].position);
+            return 400;
+        } else return -1;
+    }
+
+    public override void Select(Player CastingPlayer) {
+        if (CastingPlayer.IsActive) { WorldHexSelector.RemoveSelectionMarker(); }
+        ValidTargets.Clear();
+        foreach (Hex c in CastingPlayer.Cities.Values) {
+            foreach (Vector3i d in HexNeighbors.neighbours) {
+                Vector3i p = c.position + d;
+                if (World.GetInstance().hexes.ContainsKey(p)) {
+                    Hex h = World.GetInstance().hexes[p];
+                    if (h.owner==CastingPlayer.ID && !h.HasBuilding && !h.HasCity && !h.HasResource) {
+                        if (h.terrainType.source.typeList.Contains(MHTerrain.Type.Plains) || h.terrainType.source.typeList.Contains(MHTerrain.Type.Hills)) {
+                            ValidTargets.Add(h);
+                            if (CastingPlayer.IsActive) HexMarkers.instance.SetMarkerType(h.position, HexMarkers.Layer.Friendly, 0, 4, UtilsColor.HSVToRGB(1,1,1));
+                        }
+                    }
+                }
+            }
+        }
+        if (CastingPlayer.IsActive) base.Select(CastingPlayer);
+    }
+
+    public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position) {
+
+        //do action
+
+        Hex h = World.GetInstance().hexes[Position[0]];
+        h.owner = CastingPlayer.ID;
+        h.temp_owner = CastingPlayer.ID;
+        h.HasBuilding = true;
+        var newBuild = (GameObject)Instantiate(Building,new Vector3(h.GetWorldPosition().x,World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(h.position)),h.GetWorldPosition().y),Building.transform.rotation); 
+        Chunk t = Chunk.WorldToChunk(h.GetWorldPosition());
+        newBuild.transform.SetParent(t.chunkObject.transform.GetChild(1));
+        // The terrain is replaced before GenerateForegroundData rebuilds the hex.
+        h.terrainType = TerrainDefinition.definitions[0];
+        h.GenerateForegroundData();
+        h.WorldObject = newBuild;
+        // Registering the hex as a city lets later building cards target hexes next to it.
+        CastingPlayer.Cities.Add(h.position,h);
+        UpdateBorders(h);
+
+        GameObject go = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
+        go.transform.position = new Vector3(h.GetWorldPosition().x,World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(h.position)),h.GetWorldPosition().y);
+        go.GetComponent<ParticleSystem>().Play();
+
+        // One Bless copy is linked to the hex, where Cathedral gives two. The library must contain
+        // a child named "Bless".
+        h.ConnectedCards.Add(CastingPlayer.GiveCardToDiscard(CastingPlayer.Library.transform.FindChild("Bless").gameObject));
+
+
+        CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints-ActionPointCost;
+        CastingPlayer.GiveMoney(-GoldCost);
+        CastingPlayer.AddMilitaryPower(-ManpowerCost);
+
+        if (PlaySound!=null) AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
+        return true;
+    }
+}

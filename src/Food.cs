@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using UnityEngine;
+using HoneyFramework;
+
+/// <summary>
+/// Card that adds 500 population to the caster's city with the fewest people.
+/// </summary>
+public class Food : CardTemplate {
+
+    public Food() { }
+
+    // Use this for initialization
+    void Start() {
+
+    }
+
+    public override int AIEvaluate (Player CastingPlayer)
+    {
+        // ValidTargets is rebuilt from the caster's cities on every evaluation.
+        Select(CastingPlayer);
+
+        TargetPosition.Clear();
+        if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
+        {
+            int minPop = -1;
+            Hex target = null;
+            foreach (Hex city in ValidTargets)
+            {
+                // If several cities tie for the lowest population, the first one listed is picked.
+                if (minPop == -1 || city.WorldObject.GetComponent<City>().Population < minPop)
+                {
+                    minPop = city.WorldObject.GetComponent<City>().Population;
+                    target = city;
+                }
+            }
+
+            if (target != null)
+            {
+                TargetPosition.Add(target.position);
+                return 2000;
+            }
+        }
+
+        return -1;
+    }
+
+    public override void Select(Player CastingPlayer) {
+		if (CastingPlayer.IsActive) {
+			WorldHexSelector.RemoveSelectionMarker ();
+		}
+
+		ValidTargets.Clear ();
+        foreach (Hex city in CastingPlayer.Cities.Values)
+        {
+            ValidTargets.Add(city);
+            if (CastingPlayer.IsActive) {
+				HexMarkers.instance.SetMarkerType(city.position, HexMarkers.Layer.Friendly, 0, 4, UtilsColor.HSVToRGB(1, 1, 1));
+			}
+        }
+		if (CastingPlayer.IsActive) {
+			base.Select (CastingPlayer);
+		}
+	}
+
+	public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position) {
+        // The target hex must hold a City component on its WorldObject.
+        World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().IncreasePopulation(500);
+
+        CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints - ActionPointCost;
+        CastingPlayer.GiveMoney(-GoldCost);
+        CastingPlayer.AddMilitaryPower(-ManpowerCost);
+
+        if (PlaySound != null)
+        {
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
+        }
+
+        return true;
+	}
+}

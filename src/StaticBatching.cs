@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class StaticBatching : MonoBehaviour {
+
+    public bool ExtraParentLevel = false;
+    public bool NoParent = false;
+
+    void Start()
+    {
+        if (NoParent)
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.gameObject, this.gameObject.tag);
+        }
+        else if (ExtraParentLevel)
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.parent.gameObject, this.gameObject.tag);
+        }
+        else
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.gameObject, this.gameObject.tag);
+        }
+    }
+
+    void OnDestroy()
+    {
+        string tag = this.gameObject.tag;
+        this.tag = "Destroyed";
+
+        if (NoParent)
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.gameObject, tag);
+        }
+        else if (ExtraParentLevel)
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.parent.gameObject, tag);
+        }
+        else
+        {
+            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.gameObject, tag);
+        }
+    }
+    
+
+    void Update()
+    {
+
+    }
+
+    
+
+}

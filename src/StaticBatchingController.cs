@@ -1,0 +1,61 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class StaticBatchingController : MonoBehaviour {
+
+
+    List<BatchJob> BatchJobs = new List<BatchJob>();
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+
+    public void StartBatching(GameObject Parent, string Tag)
+    {
+        foreach (BatchJob job in BatchJobs)
+        {
+            if (job.Tag == Tag && job.Parent == Parent)
+            {
+                return;
+            }
+        }
+
+        BatchJob tmp = new BatchJob();
+        tmp.Tag = Tag;
+        tmp.Parent = Parent;
+
+        BatchJobs.Add(tmp);
+    }
+
+
+    void RunBatching(GameObject Parent, string Tag)
+    {
+
+        if (GameObject.Find("StaticBatch" + Parent.name + Tag) != null) // If StaticBatch already exists, unbatch first!
+        {
+            RuntimeMeshBatcher.UncombineMeshes(GameObject.Find("StaticBatch" + Parent.name + Tag));
+        }
+
+        GameObject StaticBatchingObject;
+        GameObject Objects = Parent;
+        StaticBatchingObject = RuntimeMeshBatcher.CombineMeshes(true, Tag, false, 0, false, true, false, MeshBatcherGridType.Grid2D, 0f, Objects);
+
+        StaticBatchingObject.name = "StaticBatch" + Parent.name + Tag;
+
+        StaticBatchingObject.transform.GetChild(0).gameObject.GetComponent<MeshRenderer>().receiveShadows = false;
+
+    }
+
+    void LateUpdate()
+    {
+        foreach (BatchJob EachJob in BatchJobs)
+        {
+            RunBatching(EachJob.Parent, EachJob.Tag);
+        }
+
+        BatchJobs.Clear();
+    }
+
+}
