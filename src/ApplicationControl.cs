@@ -166,6 +166,16 @@ public class ApplicationControl : NetworkBehaviour
     {
         // Polls every 0.1 s because the phase 1 handling needs ActivePlayer.
         while (PlayerList.ActivePlayer == null) { yield return new WaitForSeconds(0.1f); }
+        // The server builds the match's map once its players exist: from the level's seed in a
+        // campaign (set before its players are added), else from the synced Seed.
+        if (isServer)
+        {
+            if (Globals.CampaignSeed != -1)
+            {
+                NetworkSeed = Globals.CampaignSeed;
+            }
+            World.GetInstance().CallRpcClientGenerateWorld(Seed);
+        }
         NetworkStartPhase = 1;
     }
 

@@ -164,11 +164,11 @@ public class CardDatabase : MonoBehaviour {
 						}
 						else if(RandomNationID == 4)
 						{
-							tNation = "NATION_ITALY";
+							tNation = "NATION_RUSSIA";
 						}
 						else if(RandomNationID == 5)
 						{
-							tNation = "NATION_RUSSIA";
+							tNation = "NATION_ITALY";
 						}
 						else if(RandomNationID == 6)
 						{

@@ -102,7 +102,10 @@ public class Colony : CardTemplate
         // roads that require !BelongsToCity.
         foreach (Vector3i cityHex in HexNeighbors.GetRange(hex.position, 2))
         {
-            World.GetInstance().hexes[cityHex].BelongsToCity = true;
+            if (World.GetInstance().hexes.ContainsKey(cityHex))
+            {
+                World.GetInstance().hexes[cityHex].BelongsToCity = true;
+            }
         }
         hex.WorldObject = cityObject;
         CastingPlayer.Cities.Add(hex.position, hex);

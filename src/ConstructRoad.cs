@@ -43,10 +43,7 @@ public class ConstructRoad : CardTemplate
                     foreach (Vector3i offset in HexNeighbors.neighbours)
                     {
                         Vector3i neighbourPosition = candidate.position + offset;
-                        // The indexer assumes every neighbour exists in the map; an edge hex may
-                        // not have all six.
-                        Hex neighbour = World.GetInstance().hexes[neighbourPosition];
-                        if (neighbour.HasRoad)
+                        if (World.GetInstance().hexes.ContainsKey(neighbourPosition) && World.GetInstance().hexes[neighbourPosition].HasRoad)
                         {
                             roadNeighbours++;
                         }
@@ -67,8 +64,7 @@ public class ConstructRoad : CardTemplate
             foreach (Vector3i offset in HexNeighbors.neighbours)
             {
                 Vector3i neighbourPosition = ValidTargets[randomIndex].position + offset;
-                Hex neighbour = World.GetInstance().hexes[neighbourPosition];
-                if (neighbour.HasRoad)
+                if (World.GetInstance().hexes.ContainsKey(neighbourPosition) && World.GetInstance().hexes[neighbourPosition].HasRoad)
                 {
                     randomRoadNeighbours++;
                 }
@@ -106,6 +102,10 @@ public class ConstructRoad : CardTemplate
                 {
                     foreach (Vector3i offset in HexNeighbors.neighbours)
                     {
+                        if (!World.GetInstance().hexes.ContainsKey(hex.position + offset))
+                        {
+                            continue;
+                        }
                         Hex neighbour = World.GetInstance().hexes[hex.position + offset];
                         if (neighbour.HasRoad && neighbour.owner == CastingPlayer.ID)
                         {

@@ -71,12 +71,9 @@ public class HexSelector : MonoBehaviour {
 				Vector2 hexpos = VectorUtils.Vector3To2D (hitPoint);
 				Vector3i hexcoordinates = HexCoordinates.GetHexCoordAt (hexpos);
 				
-				// This indexer throws for a tap outside the map before the ContainsKey check below
-				// is reached.
-				Hex h = World.GetInstance().hexes[hexcoordinates];
-				
 				if (World.GetInstance().hexes.ContainsKey(hexcoordinates))
 				{
+					Hex h = World.GetInstance().hexes[hexcoordinates];
 					if (MouseMode == 1)
 					{						
 						// The target is only accepted when the player can pay all three card

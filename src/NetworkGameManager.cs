@@ -73,7 +73,8 @@ public class NetworkGameManager : NetworkManager
 
 
         // Every client builds the world from the same seed, so all players get an identical map.
-        GameObject.Find("World").GetComponent<World>().CallRpcClientGenerateWorld(GameObject.Find("World").GetComponent<World>().WorldSeed);
+        // ApplicationControl has usually built it by now, and then this call finds it ready.
+        GameObject.Find("World").GetComponent<World>().CallRpcClientGenerateWorld(FindObjectOfType<ApplicationControl>().Seed);
         
     }
 

@@ -132,10 +132,13 @@ public class PlaceStartCity : CardTemplate
         }
 
         // Marks everything within range 2 as belonging to a city, which stops another city being
-        // founded that close. Every returned position must exist in hexes.
+        // founded that close.
         foreach (Vector3i position in HexNeighbors.GetRange(hex.position, 2))
         {
-            World.GetInstance().hexes[position].BelongsToCity = true;
+            if (World.GetInstance().hexes.ContainsKey(position))
+            {
+                World.GetInstance().hexes[position].BelongsToCity = true;
+            }
         }
         
         CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints - ActionPointCost;

@@ -980,6 +980,7 @@ public class Player : NetworkBehaviour
             }
         }
         tSerializer.Flush();
+        PlayingCard = true;
         CmdPlayOnTarget(gameObject, Card.GetComponent<CardTemplate>().CardName, tWriteStream.ToArray());
 
         if (Card.GetComponent<CardTemplate>().DestroyOnPlay)
@@ -990,9 +991,38 @@ public class Player : NetworkBehaviour
         {
             Card.GetComponent<CardTemplate>().Discard(this);
         }
-
-        PlayingCard = true;
     }
 
     public List<string> CityNames = new List<string>();
+
+    public int NetworkActionPoints
+    {
+        get { return ActionPoints; }
+        set { SetSyncVar(value, ref ActionPoints, 4u); }
+    }
+    public bool NetworkIsAI
+    {
+        get { return IsAI; }
+        set { SetSyncVar(value, ref IsAI, 16384u); }
+    }
+    public bool NetworkHasFinishedLoading
+    {
+        get { return HasFinishedLoading; }
+        set { SetSyncVar(value, ref HasFinishedLoading, 32768u); }
+    }
+    public bool NetworkInGame
+    {
+        get { return InGame; }
+        set { SetSyncVar(value, ref InGame, 65536u); }
+    }
+    public int NetworkWonderLevel
+    {
+        get { return WonderLevel; }
+        set { SetSyncVar(value, ref WonderLevel, 131072u); }
+    }
+
+    public void CallCmdFinishedLoading(GameObject CastingPlayer)
+    {
+        CmdFinishedLoading(CastingPlayer);
+    }
 }

@@ -1,0 +1,33 @@
+// Stand-in for Unity Ads (the ad service is not rebuilt): an ad is always ready and is watched to the end.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        public static bool IsReady()
+        {
+            return true;
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            if (showOptions != null && showOptions.resultCallback != null)
+            {
+                showOptions.resultCallback(ShowResult.Finished);
+            }
+        }
+    }
+}

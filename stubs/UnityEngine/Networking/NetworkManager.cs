@@ -1,0 +1,90 @@
+// Stand-in for UNET's NetworkManager (engine not available here): starts the host in this process or connects a client.
+namespace UnityEngine.Networking
+{
+    public class NetworkManager : MonoBehaviour
+    {
+        public static NetworkManager singleton;
+
+        public string networkAddress = "localhost";
+        public int networkPort = 7777;
+        public GameObject playerPrefab;
+        public NetworkClient client;
+
+        void Awake()
+        {
+            // Like Unity's, the manager outlives scene loads and a second one is not used.
+            if (singleton != null && singleton != this)
+            {
+                Debug.Log("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will not be used.");
+                Destroy(gameObject);
+                return;
+            }
+            singleton = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        void OnDestroy()
+        {
+            if (ReferenceEquals(singleton, this))
+            {
+                StopHost();
+                singleton = null;
+            }
+        }
+
+        /// <summary>Server and local client in this process; returns null when the port cannot be opened.</summary>
+        public virtual NetworkClient StartHost()
+        {
+            if (!NetworkServer.Listen(networkPort))
+            {
+                return null;
+            }
+            NetworkServer.localClientActive = true;
+            NetworkClient.active = true;
+            client = new NetworkClient(true);
+            OnServerAddPlayer();
+            return client;
+        }
+
+        public NetworkClient StartClient()
+        {
+            client = new NetworkClient(false);
+            client.Connect(networkAddress, networkPort);
+            return client;
+        }
+
+        public void StopHost()
+        {
+            NetworkServer.Shutdown();
+            NetworkClient.active = false;
+            if (client != null)
+            {
+                client.Disconnect();
+                client = null;
+            }
+        }
+
+        /// <summary>Adds a player for this process's client: the host's own when the host starts.</summary>
+        protected virtual void OnServerAddPlayer()
+        {
+            if (playerPrefab == null)
+            {
+                Debug.Log("The PlayerPrefab is empty on the NetworkManager. Please setup a PlayerPrefab object.");
+                return;
+            }
+            SpawnLocalPlayer(playerPrefab);
+        }
+
+        /// <summary>A player object owned by this process: every NetworkBehaviour on it is the local player's.</summary>
+        protected static GameObject SpawnLocalPlayer(GameObject prefab)
+        {
+            GameObject player = Instantiate(prefab);
+            foreach (NetworkBehaviour behaviour in player.GetComponentsInChildren<NetworkBehaviour>(true))
+            {
+                behaviour.isLocalPlayer = true;
+            }
+            NetworkServer.Spawn(player);
+            return player;
+        }
+    }
+}
