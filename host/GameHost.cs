@@ -59,10 +59,19 @@ public static class GameHost
         RunFrames(FramesPerCommand);
     }
 
-    /// <summary>Finds an active object by its path, as the button a player can see.</summary>
+    /// <summary>Finds an active object by its path, as the button a player can see: not in a hidden window.</summary>
     public static GameObject Find(string path)
     {
         GameObject found = GameObject.Find(path.Replace('+', ' '));
+        for (Transform node = found == null ? null : found.transform; node != null; node = node.parent)
+        {
+            UIWindow window = node.GetComponent<UIWindow>();
+            if (window != null && !window.IsVisible)
+            {
+                Console.WriteLine(path + " is in the hidden window " + node.name);
+                return null;
+            }
+        }
         if (found == null)
         {
             Console.WriteLine("no active object " + path);

@@ -8,12 +8,28 @@ using Xunit;
 /// <summary>Starts the game as the host does, on a fresh engine and a new backend file.</summary>
 public static class TestScene
 {
-    /// <summary>The host's start: the login scene with device login, against an empty backend.</summary>
-    public static void Boot()
+    /// <summary>
+    /// The host's start: the login scene with device login, against the given backend file (a new
+    /// one if none), then waits for the lobby. Returns the file, so a test can start again on it.
+    /// </summary>
+    public static string Boot(string store = null)
     {
         Engine.Reset();
-        GameServer.StorePath = Path.Combine(Path.GetTempPath(), "gamesparks-test-" + Path.GetRandomFileName() + ".json");
+        GameServer.StorePath = store ?? Path.Combine(Path.GetTempPath(), "gamesparks-test-" + Path.GetRandomFileName() + ".json");
         GameHost.Boot();
+        Engine.Run(3.0f);
+        return GameServer.StorePath;
+    }
+
+    public static void Do(string command)
+    {
+        GameHost.Execute(command);
+    }
+
+    public static string Text(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        return found.GetComponent<UnityEngine.UI.Text>() != null ? found.GetComponent<UnityEngine.UI.Text>().text : found.GetComponent<UnityEngine.UI.InputField>().text;
     }
 
     /// <summary>Only what a card needs to wake (HexSelector, Globals) and the active card library.</summary>
