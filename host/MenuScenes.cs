@@ -84,25 +84,4 @@ public static partial class Scenes
             }
         }
     }
-
-    /// <summary>
-    /// The lobby scene: the cameras, the game menu, the lobby and campaign, and the match
-    /// (BuildMatch).
-    /// </summary>
-    static void BuildLobby()
-    {
-        GameObject enter = Root("MainMenuEnter");
-        enter.AddComponent<MainMenuEnter>();
-        GameObject worldCamera = Root("WorldCamera");
-        worldCamera.tag = "MainCamera";
-        worldCamera.AddComponent<Camera>();
-        worldCamera.AddComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusion>();
-
-        GameObject sounds = Root("SoundEffects");
-        Node(sounds, "Click").AddComponent<AudioSource>();
-        GameObject gameMenu = Root("Game Menu");
-        gameMenu.AddComponent<UIWindow>();
-        Label(gameMenu, "Text", "Game Menu");
-        Root("GameSettingsButton").AddComponent<GameSettingsButton>();
-    }
 }

@@ -13,6 +13,7 @@ public class ActionPointsUI : MonoBehaviour {
     void Update()
     {
         // Shows points as "current/max", for example "3/5", refreshed every frame.
-        GetComponent<Text>().text = Players.ActivePlayer.ActionPoints + "/" + Players.ActivePlayer.MaxActionPoints;
+        if (Players.ActivePlayer != null)
+            GetComponent<Text>().text = Players.ActivePlayer.ActionPoints + "/" + Players.ActivePlayer.MaxActionPoints;
     }
 }

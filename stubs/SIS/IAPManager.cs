@@ -29,8 +29,12 @@ namespace SIS
             }
             instance = this;
             DontDestroyOnLoad(gameObject);
+        }
+
+        void Start()
+        {
             IAPListener listener = GetComponent<IAPListener>();
-            if (listener)
+            if (ReferenceEquals(instance, this) && listener)
             {
                 listener.Init();
             }
@@ -68,6 +72,7 @@ namespace SIS
         }
     }
 
+    [Serializable]
     public class IAPObject
     {
         public string id;

@@ -7,8 +7,8 @@ namespace SIS
 {
     public class ShopManager : MonoBehaviour
     {
-        public static event Action<string> itemSelectedEvent;
-        public static event Action<string> itemDeselectedEvent;
+        public static Action<string> itemSelectedEvent;
+        public static Action<string> itemDeselectedEvent;
 
         /// <summary>The last message shown to the player.</summary>
         public string LastMessage;

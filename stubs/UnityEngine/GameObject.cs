@@ -1,5 +1,5 @@
-using System.Linq;
 // Stand-in for Unity's GameObject (engine not available here): name, tag, active state, components, lookups by name.
+using System.Linq;
 using System;
 using System.Collections.Generic;
 

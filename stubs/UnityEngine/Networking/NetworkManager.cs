@@ -3,8 +3,6 @@ namespace UnityEngine.Networking
 {
     public class NetworkManager : MonoBehaviour
     {
-        public static NetworkManager singleton;
-
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public GameObject playerPrefab;
@@ -12,23 +10,25 @@ namespace UnityEngine.Networking
 
         void Awake()
         {
-            // Like Unity's, the manager outlives scene loads and a second one is not used.
-            if (singleton != null && singleton != this)
+            // Like Unity's, the manager outlives scene loads, and the copy a reloaded scene brings is not used.
+            // Unlike Unity, managers of different types (LobbyManager, NetworkGameManager) may sit side by side.
+            foreach (NetworkManager other in FindObjectsOfType<NetworkManager>())
             {
-                Debug.Log("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will not be used.");
-                Destroy(gameObject);
-                return;
+                if (other != this && other.GetType() == GetType())
+                {
+                    Debug.Log("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will not be used.");
+                    Destroy(gameObject);
+                    return;
+                }
             }
-            singleton = this;
             DontDestroyOnLoad(gameObject);
         }
 
         void OnDestroy()
         {
-            if (ReferenceEquals(singleton, this))
+            if (client != null)
             {
                 StopHost();
-                singleton = null;
             }
         }
 

@@ -1,0 +1,104 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    /// <summary>
+    /// The lobby scene: the cameras, the game menu, the lobby and campaign, and the match
+    /// (BuildMatch).
+    /// </summary>
+    static void BuildLobby()
+    {
+        GameObject enter = Root("MainMenuEnter");
+        enter.AddComponent<MainMenuEnter>();
+        GameObject worldCamera = Root("WorldCamera");
+        worldCamera.tag = "MainCamera";
+        worldCamera.AddComponent<Camera>();
+        worldCamera.AddComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusion>();
+
+        GameObject sounds = Root("SoundEffects");
+        Node(sounds, "Click").AddComponent<AudioSource>();
+        GameObject gameMenu = Root("Game Menu");
+        gameMenu.AddComponent<UIWindow>();
+        Label(gameMenu, "Text", "Game Menu");
+        Root("GameSettingsButton").AddComponent<GameSettingsButton>();
+        BuildMatch(worldCamera);
+    }
+
+    /// <summary>
+    /// The match, which shares the lobby scene: the map (World, HexSelector), the master card
+    /// "Library", the players' manager and the heads-up display. The library comes last, as its
+    /// cards wake looking for the rest.
+    /// </summary>
+    static void BuildMatch(GameObject worldCamera)
+    {
+        // The world camera looks straight down on the map; the interface camera looks along +z at
+        // the cards the players hold below it.
+        worldCamera.transform.position = new Vector3(0, 50, 0);
+        worldCamera.transform.Rotate(Vector3.right, 90);
+        GameObject interfaceCamera = Root("InterfaceCamera");
+        interfaceCamera.AddComponent<Camera>();
+
+        Globals globals = Root("Globals").AddComponent<Globals>();
+        globals.Wonders = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < Prefabs.WonderCount; i++)
+        {
+            globals.Wonders.Add(Prefabs.Get("WonderBuilding" + i));
+        }
+        Root("World").AddComponent<World>();
+        Root("GameManager").AddComponent<GameManager>();
+        Root("LeanTouch").AddComponent<Lean.LeanTouch>();
+
+        PlayerManager players = Root("PlayerManager").AddComponent<PlayerManager>();
+        players.AppControlPrefab = Prefabs.Get("AppControlPrefab");
+        players.InterfaceCamera = interfaceCamera;
+
+        GameObject ui = Root("GameUI");
+        ui.AddComponent<Canvas>();
+        Label(ui, "Money");
+        Label(ui, "MilitaryPower");
+        Label(ui, "NationalUnity");
+        Text points = Label(ui, "ActionPoints");
+        points.gameObject.AddComponent<ActionPointsUI>().Players = players;
+        Node(ui, "ActionPointsSlider").AddComponent<ActionPointsSlider>().gameObject.AddComponent<UIProgressBar>();
+        GameObject message = Node(ui, "GameMessage");
+        message.AddComponent<GameMessage>();
+        Label(Node(message, "Panel", false), "Text");
+        GameObject description = Window(ui, "CardDescription", false);
+        Label(description, "Text");
+        Window(ui, "CardActions", false);
+        GameObject tileInfo = Window(ui, "TileInfo", false);
+        Label(tileInfo, "Text");
+        Node(tileInfo, "Image").AddComponent<RawImage>();
+        ResultScreen(ui, "Victory");
+        ResultScreen(ui, "Defeat");
+        Node(ui, "FadeIn").AddComponent<FadeIn>().Fader = Node(ui, "Fader").AddComponent<Image>();
+        Node(ui, "FPSDisplay").AddComponent<FPSDisplay>();
+
+        HexSelector selector = Root("HexSelector").AddComponent<HexSelector>();
+        Node(selector.gameObject, "Sound").AddComponent<AudioSource>();
+        selector.TileInfo = tileInfo;
+        selector.CardInfo = description;
+        selector.SelectionParticles = Prefabs.Get("Fx_Selection");
+
+        CardGUI cardGui = Root("CardGUI").AddComponent<CardGUI>();
+        Node(cardGui.gameObject, "Sound").AddComponent<AudioSource>();
+        cardGui.WorldHexSelector = selector;
+        cardGui.Globals = globals;
+        FingerTap tap = Root("FingerTap").AddComponent<FingerTap>();
+        tap.CardSelect = Node(tap.gameObject, "Sound").AddComponent<AudioSource>();
+
+        GameObject library = CardLibrary.Build("Library");
+        library.SetActive(false);
+        Roots.Add(library);
+    }
+
+    /// <summary>A result screen: its child(0) is shown at the end, holding the EXP, gold and title texts.</summary>
+    static void ResultScreen(GameObject ui, string result)
+    {
+        GameObject panel = Node(Node(ui, result + "Screen"), "Panel", false);
+        Label(panel, result + "ExpGain");
+        Label(panel, result + "GoldGain");
+        Label(panel, result + "Text");
+    }
+}
