@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using HoneyFramework;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -46,8 +48,14 @@ public static class GameHost
             case "wait":
                 Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return;
+            case "tap":
+                Tap(words);
+                break;
             case "show":
                 Console.Write(Screen());
+                return;
+            case "map":
+                Console.Write(Map());
                 return;
             case "quit":
                 Application.Quit();
@@ -87,6 +95,10 @@ public static class GameHost
         {
             return;
         }
+        if (target.GetComponent<ClickTarget>() != null)
+        {
+            target = target.GetComponent<ClickTarget>().Target;
+        }
         string[] parts = call.Split('.');
         Component component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == parts[0]);
         MethodInfo method = component == null ? null : component.GetType().GetMethod(parts[1]);
@@ -98,7 +110,15 @@ public static class GameHost
         ParameterInfo[] parameters = method.GetParameters();
         object[] values = parameters.Length == 0 ? new object[0]
             : new[] { Convert.ChangeType(argument, parameters[0].ParameterType, CultureInfo.InvariantCulture) };
-        method.Invoke(component, values);
+        try
+        {
+            method.Invoke(component, values);
+        }
+        catch (TargetInvocationException e)
+        {
+            // As in Unity, a button's exception is logged and the game goes on.
+            Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (in " + call + ")");
+        }
     }
 
     public static void Type(string path, string text)
@@ -108,6 +128,99 @@ public static class GameHost
         {
             target.GetComponent<InputField>().text = text;
         }
+    }
+
+    /// <summary>
+    /// A finger tap where that thing is on the screen: "hex x y z" through the world camera, "card n"
+    /// (the n-th card of the active player's hand, from 1), "deck" or "reserves" (the active player's
+    /// piles) through the interface camera. LeanTouch raises it on the next frame.
+    /// </summary>
+    public static void Tap(string[] words)
+    {
+        PlayerManager players = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+        Player player = players == null ? null : players.ActivePlayer;
+        if (player == null || World.GetInstance() == null)
+        {
+            Console.WriteLine("no match is running");
+            return;
+        }
+        Vector3 point;
+        if (words[1] == "hex")
+        {
+            var hex = new Vector3i(int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
+            point = GameObject.Find("WorldCamera").GetComponent<Camera>().WorldToScreenPoint(HexCoordinates.HexToWorld3D(hex) + World.instance.transform.position);
+        }
+        else
+        {
+            Transform hand = player.Hand.transform;
+            int card = words[1] == "card" ? int.Parse(words[2]) : 1;
+            if (card < 1 || card > hand.childCount)
+            {
+                Console.WriteLine("the hand holds " + hand.childCount + " cards");
+                return;
+            }
+            Transform target = words[1] == "card" ? hand.GetChild(card - 1) : (words[1] == "deck" ? player.DeckParent : player.ReservesParent).transform.GetChild(1);
+            point = GameObject.Find("InterfaceCamera").GetComponent<Camera>().WorldToScreenPoint(target.GetComponentInChildren<Collider>().transform.position);
+        }
+        Lean.LeanTouch.SimulateTap(new Vector2(point.x, point.y));
+    }
+
+    /// <summary>
+    /// The hex map as text: a row per z, a column per x, two characters per hex; then the players,
+    /// cities, buildings, roads and markers.
+    /// </summary>
+    public static string Map()
+    {
+        World world = World.GetInstance();
+        if (world == null || world.status != World.Status.Ready)
+        {
+            return "no map yet\n";
+        }
+        PlayerManager players = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+        Dictionary<Vector3i, HexMarkers.Marker> marked = HexMarkers.instance.markers[HexMarkers.Layer.Friendly];
+        int r = world.hexes.Keys.Max(p => Math.Max(Math.Abs(p.x), Math.Abs(p.z)));
+        var text = new StringBuilder("rows z " + r + ".." + -r + ", columns x " + -r + ".." + r + ", y = -x-z. A hex: terrain (p plains, f forest, h hills,"
+            + " m mountains, ~ sea) or C city, B building, = road; then its owner (player ID, . none), or + selected, * target\n");
+        for (int z = r; z >= -r; z--)
+        {
+            text.Append(z.ToString().PadLeft(3)).Append(' ');
+            for (int x = -r; x <= r; x++)
+            {
+                Hex hex;
+                HexMarkers.Marker marker;
+                if (!world.hexes.TryGetValue(new Vector3i(x, -x - z, z), out hex))
+                {
+                    text.Append("  ");
+                    continue;
+                }
+                List<MHTerrain.Type> types = hex.terrainType.source.typeList;
+                text.Append(hex.HasCity ? 'C' : hex.HasBuilding ? 'B' : hex.HasRoad ? '=' : types.Contains(MHTerrain.Type.Sea) ? '~'
+                    : types.Contains(MHTerrain.Type.Mountains) ? 'm' : types.Contains(MHTerrain.Type.Hills) ? 'h' : types.Contains(MHTerrain.Type.Forest) ? 'f' : 'p');
+                text.Append(marked.TryGetValue(hex.position, out marker) && marker.type != 0 ? (marker.type == 1 ? '+' : '*') : hex.owner == -1 ? '.' : (char)('0' + hex.owner));
+            }
+            text.Append('\n');
+        }
+        foreach (Player player in players.Players)
+        {
+            text.AppendLine("player " + player.ID + ": " + player.Name + (player == players.ActivePlayer ? " (you)" : player.IsAI ? " (AI)" : "")
+                + ", " + player.ControlledHexes.Count + " hexes, " + player.Cities.Count + " cities");
+        }
+        foreach (Hex hex in world.hexes.Values.Where(h => h.WorldObject != null))
+        {
+            City city = hex.WorldObject.GetComponent<City>();
+            text.AppendLine((city != null ? "city " + city.Name + ", population " + city.Population + (hex.CapitalForPlayer != -1 ? ", capital" : "") : "building " + hex.WorldObject.name)
+                + " at " + Position(hex.position) + ", player " + hex.owner);
+        }
+        text.AppendLine("roads: " + string.Join(", ", Roads.built.Select(Position)));
+        text.AppendLine("selected: " + string.Join(", ", marked.Where(m => m.Value.type == 1).Select(m => Position(m.Key))));
+        text.AppendLine("targets: " + string.Join(", ", marked.Where(m => m.Value.type > 1).Select(m => Position(m.Key))));
+        text.AppendLine("border markers: " + HexMarkers.instance.markers[HexMarkers.Layer.Borders].Count(m => m.Value.type != 0));
+        return text.ToString();
+    }
+
+    static string Position(Vector3i p)
+    {
+        return p.x + " " + p.y + " " + p.z;
     }
 
     /// <summary>The texts, fields and windows a player would see, one line each.</summary>

@@ -22,7 +22,41 @@ public static partial class Scenes
         gameMenu.AddComponent<UIWindow>();
         Label(gameMenu, "Text", "Game Menu");
         Root("GameSettingsButton").AddComponent<GameSettingsButton>();
+        BuildNetwork();
         BuildMatch(worldCamera);
+    }
+
+    /// <summary>
+    /// The lobby: its manager (the host of a campaign level, with the hook it calls for each player),
+    /// the network game manager (host a match against three AI players, or join one), the lobby's
+    /// panels and the campaign's level list. The match is played in this scene, so the lobby
+    /// manager's play scene stays empty.
+    /// </summary>
+    static void BuildNetwork()
+    {
+        GameObject player = Prefabs.Get("PlayerPrefab");
+        GameObject lobbyObject = Root("LobbyManager");
+        var lobby = lobbyObject.AddComponent<UnityStandardAssets.Network.LobbyManager>();
+        lobbyObject.AddComponent<NetworkLobbyHook>();
+        lobby.gamePlayerPrefab = player;
+        NetworkGameManager network = Root("NetworkGameManager").AddComponent<NetworkGameManager>();
+        network.playerPrefab = player;
+        network.PlayerPrefab = player;
+
+        GameObject lobbyWindow = Root("LobbyWindow");
+        foreach (string panel in new[] { "ServerListPanel", "LobbyPanel", "CountdownPanel" })
+        {
+            Node(lobbyWindow, panel);
+        }
+        GameObject campaignWindow = Root("CampaignWindow");
+        GameObject levels = Node(campaignWindow, "Campaign");
+        levels.AddComponent<ToggleGroup>();
+        Campaign campaign = levels.AddComponent<Campaign>();
+        campaign.LevelPrefab = Prefabs.Get("LevelPrefab");
+        campaign.LevelLocked = Node(levels, "LevelLocked");
+        campaign.CampaignWindow = campaignWindow;
+        campaign.LobbyWindow = lobbyWindow;
+        campaign.lobbyManager = lobby;
     }
 
     /// <summary>
@@ -32,9 +66,10 @@ public static partial class Scenes
     /// </summary>
     static void BuildMatch(GameObject worldCamera)
     {
-        // The world camera looks straight down on the map; the interface camera looks along +z at
-        // the cards the players hold below it.
-        worldCamera.transform.position = new Vector3(0, 50, 0);
+        // The world camera looks straight down on the map, from far enough south that the whole map
+        // lies on the upper half of the screen, above the hand and the piles; the interface camera
+        // looks along +z at the cards the players hold below it.
+        worldCamera.transform.position = new Vector3(0, 90, -29);
         worldCamera.transform.Rotate(Vector3.right, 90);
         GameObject interfaceCamera = Root("InterfaceCamera");
         interfaceCamera.AddComponent<Camera>();
@@ -47,6 +82,7 @@ public static partial class Scenes
         }
         Root("World").AddComponent<World>();
         Root("GameManager").AddComponent<GameManager>();
+        Root("StaticBatchingController").AddComponent<StaticBatchingController>();
         Root("LeanTouch").AddComponent<Lean.LeanTouch>();
 
         PlayerManager players = Root("PlayerManager").AddComponent<PlayerManager>();
@@ -63,7 +99,7 @@ public static partial class Scenes
         Node(ui, "ActionPointsSlider").AddComponent<ActionPointsSlider>().gameObject.AddComponent<UIProgressBar>();
         GameObject message = Node(ui, "GameMessage");
         message.AddComponent<GameMessage>();
-        Label(Node(message, "Panel", false), "Text");
+        Node(message, "Panel", false).AddComponent<Text>();
         GameObject description = Window(ui, "CardDescription", false);
         Label(description, "Text");
         Window(ui, "CardActions", false);

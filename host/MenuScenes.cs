@@ -1,32 +1,42 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>A UI button whose click calls a method on another object, as a Unity Button's onClick target does.</summary>
+public class ClickTarget : MonoBehaviour
+{
+    public GameObject Target;
+}
+
 public static partial class Scenes
 {
+    /// <summary>
+    /// The deck editor: its script object stays active (the Save and Revert buttons call it); Show swaps the main
+    /// menu's card and deck lists (StartMenu1, 2) for the deck list, the collection lists and the name panel.
+    /// </summary>
     static GameObject BuildDeckEditor(GameObject menu, CardDatabase cards, GameObject deckList)
     {
-        GameObject window = Node(menu, "DeckEditor", false);
+        GameObject window = Node(menu, "DeckEditor");
         DeckEditor editor = window.AddComponent<DeckEditor>();
         editor.MenuCardPrefab = Prefabs.Get("MenuCardPrefab");
         editor.DeckCardPrefab = Prefabs.Get("DeckCardPrefab");
         editor.PlayerCards = cards.PlayerCards;
         editor.MasterCardDatabase = cards.gameObject;
         editor.MenuDeckList = deckList;
-        editor.DeckCardCountIndicator = Label(window, "DeckCardCount").gameObject;
-        editor.DeckNameInput = Field(window, "DeckName");
-        editor.MsgBox = Node(window, "MsgBox", false);
-        Label(editor.MsgBox, "Text", "A deck needs at least 20 cards.");
-        editor.StartMenu1 = Node(menu, "StartMenu1");
-        editor.StartMenu2 = Node(menu, "StartMenu2");
+        editor.StartMenu1 = cards.MenuCardList;
+        editor.StartMenu2 = deckList;
         editor.StartMenu3 = Node(menu, "StartMenu3");
         editor.DeckMenu1 = Node(window, "DeckMenu1", false);
         editor.DeckMenu2 = Node(window, "DeckMenu2", false);
         editor.DeckMenu3 = Node(window, "DeckMenu3", false);
+        editor.DeckCardCountIndicator = Label(editor.DeckMenu1, "DeckCardCount").gameObject;
         editor.DeckCardList = List(editor.DeckMenu1, "DeckCardList");
         editor.CivilianCardList = List(editor.DeckMenu2, "CivilianCardList");
         editor.MilitaryCardList = List(editor.DeckMenu2, "MilitaryCardList");
         editor.ConstructionCardList = List(editor.DeckMenu2, "ConstructionCardList");
         editor.DiplomacyCardList = List(editor.DeckMenu2, "DiplomacyCardList");
+        editor.DeckNameInput = Field(editor.DeckMenu3, "DeckName");
+        editor.MsgBox = Node(editor.DeckMenu3, "MsgBox", false);
+        Label(editor.MsgBox, "Text", "A deck needs at least 20 cards.");
         return window;
     }
 
@@ -37,9 +47,15 @@ public static partial class Scenes
         return list;
     }
 
-    /// <summary>Card packs, free gold, ads and the two stores.</summary>
+    static void Button(GameObject parent, string name, GameObject target)
+    {
+        Label(parent, name, name).gameObject.AddComponent<ClickTarget>().Target = target;
+    }
+
+    /// <summary>Card packs (the shop's buttons open the pack window), free gold, ads and the two stores.</summary>
     static void BuildShop(GameObject menu, CardDatabase cards, GameObject gold)
     {
+        GameObject shop = Node(menu, "Shop");
         GameObject packs = Window(menu, "CardPackWindow", false);
         BuyCardPack buyPack = packs.AddComponent<BuyCardPack>();
         buyPack.PlayerLibrary = cards.PlayerCards;
@@ -50,8 +66,10 @@ public static partial class Scenes
         buyPack.Card3 = Copy("MenuCardPrefab", packs, "Card3");
         buyPack.Card4 = Copy("MenuCardPrefab", packs, "Card4");
         buyPack.Card5 = Copy("MenuCardPrefab", packs, "Card5");
+        Button(shop, "CivilianPack", packs);
+        Button(shop, "MilitaryPack", packs);
+        Button(shop, "MixedPack", packs);
 
-        GameObject shop = Node(menu, "Shop");
         shop.AddComponent<FreeGold>().GoldIndicator = gold;
         shop.AddComponent<Ads>().GoldIndicator = gold;
         shop.AddComponent<BuyGold>().GoldIndicator = gold;
@@ -65,7 +83,9 @@ public static partial class Scenes
         GameObject sis = Node(menu, "IAPManager");
         sis.AddComponent<SIS.IAPListener>();
         sis.AddComponent<SIS.IAPManager>();
-        Node(menu, "ShopManager").AddComponent<SIS.ShopManager>();
+        GameObject shopManager = Node(menu, "ShopManager");
+        shopManager.AddComponent<SIS.ShopManager>();
+        Label(shopManager, "Message");
 
         GameObject config = Node(menu, "NationConfig");
         NationConfigArrow arrow = Node(config, "Arrow").AddComponent<NationConfigArrow>();
@@ -75,12 +95,12 @@ public static partial class Scenes
         arrow.DeckEditTabsContent = Node(arrow.ConfigPanel.gameObject, "DeckEditTabs");
         for (int i = 1; i <= 5; i++)
         {
-            GameObject tab = Node(arrow.TabsContent, "Tab" + i);
+            GameObject tab = Label(arrow.TabsContent, "Tab" + i, "Tab " + i).gameObject;
             tab.AddComponent<UITab>().isOn = i == 1;
             typeof(NationConfigArrow).GetField("Tab" + i).SetValue(arrow, tab);
             if (i < 5)
             {
-                typeof(NationConfigArrow).GetField("DeckEditTab" + i).SetValue(arrow, Node(arrow.DeckEditTabsContent, "DeckEditTab" + i));
+                typeof(NationConfigArrow).GetField("DeckEditTab" + i).SetValue(arrow, Label(arrow.DeckEditTabsContent, "DeckEditTab" + i, "Deck tab " + i).gameObject);
             }
         }
     }

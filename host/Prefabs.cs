@@ -21,10 +21,10 @@ public static class Prefabs
         Engine.BuildingPrefab = true;
         Engine.RegisterPrefab("VisualCardTemplate", VisualCard());
         Engine.RegisterPrefab("VisualDeckTemplate", VisualDeck());
-        Engine.RegisterPrefab("City", City());
+        Engine.RegisterPrefab("City", Batched(City()));
         foreach (string name in Buildings)
         {
-            Engine.RegisterPrefab(name, new GameObject(name));
+            Engine.RegisterPrefab(name, Batched(new GameObject(name)));
         }
         for (int i = 0; i < WonderCount; i++)
         {
@@ -40,7 +40,11 @@ public static class Prefabs
         Engine.RegisterPrefab("MenuDeckPrefab", MenuDeck());
         Engine.RegisterPrefab("DeckCardPrefab", DeckCard());
         Engine.RegisterPrefab("LevelPrefab", Level());
-        Engine.RegisterPrefab("AppControlPrefab", Single<ApplicationControl>("ApplicationController"));
+        // The match's controller carries the game's post-processing, which it switches on when the match starts.
+        GameObject control = Single<ApplicationControl>("ApplicationController");
+        control.AddComponent<ScionEngine.ScionPostProcess>().enabled = false;
+        control.AddComponent<InGamePostProcessing>();
+        Engine.RegisterPrefab("AppControlPrefab", control);
         Engine.RegisterPrefab("PlayerPrefab", Single<Player>("Player"));
         Engine.BuildingPrefab = false;
     }
@@ -72,6 +76,15 @@ public static class Prefabs
         var go = new GameObject(name);
         go.AddComponent<T>();
         return go;
+    }
+
+    /// <summary>A building's model, batched with the other buildings of its map chunk (its parent's parent).</summary>
+    static GameObject Batched(GameObject building)
+    {
+        building.tag = "Building";
+        building.AddComponent<MeshRenderer>();
+        building.AddComponent<StaticBatching>();
+        return building;
     }
 
     static GameObject Particles(string name)

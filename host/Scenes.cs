@@ -135,8 +135,10 @@ public static partial class Scenes
         menuDecks.MenuDeckPrefab = Prefabs.Get("MenuDeckPrefab");
         menuDecks.PlayerDecks = cards.PlayerDeckLibrary;
         cards.MenuDeckList = deckList;
-        GameObject addDeck = Node(deckList, "AddDeck");
+        // The add-deck entry comes first and is shaped as a deck entry (DeckEditor walks every entry's child(0).child(0)).
+        GameObject addDeck = Node(Node(Node(deckList, "AddDeck"), "Deck"), "DeckButton");
         addDeck.AddComponent<RectTransform>();
+        Label(addDeck, "Title", "Add Deck");
         DeckClick adder = addDeck.AddComponent<DeckClick>();
         adder.PlayerDeckLibrary = cards.PlayerDeckLibrary;
         adder.MenuDeckPrefab = Prefabs.Get("MenuDeckPrefab");

@@ -51,9 +51,8 @@ public class Blitzkrieg : CardTemplate {
                 && !World.GetInstance().hexes[p].HasCity
                 && !World.GetInstance().hexes[p].HasFort
                 && !World.GetInstance().hexes[p].terrainType.source.seaType) {
-                // break, not continue: the first neighbour held by a player at peace stops the
-                // whole sweep, so any neighbours after it in the array are skipped.
-                if (hh.owner!=-1 && !CastingPlayer.AtWar[hh.owner]) { break; }
+                // A neighbour held by a player at peace is skipped; the sweep goes on to the others.
+                if (hh.owner!=-1 && !CastingPlayer.AtWar[hh.owner]) { continue; }
                 hh.owner = CastingPlayer.ID;
                 
                 // Unowned neighbours (owner -1) are also taken.

@@ -50,9 +50,8 @@ public class Breakthrough : CardTemplate {
                 && !World.GetInstance().hexes[p].HasCity
                 && !World.GetInstance().hexes[p].HasFort
                 && !World.GetInstance().hexes[p].terrainType.source.seaType) {
-                // break stops the sweep at the first neighbour held by a player at peace, so
-                // neighbours later in the array are never taken.
-                if (hh.owner!=-1 && !CastingPlayer.AtWar[hh.owner]) { break; }
+                // A neighbour held by a player at peace is skipped; the sweep goes on to the others.
+                if (hh.owner!=-1 && !CastingPlayer.AtWar[hh.owner]) { continue; }
                 hh.owner = CastingPlayer.ID;
                 
                 CastingPlayer.ControlledHexes.Add(hh.position, hh);

@@ -284,6 +284,8 @@ public class BuyCardPack : MonoBehaviour
         tx[2].text = CardTemplate.GetComponent<CardTemplate>().CardDescriptionTop;
 
         int extrarows = 0;
+        GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardGoldCost").GetChild(0).gameObject.SetActive(false);
+        GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardMPCost").GetChild(0).gameObject.SetActive(false);
 
         if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0 || CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
         {

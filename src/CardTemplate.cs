@@ -431,11 +431,9 @@ public class CardTemplate : MonoBehaviour {
 		//remove relevant borders
 		//update player data
 		Vector3i CurHexPos = TargetHex.position;
-		// A hex that becomes unowned only has its border marker cleared. Its neighbours' borders
-		// are not recalculated.
-		if (TargetHex.owner == -1) {
-			HexMarkers.instance.SetMarkerType (TargetHex.position, HexMarkers.Layer.Borders, 0.0f, 0, new Color (1.0f, 1.0f, 1.0f));
-		} else {
+		// A hex that becomes unowned only leaves the sets above; the borders around it are
+		// recalculated below as for any other hex, and UpdateBorderMarkers clears its own marker.
+		if (TargetHex.owner != -1) {
 			// Cards attached to the captured hex move to the new owner's discard pile.
 			foreach (GameObject Card in TargetHex.ConnectedCards) {
 				Card.transform.SetParent (PlayerList.Players [(int)TargetHex.owner].Discard.transform);
@@ -475,89 +473,89 @@ public class CardTemplate : MonoBehaviour {
 			if (TargetHex.HasRoad) {
 				PlayerList.Players [(int)TargetHex.owner].Roads.Add (TargetHex.position, TargetHex);
 			}
-			int NumFriendly = 0;
-			int NumFriendlyAtPos = 0;
-			int PosCounter = 0;
-			// Holds the 0..5 indices in neighbours_ordered of the neighbours that share
-			// TargetHex's owner, in ascending order, because the loop visits directions in order.
-			// UpdateBorderMarkers reads only the first NumFriendlyAtPos entries. Example: friendly
-			// hexes in directions 1 and 3 give {1,3} with count 2.
-			int[] PosArray = new int[7];
-			PosArray [0] = 0;
-			//Sets the border that our owned tile has, if it's owned by another player then their inner border needs to have it as well
-			foreach (Vector3i Step in HexNeighbors.neighbours_ordered) {
-				Vector3i NewPos = CurHexPos + Step;
-				if (World.GetInstance ().hexes.ContainsKey(NewPos)) {
-					Hex CurHex = World.GetInstance ().hexes [NewPos];
-					//remove from all players
-					foreach (Player BorderPlayer in PlayerList.Players) {
-						if (BorderPlayer.InsideBorderHexes.ContainsKey(NewPos)) {
-							BorderPlayer.InsideBorderHexes.Remove (NewPos);
-						}
-						if (BorderPlayer.OutsideBorderHexes.ContainsKey(NewPos)) {
-							BorderPlayer.OutsideBorderHexes.Remove (NewPos);
-						}
+		}
+		int NumFriendly = 0;
+		int NumFriendlyAtPos = 0;
+		int PosCounter = 0;
+		// Holds the 0..5 indices in neighbours_ordered of the neighbours that share
+		// TargetHex's owner, in ascending order, because the loop visits directions in order.
+		// UpdateBorderMarkers reads only the first NumFriendlyAtPos entries. Example: friendly
+		// hexes in directions 1 and 3 give {1,3} with count 2.
+		int[] PosArray = new int[7];
+		PosArray [0] = 0;
+		//Sets the border that our owned tile has, if it's owned by another player then their inner border needs to have it as well
+		foreach (Vector3i Step in HexNeighbors.neighbours_ordered) {
+			Vector3i NewPos = CurHexPos + Step;
+			if (World.GetInstance ().hexes.ContainsKey(NewPos)) {
+				Hex CurHex = World.GetInstance ().hexes [NewPos];
+				//remove from all players
+				foreach (Player BorderPlayer in PlayerList.Players) {
+					if (BorderPlayer.InsideBorderHexes.ContainsKey(NewPos)) {
+						BorderPlayer.InsideBorderHexes.Remove (NewPos);
 					}
-					// "Friendly" is relative to TargetHex's new owner. NumFriendly actually counts
-					// neighbours with a different owner, and a nonzero count makes TargetHex an
-					// inside-border hex.
-					if (CurHex.owner != TargetHex.owner) {//compare current position with original position
-						NumFriendly++;
-						if (CurHex.owner != -1) {
-							if (!PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.ContainsKey (TargetHex.position)) {
-								PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.Add (TargetHex.position, TargetHex);
-							}
-						}
-					} else {//If current position is friendly of original position, then add to list
-						PosArray [NumFriendlyAtPos] = PosCounter;
-						NumFriendlyAtPos++;
-					}
-					int NumFriendlyReverse = 0;
-					int NumFriendlyReverseAtPos = 0;
-					int PosCounterReverse = 0;
-					int[] PosArrayReverse = new int[7];
-					PosArrayReverse [0] = 0;
-					//now also do it for the other direction, determine friendlies around the original hex and see if they have a border with the outer player, and check if they have an inner border with the player
-					foreach (Vector3i StepReverse in HexNeighbors.neighbours_ordered) {
-						Vector3i NewPosReverse = NewPos + StepReverse;
-						if (World.GetInstance ().hexes.ContainsKey(NewPosReverse)) {
-							Hex CurHexReverse = World.GetInstance ().hexes [NewPosReverse];
-							if (CurHex.owner != CurHexReverse.owner) {
-								NumFriendlyReverse++;
-								if (CurHexReverse.owner != -1) {
-									if (!PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.ContainsKey (NewPos)) {
-										PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.Add (NewPos, CurHex);
-									}
-								}
-							} else {
-								//update border for current position
-								PosArrayReverse [NumFriendlyReverseAtPos] = PosCounterReverse;
-								NumFriendlyReverseAtPos++;
-							}
-						}
-						PosCounterReverse++;
-					}
-					UpdateBorderMarkers (CurHex, PosArrayReverse, NumFriendlyReverseAtPos);
-					if (CurHex.owner != -1) {
-						if (NumFriendlyReverse > 0) {
-							// Dictionary.Add throws on a duplicate key. It holds here because
-							// NewPos was removed from every player's InsideBorderHexes at the top
-							// of this iteration.
-							PlayerList.Players [(int)CurHex.owner].InsideBorderHexes.Add (NewPos, CurHex);
-						}
+					if (BorderPlayer.OutsideBorderHexes.ContainsKey(NewPos)) {
+						BorderPlayer.OutsideBorderHexes.Remove (NewPos);
 					}
 				}
-				// PosCounter advances even when the neighbour is off the map. The direction index
-				// then stays aligned with neighbours_ordered, so a missing neighbour is treated as
-				// neither friendly nor a border.
-				PosCounter++;
+				// "Friendly" is relative to TargetHex's new owner. NumFriendly actually counts
+				// neighbours with a different owner, and a nonzero count makes TargetHex an
+				// inside-border hex.
+				if (CurHex.owner != TargetHex.owner) {//compare current position with original position
+					NumFriendly++;
+					if (CurHex.owner != -1) {
+						if (!PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.ContainsKey (TargetHex.position)) {
+							PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.Add (TargetHex.position, TargetHex);
+						}
+					}
+				} else {//If current position is friendly of original position, then add to list
+					PosArray [NumFriendlyAtPos] = PosCounter;
+					NumFriendlyAtPos++;
+				}
+				int NumFriendlyReverse = 0;
+				int NumFriendlyReverseAtPos = 0;
+				int PosCounterReverse = 0;
+				int[] PosArrayReverse = new int[7];
+				PosArrayReverse [0] = 0;
+				//now also do it for the other direction, determine friendlies around the original hex and see if they have a border with the outer player, and check if they have an inner border with the player
+				foreach (Vector3i StepReverse in HexNeighbors.neighbours_ordered) {
+					Vector3i NewPosReverse = NewPos + StepReverse;
+					if (World.GetInstance ().hexes.ContainsKey(NewPosReverse)) {
+						Hex CurHexReverse = World.GetInstance ().hexes [NewPosReverse];
+						if (CurHex.owner != CurHexReverse.owner) {
+							NumFriendlyReverse++;
+							if (CurHexReverse.owner != -1) {
+								if (!PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.ContainsKey (NewPos)) {
+									PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.Add (NewPos, CurHex);
+								}
+							}
+						} else {
+							//update border for current position
+							PosArrayReverse [NumFriendlyReverseAtPos] = PosCounterReverse;
+							NumFriendlyReverseAtPos++;
+						}
+					}
+					PosCounterReverse++;
+				}
+				UpdateBorderMarkers (CurHex, PosArrayReverse, NumFriendlyReverseAtPos);
+				if (CurHex.owner != -1) {
+					if (NumFriendlyReverse > 0) {
+						// Dictionary.Add throws on a duplicate key. It holds here because
+						// NewPos was removed from every player's InsideBorderHexes at the top
+						// of this iteration.
+						PlayerList.Players [(int)CurHex.owner].InsideBorderHexes.Add (NewPos, CurHex);
+					}
+				}
 			}
-			UpdateBorderMarkers (TargetHex, PosArray, NumFriendlyAtPos);
-			if (NumFriendly > 0) {
-				// TargetHex.position was removed from every player's inside and outside sets at
-				// the start of this method, so this Add cannot hit a duplicate key.
-				PlayerList.Players [(int)TargetHex.owner].InsideBorderHexes.Add (TargetHex.position, TargetHex);
-			}
+			// PosCounter advances even when the neighbour is off the map. The direction index
+			// then stays aligned with neighbours_ordered, so a missing neighbour is treated as
+			// neither friendly nor a border.
+			PosCounter++;
+		}
+		UpdateBorderMarkers (TargetHex, PosArray, NumFriendlyAtPos);
+		if (NumFriendly > 0 && TargetHex.owner != -1) {
+			// TargetHex.position was removed from every player's inside and outside sets at
+			// the start of this method, so this Add cannot hit a duplicate key.
+			PlayerList.Players [(int)TargetHex.owner].InsideBorderHexes.Add (TargetHex.position, TargetHex);
 		}
 	}
 	/// <summary>

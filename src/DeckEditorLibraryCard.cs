@@ -27,7 +27,7 @@ public class DeckEditorLibraryCard : MonoBehaviour {
 			LinkedLibraryCard.TempNumberInDeck = LinkedLibraryCard.TempNumberInDeck - 1;
 			LinkedDeckCard.TempNumberInDeck = LinkedDeckCard.TempNumberInDeck + 1;
 			if (LinkedDeckCard.TempNumberInDeck > 0) {
-				Text[] cardDescriptions = LinkedDeckCardUI.transform.GetChild (0).GetChild (0).GetComponentsInChildren<Text> ();
+				Text[] cardDescriptions = LinkedDeckCardUI.transform.GetChild (0).GetChild (0).GetComponentsInChildren<Text> (true);
 				// The name is set here because LoadDeck fills text only for cards already in the
 				// deck.
 				cardDescriptions[0].text = LinkedDeckCard.CardName;

@@ -109,8 +109,9 @@ public class FingerTap : MonoBehaviour
 					else if (hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponent<PlayerReserves>())
 					{
 						// Drawing from reserves takes a single card for one action point and needs
-						// the pile to be non-empty.
-						if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.ActionPoints >= 1 && hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponentsInChildren<CardTemplate>().GetLength(0) > 0)
+						// the pile to be non-empty. The pile itself is hidden, so its cards are
+						// counted inactive ones included.
+						if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.ActionPoints >= 1 && hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponentsInChildren<CardTemplate>(true).GetLength(0) > 0)
 						{
 							PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().DrawCard(hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).gameObject);
 							PlayerList.ActivePlayer.NetworkActionPoints = PlayerList.ActivePlayer.ActionPoints - 1;

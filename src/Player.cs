@@ -109,8 +109,10 @@ public class Player : NetworkBehaviour
             IsActive = true;
             PlayerList.ActivePlayer = this;
         }
-        else if (isLocalPlayer)
+        else if (isLocalPlayer || IsAI)
         {
+            // The lobby's extra local players, and the AI players a hosted match spawns on the
+            // server, are AIs that have loaded once they start.
             IsAI = true;
             HasFinishedLoading = true;
             InGame = true;
@@ -749,10 +751,12 @@ public class Player : NetworkBehaviour
         {
             GameObject tTempCard = Instantiate(Card) as GameObject;
             tTempCard.name = tTempCard.GetComponent<CardTemplate>().CardName;
+            // The visuals are set up while the copy is still active: under the inactive Discard,
+            // GetComponentsInChildren would find none of the card's texts.
+            tTempCard.GetComponent<CardTemplate>().SetupVisuals();
             tTempCard.transform.SetParent(Discard.transform);
             tTempCard.transform.localPosition = new Vector3(-8.65f, 1.675f, 0.0f);
             tTempCard.transform.Rotate(Vector3.left, 180.0f);
-            tTempCard.GetComponent<CardTemplate>().SetupVisuals();
             tTempCard.SetActive(false);
         }
     }
@@ -761,10 +765,10 @@ public class Player : NetworkBehaviour
     {
         GameObject tTempCard = Instantiate(Card) as GameObject;
         tTempCard.name = tTempCard.GetComponent<CardTemplate>().CardName;
+        tTempCard.GetComponent<CardTemplate>().SetupVisuals();
         tTempCard.transform.SetParent(Discard.transform);
         tTempCard.transform.localPosition = new Vector3(-8.65f, 1.675f, 0.0f);
         tTempCard.transform.Rotate(Vector3.left, 180.0f);
-        tTempCard.GetComponent<CardTemplate>().SetupVisuals();
         tTempCard.SetActive(false);
         return tTempCard;
     }
@@ -882,8 +886,12 @@ public class Player : NetworkBehaviour
         {
             if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) < MaxCardsOnHand)
             {
-                Hand.GetComponent<PlayerHand>().DrawCard(Deck);
-                ActionPoints = ActionPoints - CardCost;
+                // A draw is paid for like a player's, so the points never go below zero.
+                if (ActionPoints >= CardCost)
+                {
+                    Hand.GetComponent<PlayerHand>().DrawCard(Deck);
+                    ActionPoints = ActionPoints - CardCost;
+                }
             }
             else
             {

@@ -31,6 +31,8 @@ public class PlayerManager : MonoBehaviour {
 
     public List<int> FreeNations = new List<int>();
 
+    GameObject AppController;
+
 
 
     // Use this for initialization
@@ -47,14 +49,6 @@ public class PlayerManager : MonoBehaviour {
         DefeatScreen = GameObject.Find("DefeatScreen");
         GameUI = GameObject.Find("GameUI");
 
-        if (NetworkServer.localClientActive)
-        {
-            GameObject AppController;
-            AppController = Instantiate(AppControlPrefab);
-            AppController.name = "ApplicationController";
-            NetworkServer.Spawn(AppController);
-        }
-
         for (int i = 0; i < 6; i++)
         {
             FreeNations.Add(i);
@@ -65,6 +59,13 @@ public class PlayerManager : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-
+        // The host can start after this scene has (a campaign level or a hosted match started
+        // from the lobby), so the controller is spawned once the host is up, and only once.
+        if (NetworkServer.localClientActive && AppController == null)
+        {
+            AppController = Instantiate(AppControlPrefab);
+            AppController.name = "ApplicationController";
+            NetworkServer.Spawn(AppController);
+        }
     }
 }

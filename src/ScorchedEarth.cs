@@ -27,8 +27,8 @@ public class ScorchedEarth : CardTemplate
         
         ValidTargets.Clear();
         
-        // Candidates are hexes the player owns that have no building, city or fort.
-        foreach (Hex hex in CastingPlayer.OutsideBorderHexes.Values)
+        // Candidates are the player's own border hexes that have no building, city or fort.
+        foreach (Hex hex in CastingPlayer.InsideBorderHexes.Values)
         {
             if (hex.owner == CastingPlayer.ID && !hex.HasBuilding && !hex.HasCity && !hex.HasFort)
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Simple IAP System asset's ShopManager and IAPItem (no shop window drawn here): finds the shop's
-// items and keeps the last message it would show.
+// items and shows its messages on its Text.
 using System;
 using UnityEngine;
 
@@ -9,9 +9,6 @@ namespace SIS
     {
         public static Action<string> itemSelectedEvent;
         public static Action<string> itemDeselectedEvent;
-
-        /// <summary>The last message shown to the player.</summary>
-        public string LastMessage;
 
         static ShopManager instance;
 
@@ -39,7 +36,7 @@ namespace SIS
 
         public static void ShowMessage(string text)
         {
-            instance.LastMessage = text;
+            instance.GetComponentInChildren<UnityEngine.UI.Text>().text = text;
         }
     }
 
