@@ -137,6 +137,11 @@ public static class GameHost
     /// </summary>
     public static void Tap(string[] words)
     {
+        if (!new[] { "hex", "card", "deck", "reserves" }.Contains(words.ElementAtOrDefault(1)))
+        {
+            Console.WriteLine("tap hex x y z, tap card n, tap deck or tap reserves");
+            return;
+        }
         PlayerManager players = UnityEngine.Object.FindObjectOfType<PlayerManager>();
         Player player = players == null ? null : players.ActivePlayer;
         if (player == null || World.GetInstance() == null)

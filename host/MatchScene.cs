@@ -29,8 +29,8 @@ public static partial class Scenes
     /// <summary>
     /// The lobby: its manager (the host of a campaign level, with the hook it calls for each player),
     /// the network game manager (host a match against three AI players, or join one), the lobby's
-    /// panels and the campaign's level list. The match is played in this scene, so the lobby
-    /// manager's play scene stays empty.
+    /// panels and the campaign's level list. The match is played in this scene, so the managers
+    /// need not outlive it: they go with it, and a scene loaded again brings its own.
     /// </summary>
     static void BuildNetwork()
     {
@@ -39,9 +39,11 @@ public static partial class Scenes
         var lobby = lobbyObject.AddComponent<UnityStandardAssets.Network.LobbyManager>();
         lobbyObject.AddComponent<NetworkLobbyHook>();
         lobby.gamePlayerPrefab = player;
+        lobby.dontDestroyOnLoad = false;
         NetworkGameManager network = Root("NetworkGameManager").AddComponent<NetworkGameManager>();
         network.playerPrefab = player;
         network.PlayerPrefab = player;
+        network.dontDestroyOnLoad = false;
 
         GameObject lobbyWindow = Root("LobbyWindow");
         foreach (string panel in new[] { "ServerListPanel", "LobbyPanel", "CountdownPanel" })

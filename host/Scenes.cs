@@ -111,8 +111,7 @@ public static partial class Scenes
         Node(persistent, "DeviceLogin").AddComponent<DeviceLogin>().RegisterAccount = loginWindow;
 
         account.MainMenu = Node(persistent, "Main Menu", false);
-        Label(Node(account.MainMenu, "Title", false), "Text", "Main Menu");
-        GameObject menu = account.MainMenu;
+        GameObject menu = Node(account.MainMenu, "Menu");
         Node(menu, "ManualLogin").AddComponent<ManualLogin>().LoginDialog = loginWindow;
 
         GameObject gold = BuildGold(menu);

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 /// <summary>The menus' shop and deck jobs: nations, card packs, decks, free gold, ads, the stores and the panels.</summary>
 public class MenuTests
 {
-    const string Menu = "click PersistentObjects/Main+Menu/";
+    const string Menu = "click PersistentObjects/Main+Menu/Menu/";
     const string Nation = Menu + "PlayerOverviewWindow/Nations BuyNation.";
     /// <summary>In the order of SELECT_NATION's index.</summary>
     static readonly string[] Nations = { "Germany", "France", "England", "Russia", "Italy", "USA" };
@@ -164,7 +164,7 @@ public class MenuTests
         Assert.Equal("19", TestScene.Text("DeckCardCount"));
         Assert.NotNull(GameObject.Find("DeckMenu3/MsgBox"));
         AddAvailableCopy();
-        TestScene.Do("type PersistentObjects/Main+Menu/DeckEditor/DeckMenu3/DeckName Twenty");
+        TestScene.Do("type PersistentObjects/Main+Menu/Menu/DeckEditor/DeckMenu3/DeckName Twenty");
         TestScene.Do(Menu + "DeckEditor DeckEditor.SaveDeck");
         Assert.Null(GameObject.Find("DeckMenu1"));
         Assert.Equal("Twenty", Object.FindObjectOfType<CardDatabase>().SelectedPlayerDeck.name);

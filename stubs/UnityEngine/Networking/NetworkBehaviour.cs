@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
         /// <summary>True for the players a NetworkManager added for this process (the host's own and AddLocalPlayer's).</summary>
         public bool isLocalPlayer { get; internal set; }
         public bool isServer { get { return NetworkServer.active; } }
-        public bool isClient { get { return NetworkClient.active; } }
 
         /// <summary>One bit per SyncVar, set when SetSyncVar changes its value.</summary>
         public uint syncVarDirtyBits { get; private set; }

@@ -7,11 +7,17 @@ namespace UnityEngine.Networking
         public int networkPort = 7777;
         public GameObject playerPrefab;
         public NetworkClient client;
+        /// <summary>The inspector's "Dont Destroy On Load": the manager outlives scene loads.</summary>
+        public bool dontDestroyOnLoad = true;
 
         void Awake()
         {
-            // Like Unity's, the manager outlives scene loads, and the copy a reloaded scene brings is not used.
-            // Unlike Unity, managers of different types (LobbyManager, NetworkGameManager) may sit side by side.
+            // Like Unity's, a manager kept across scene loads makes the copy a reloaded scene brings unused. Unlike
+            // Unity, managers of different types (LobbyManager, NetworkGameManager) may sit side by side.
+            if (!dontDestroyOnLoad)
+            {
+                return;
+            }
             foreach (NetworkManager other in FindObjectsOfType<NetworkManager>())
             {
                 if (other != this && other.GetType() == GetType())
@@ -41,14 +47,14 @@ namespace UnityEngine.Networking
             }
             NetworkServer.localClientActive = true;
             NetworkClient.active = true;
-            client = new NetworkClient(true);
+            client = new NetworkClient();
             OnServerAddPlayer();
             return client;
         }
 
         public NetworkClient StartClient()
         {
-            client = new NetworkClient(false);
+            client = new NetworkClient();
             client.Connect(networkAddress, networkPort);
             return client;
         }

@@ -87,18 +87,7 @@ namespace UnityEngine.Networking
     {
         public static bool active { get; internal set; }
 
-        bool local;
         TcpClient connection;
-
-        public bool isConnected
-        {
-            get { return local || (connection != null && connection.Connected); }
-        }
-
-        internal NetworkClient(bool local)
-        {
-            this.local = local;
-        }
 
         internal void Connect(string address, int port)
         {

@@ -1,10 +1,9 @@
 // Stand-in for the Network Lobby asset's LobbyManager (Unity networking not rebuilt): local lobby players, then
-// a game player for each when the match starts.
+// a game player for each when the match starts, in the lobby's own scene (lobby and match share it here).
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 
 namespace UnityStandardAssets.Network
 {
@@ -13,8 +12,6 @@ namespace UnityStandardAssets.Network
         public float prematchCountdown = 5.0f;
         /// <summary>The player spawned for each lobby player when the match starts.</summary>
         public GameObject gamePlayerPrefab;
-        /// <summary>The scene the match is played in; loaded at the start when set, else the match stays in the current scene.</summary>
-        public string playScene = "";
 
         List<GameObject> lobbyPlayers = new List<GameObject>();
 
@@ -44,12 +41,6 @@ namespace UnityStandardAssets.Network
             if (countdown > 0)
             {
                 yield return new WaitForSeconds(countdown);
-            }
-            if (playScene != "")
-            {
-                SceneManager.LoadScene(playScene);
-                // the new scene's objects start before the players join it
-                yield return null;
             }
             LobbyHook hook = GetComponent<LobbyHook>();
             foreach (GameObject lobbyPlayer in lobbyPlayers)
