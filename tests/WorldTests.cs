@@ -56,3 +56,44 @@ public class WorldTests
         Assert.True((System.Math.Abs(gap.x) + System.Math.Abs(gap.y) + System.Math.Abs(gap.z)) / 2 >= 6);
     }
 }
+
+/// <summary>A tap on the map in a running match, with no card selected.</summary>
+public class MapTapTests
+{
+    static void Tap(Vector3i hex)
+    {
+        TestScene.Do("tap hex " + hex.x + " " + hex.y + " " + hex.z);
+    }
+
+    [Fact]
+    public void ATapShowsTerrainOwnerAndWarOrPeaceAndATapOffTheMapDoesNothing()
+    {
+        TestScene.Boot();
+        Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>().networkPort = 0;
+        TestScene.Do("click Campaign Campaign.LoadCampaign");
+        TestScene.Do("click Campaign Campaign.StartLevel");
+        Engine.Run(25f);
+        PlayerManager players = Object.FindObjectOfType<PlayerManager>();
+        Player me = players.ActivePlayer, ai = players.Players[1];
+        Hex aiCapital = ai.CapitalCity;
+        Hex plain = World.GetInstance().LandHexes.Values.First(h => h.owner == -1 && !h.HasRoad && h.terrainType.source.typeList.Contains(MHTerrain.Type.Plains));
+
+        Tap(plain.position);
+        Assert.Equal("Plains\nNeutral", TestScene.Text("GameUI/TileInfo/Text"));
+        string city = aiCapital.terrainType.source.GetName().Replace("_01", "") + "\nCity\nRoad\n" + ai.Name;
+        Tap(aiCapital.position);
+        Assert.Equal(city + "\nAt Peace", TestScene.Text("GameUI/TileInfo/Text"));
+        me.AtWar[ai.ID] = true;
+        Tap(aiCapital.position);
+        Assert.Equal(city + "\nAt War", TestScene.Text("GameUI/TileInfo/Text"));
+
+        System.IO.TextWriter console = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        Tap(new Vector3i(40, -20, -20));
+        System.Console.SetOut(console);
+        Assert.Equal("", log.ToString());
+        Assert.Equal(city + "\nAt War", TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Same(aiCapital, Object.FindObjectOfType<HexSelector>().SelectedHex);
+    }
+}
