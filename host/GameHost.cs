@@ -236,6 +236,7 @@ public static class GameHost
         {
             Collect(root.transform, root.name, lines);
         }
+        lines.AddRange(GUI.Labels.Select(l => "GUI: " + l));
         return string.Join("", lines.Select(l => l + "\n"));
     }
 

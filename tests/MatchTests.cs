@@ -276,6 +276,7 @@ public class MatchTests
         Engine.Run(5.1f);
         Assert.Equal("2/10", TestScene.Text("GameUI/ActionPoints"));
         Assert.Equal(ap + 1, globals.TotalAP);
+        Assert.Equal(string.Format("{0:0.0} ms ({1:0.} fps)", 1000f / 30, 30f), GUI.Labels.Single());
     }
 
     [Fact]

@@ -145,6 +145,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             Phase(current, Msg.FixedUpdate);
             Phase(current, Msg.LateUpdate);
+            GUI.Labels.Clear();
             Phase(current, Msg.OnGUI);
             while (doomed.Count > 0)
             {

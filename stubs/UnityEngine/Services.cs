@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine services and media components (engine not available here): time, logging, resources,
 // application, GUI; sound, particles and rendering keep their state and draw or play nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -101,9 +102,12 @@ namespace UnityEngine
 
     public static class GUI
     {
-        /// <summary>Immediate-mode drawing: there is no screen to draw on.</summary>
+        /// <summary>The labels drawn in this frame's OnGUI (there is no screen to draw on), so the host can print them.</summary>
+        public static readonly List<string> Labels = new List<string>();
+
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            Labels.Add(text);
         }
     }
 
