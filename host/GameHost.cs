@@ -256,7 +256,7 @@ public static class GameHost
             {
                 lines.Add(path + " [" + ((InputField)component).text + "]");
             }
-            else if (component is UIWindow && !((UIWindow)component).IsVisible)
+            else if (component is UIWindow && !((UIWindow)component).IsVisible || component is Canvas && !((Canvas)component).enabled)
             {
                 return;
             }

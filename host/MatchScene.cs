@@ -91,7 +91,10 @@ public static partial class Scenes
         players.AppControlPrefab = Prefabs.Get("AppControlPrefab");
         players.InterfaceCamera = interfaceCamera;
 
-        GameObject ui = Root("GameUI");
+        // GameUI is the canvas the menus and the end of a match switch off; the match's heads-up
+        // display and the result screens are canvases of their own.
+        Root("GameUI").AddComponent<Canvas>();
+        GameObject ui = Root("HUD");
         ui.AddComponent<Canvas>();
         Label(ui, "Money");
         Label(ui, "MilitaryPower");
@@ -108,8 +111,8 @@ public static partial class Scenes
         GameObject tileInfo = Window(ui, "TileInfo", false);
         Label(tileInfo, "Text");
         Node(tileInfo, "Image").AddComponent<RawImage>();
-        ResultScreen(ui, "Victory");
-        ResultScreen(ui, "Defeat");
+        ResultScreen("Victory");
+        ResultScreen("Defeat");
         Node(ui, "FadeIn").AddComponent<FadeIn>().Fader = Node(ui, "Fader").AddComponent<Image>();
         Node(ui, "FPSDisplay").AddComponent<FPSDisplay>();
 
@@ -132,9 +135,11 @@ public static partial class Scenes
     }
 
     /// <summary>A result screen: its child(0) is shown at the end, holding the EXP, gold and title texts.</summary>
-    static void ResultScreen(GameObject ui, string result)
+    static void ResultScreen(string result)
     {
-        GameObject panel = Node(Node(ui, result + "Screen"), "Panel", false);
+        GameObject screen = Root(result + "Screen");
+        screen.AddComponent<Canvas>();
+        GameObject panel = Node(screen, "Panel", false);
         Label(panel, result + "ExpGain");
         Label(panel, result + "GoldGain");
         Label(panel, result + "Text");

@@ -56,14 +56,15 @@ public class Victory : CardTemplate
     
     /// <summary>
     /// No costs are paid. Ends the game with victory for the caster and defeat for every other
-    /// player.
+    /// player still in it.
     /// </summary>
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
         CastingPlayer.Victory(1);
         foreach (Player player in PlayerList.Players)
         {
-            if (player != CastingPlayer)
+            // A player defeated earlier keeps that defeat and is not rewarded for it a second time.
+            if (player != CastingPlayer && !player.IsDefeated)
             {
                 player.Defeat(1);
             }

@@ -152,9 +152,9 @@ public class MatchTests
             Assert.NotNull(p.Hand.transform.FindChild("Wonder"));
             Assert.NotNull(p.Hand.transform.FindChild("Capital"));
         }
-        Assert.Equal("1000", TestScene.Text("GameUI/Money"));
-        Assert.Equal("1000", TestScene.Text("GameUI/MilitaryPower"));
-        Assert.Equal("5/10", TestScene.Text("GameUI/ActionPoints"));
+        Assert.Equal("1000", TestScene.Text("HUD/Money"));
+        Assert.Equal("1000", TestScene.Text("HUD/MilitaryPower"));
+        Assert.Equal("5/10", TestScene.Text("HUD/ActionPoints"));
     }
 
     [Fact]
@@ -163,13 +163,13 @@ public class MatchTests
         Player me = StartLevel();
         Vector3i site = World.GetInstance().CityValues.Last().Value.position;
         TapHex(site);
-        Assert.Equal(World.GetInstance().hexes[site].terrainType.source.GetName().Replace("_01", "\nNeutral"), TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Equal(World.GetInstance().hexes[site].terrainType.source.GetName().Replace("_01", "\nNeutral"), TestScene.Text("HUD/TileInfo/Text"));
         Assert.Equal(1, HexMarkers.instance.markers[HexMarkers.Layer.Friendly][site].type);
 
         TapCard(me, "Capital");
         CardTemplate capital = me.Hand.transform.FindChild("Capital").GetComponent<CardTemplate>();
-        Assert.Equal(capital.Description, TestScene.Text("GameUI/CardDescription/Text"));
-        Assert.False(GameObject.Find("GameUI/TileInfo").GetComponent<UIWindow>().IsVisible);
+        Assert.Equal(capital.Description, TestScene.Text("HUD/CardDescription/Text"));
+        Assert.False(GameObject.Find("HUD/TileInfo").GetComponent<UIWindow>().IsVisible);
         Assert.Contains(World.GetInstance().hexes[site], capital.ValidTargets);
         Assert.All(capital.ValidTargets, h => Assert.Equal(4, HexMarkers.instance.markers[HexMarkers.Layer.Friendly][h.position].type));
         TapHex(site);
@@ -177,7 +177,7 @@ public class MatchTests
         Assert.True(city.HasCity && city.owner == me.ID && me.Cities.ContainsKey(site));
         Assert.False(capital);
         Assert.False(me.PlayingCard);
-        Assert.False(GameObject.Find("GameUI/CardDescription").GetComponent<UIWindow>().IsVisible);
+        Assert.False(GameObject.Find("HUD/CardDescription").GetComponent<UIWindow>().IsVisible);
 
         me.Hand.GetComponent<CardDeck>().AddCard(me.Library, TestScene.IndexOf(me.Library, "Settlers"));
         Engine.Frame();
@@ -244,7 +244,7 @@ public class MatchTests
         {
             TestScene.Do("tap card 1");
             TestScene.Do("click CardGUI CardGUI." + order[action == "store" ? 1 : 2]);
-            Assert.Equal("Unable to " + action + " card! Active deck must have at least 20 cards.", TestScene.Text("GameUI/GameMessage/Panel"));
+            Assert.Equal("Unable to " + action + " card! Active deck must have at least 20 cards.", TestScene.Text("HUD/GameMessage/Panel"));
             Assert.Equal(2, Hand(me));
             TestScene.Do("tap card 1");
         }
@@ -254,27 +254,27 @@ public class MatchTests
     public void TheHudShowsPointsMoneyAndTheHandAndPointsComeBackWithTheTick()
     {
         Player me = StartLevel();
-        Assert.False(Find<Image>("GameUI/Fader").enabled);
-        Assert.Equal(0.5f, Find<UIProgressBar>("GameUI/ActionPointsSlider").fillAmount);
+        Assert.False(Find<Image>("HUD/Fader").enabled);
+        Assert.Equal(0.5f, Find<UIProgressBar>("HUD/ActionPointsSlider").fillAmount);
         CardTemplate[] hand = me.Hand.GetComponentsInChildren<CardTemplate>();
         Assert.Equal(hand.Select((c, i) => -5 + 2.85f * (hand.Length - 1 - i)), hand.Select(c => c.transform.localPosition.x));
         Func<CardTemplate, bool> invalid = c => c.transform.FindChild("Visual/Card/Canvas/Invalid").GetComponent<Image>().enabled;
         Assert.Equal(hand.Select(c => c.ActionPointCost > 5 || c.GoldCost > me.Money || c.ManpowerCost > me.MilitaryPower), hand.Select(invalid));
         FoundCapital(me);
-        Assert.Equal(List.Players[0].Cities.Values.First().WorldObject.name + " was founded!", TestScene.Text("GameUI/GameMessage/Panel"));
+        Assert.Equal(List.Players[0].Cities.Values.First().WorldObject.name + " was founded!", TestScene.Text("HUD/GameMessage/Panel"));
 
         me.NetworkActionPoints = 1;
         Engine.Frame();
-        Assert.Equal("1/10", TestScene.Text("GameUI/ActionPoints"));
-        Assert.Equal(0.1f, Find<UIProgressBar>("GameUI/ActionPointsSlider").fillAmount);
+        Assert.Equal("1/10", TestScene.Text("HUD/ActionPoints"));
+        Assert.Equal(0.1f, Find<UIProgressBar>("HUD/ActionPointsSlider").fillAmount);
         hand = hand.Where(c => c).ToArray();
         Assert.Equal(hand.Select(c => c.ActionPointCost > 1 || c.GoldCost > me.Money || c.ManpowerCost > me.MilitaryPower), hand.Select(invalid));
         Globals globals = Object.FindObjectOfType<Globals>();
         int ap = globals.TotalAP;
         Engine.Run(5f);
-        Assert.False(GameObject.Find("GameUI/GameMessage/Panel"));
+        Assert.False(GameObject.Find("HUD/GameMessage/Panel"));
         Engine.Run(5.1f);
-        Assert.Equal("2/10", TestScene.Text("GameUI/ActionPoints"));
+        Assert.Equal("2/10", TestScene.Text("HUD/ActionPoints"));
         Assert.Equal(ap + 1, globals.TotalAP);
         Assert.Equal(string.Format("{0:0.0} ms ({1:0.} fps)", 1000f / 30, 30f), GUI.Labels.Single());
     }

@@ -79,13 +79,13 @@ public class MapTapTests
         Hex plain = World.GetInstance().LandHexes.Values.First(h => h.owner == -1 && !h.HasRoad && h.terrainType.source.typeList.Contains(MHTerrain.Type.Plains));
 
         Tap(plain.position);
-        Assert.Equal("Plains\nNeutral", TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Equal("Plains\nNeutral", TestScene.Text("HUD/TileInfo/Text"));
         string city = aiCapital.terrainType.source.GetName().Replace("_01", "") + "\nCity\nRoad\n" + ai.Name;
         Tap(aiCapital.position);
-        Assert.Equal(city + "\nAt Peace", TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Equal(city + "\nAt Peace", TestScene.Text("HUD/TileInfo/Text"));
         me.AtWar[ai.ID] = true;
         Tap(aiCapital.position);
-        Assert.Equal(city + "\nAt War", TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Equal(city + "\nAt War", TestScene.Text("HUD/TileInfo/Text"));
 
         System.IO.TextWriter console = System.Console.Out;
         var log = new System.IO.StringWriter();
@@ -93,7 +93,7 @@ public class MapTapTests
         Tap(new Vector3i(40, -20, -20));
         System.Console.SetOut(console);
         Assert.Equal("", log.ToString());
-        Assert.Equal(city + "\nAt War", TestScene.Text("GameUI/TileInfo/Text"));
+        Assert.Equal(city + "\nAt War", TestScene.Text("HUD/TileInfo/Text"));
         Assert.Same(aiCapital, Object.FindObjectOfType<HexSelector>().SelectedHex);
     }
 }
