@@ -303,12 +303,8 @@ public class CardTests
     [Fact]
     public void TheFourthWonderStageAndVictoryWinTheCampaignLevelWhichSavesItsStarsAndOpensTheNext()
     {
-        string store = TestScene.Boot();
-        UnityEngine.Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>().networkPort = 0;
-        Campaign campaign = UnityEngine.Object.FindObjectOfType<Campaign>();
-        TestScene.Do("click Campaign Campaign.LoadCampaign");
-        TestScene.Do("click Campaign Campaign.StartLevel");
-        Engine.Run(1f);
+        string store = TestScene.StartLevel();
+        Campaign campaign = Resources.FindObjectsOfTypeAll<Campaign>()[0];
         Began();
         Capital(Me);
         Capital(Ai);

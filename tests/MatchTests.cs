@@ -19,26 +19,20 @@ public class MatchTests
         return GameObject.Find(path).GetComponent<T>();
     }
 
-    /// <summary>The console output of the commands.</summary>
+    /// <summary>The console output of the commands and the second after them.</summary>
     static string Logged(params string[] commands)
     {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        Array.ForEach(commands, TestScene.Do);
-        Engine.Run(1f);
-        Console.SetOut(console);
-        return log.ToString();
+        return TestScene.Logged(() =>
+        {
+            Array.ForEach(commands, TestScene.Do);
+            Engine.Run(1f);
+        });
     }
 
     /// <summary>Boots, and starts the selected campaign level as the Start button does, on a free port.</summary>
     static Player StartLevel(string store = null)
     {
-        TestScene.Boot(store);
-        Object.FindObjectOfType<LobbyManager>().networkPort = 0;
-        TestScene.Do("click Campaign Campaign.LoadCampaign");
-        TestScene.Do("click Campaign Campaign.StartLevel");
-        Engine.Run(1f);
+        TestScene.StartLevel(store);
         return List.ActivePlayer;
     }
 

@@ -12,19 +12,12 @@ public class MenuTests
 {
     const string Menu = "click PersistentObjects/Main+Menu/Menu/";
     const string Nation = Menu + "PlayerOverviewWindow/Nations BuyNation.";
-    /// <summary>In the order of SELECT_NATION's index.</summary>
-    static readonly string[] Nations = { "Germany", "France", "England", "Russia", "Italy", "USA" };
 
     /// <summary>The gold shown once its count animation has run.</summary>
     static int Gold()
     {
         Engine.Run(2.1f);
         return int.Parse(TestScene.Text("GoldDisplay/Gold/Amount"));
-    }
-
-    static GameObject Button(BuyNation buy, string name)
-    {
-        return (GameObject)typeof(BuyNation).GetField(name + "Button").GetValue(buy);
     }
 
     /// <summary>Clicks a component's method through the host, by the object's path.</summary>
@@ -44,29 +37,19 @@ public class MenuTests
         Click(Object.FindObjectsOfType<DeckEditorLibraryCard>().First(c => c.LinkedLibraryCard && c.LinkedLibraryCard.TempNumberInDeck > 0), "DecreaseCardCount");
     }
 
-    static string Logged(string command)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        TestScene.Do(command);
-        Console.SetOut(console);
-        return log.ToString();
-    }
-
     [Fact]
     public void NationsAreBoughtWithGoldAndTheSelectedOneComesBackAtTheNextStart()
     {
         string store = TestScene.Boot();
         BuyNation buy = Resources.FindObjectsOfTypeAll<BuyNation>()[0];
-        string[] toBuy = Nations.Where(n => Button(buy, "Buy" + n).activeSelf).ToArray();
+        string[] toBuy = TestScene.Nations.Where(n => TestScene.NationButton(buy, "Buy" + n).activeSelf).ToArray();
         Assert.Equal(5, toBuy.Length);
 
         TestScene.Do(Nation + "Buy" + toBuy[0]);
         Assert.Equal(0, Gold());
         TestScene.Do(Nation + "Buy" + toBuy[1]);
-        Assert.True(Button(buy, "Buy" + toBuy[1]).activeSelf);
-        Assert.False(Button(buy, "Select" + toBuy[1]).activeSelf);
+        Assert.True(TestScene.NationButton(buy, "Buy" + toBuy[1]).activeSelf);
+        Assert.False(TestScene.NationButton(buy, "Select" + toBuy[1]).activeSelf);
         Assert.EndsWith("Nations:\n\n2 / 6\n\n\n", TestScene.Text("PlayerStats"));
         TestScene.Do(Menu + "Shop FreeGold.GiveFreeAlphaGold");
         TestScene.Do(Menu + "Shop FreeGold.GiveFreeAlphaGold");
@@ -76,22 +59,22 @@ public class MenuTests
         }
         Assert.Equal(0, Gold());
         Assert.EndsWith("Nations:\n\n6 / 6\n\n\n", TestScene.Text("PlayerStats"));
-        Assert.All(Nations, n => Assert.True(Button(buy, "Select" + n).activeSelf && !Button(buy, "Buy" + n).activeSelf));
+        Assert.All(TestScene.Nations, n => Assert.True(TestScene.NationButton(buy, "Select" + n).activeSelf && !TestScene.NationButton(buy, "Buy" + n).activeSelf));
 
         int first = buy.SelectedNation;
         for (int i = 1; i <= 6; i++)
         {
             int nation = (first + i + 1) % 6;
-            TestScene.Do(Nation + "Select" + Nations[nation]);
+            TestScene.Do(Nation + "Select" + TestScene.Nations[nation]);
             Assert.Equal(nation, buy.SelectedNation);
-            Assert.Equal(Nations[nation], buy.NationFlag.GetComponent<Image>().sprite.name);
+            Assert.Equal(TestScene.Nations[nation], buy.NationFlag.GetComponent<Image>().sprite.name);
         }
 
         TestScene.Boot(store);
         buy = Resources.FindObjectsOfTypeAll<BuyNation>()[0];
         Assert.Equal((first + 1) % 6, buy.SelectedNation);
-        Assert.Equal(Nations[(first + 1) % 6], buy.NationFlag.GetComponent<Image>().sprite.name);
-        Assert.All(Nations, n => Assert.True(Button(buy, "Select" + n).activeSelf && !Button(buy, "Buy" + n).activeSelf));
+        Assert.Equal(TestScene.Nations[(first + 1) % 6], buy.NationFlag.GetComponent<Image>().sprite.name);
+        Assert.All(TestScene.Nations, n => Assert.True(TestScene.NationButton(buy, "Select" + n).activeSelf && !TestScene.NationButton(buy, "Buy" + n).activeSelf));
     }
 
     [Fact]
@@ -213,11 +196,11 @@ public class MenuTests
         Assert.Equal(1500, Gold());
         TestScene.Do(Menu + "Shop FreeGold.GiveFreeGold");
         Assert.Equal(1600, Gold());
-        Assert.Contains("Ad Finished!", Logged(Menu + "Shop Ads.ShowAd"));
+        Assert.Contains("Ad Finished!", TestScene.Logged(() => TestScene.Do(Menu + "Shop Ads.ShowAd")));
 
         File.WriteAllText(store, File.ReadAllText(store).Replace("\"STARTER_PACK\": 1", "\"STARTER_PACK\": 1, \"ADS_DISABLED\": 1"));
         TestScene.Boot(store);
-        string log = Logged(Menu + "Shop Ads.ShowAd");
+        string log = TestScene.Logged(() => TestScene.Do(Menu + "Shop Ads.ShowAd"));
         Assert.Contains("Ads disabled by purchase!", log);
         Assert.DoesNotContain("Showing ad", log);
     }
@@ -229,7 +212,7 @@ public class MenuTests
         Assert.Equal(new[] { "$0.99", "$1.99", "$4.99", "$9.99" }, Enumerable.Range(1, 4).Select(i => TestScene.Text("Shop/Price" + i)));
         foreach (string pack in new[] { "1000", "2000", "5000", "10000" })
         {
-            Assert.Contains("PaymentDeclined", Logged(Menu + "Shop UnityIAPMaster.Buy" + pack + "Gold"));
+            Assert.Contains("PaymentDeclined", TestScene.Logged(() => TestScene.Do(Menu + "Shop UnityIAPMaster.Buy" + pack + "Gold")));
             StoreStandIn.PayNextPurchase = true;
             TestScene.Do(Menu + "Shop UnityIAPMaster.Buy" + pack + "Gold");
         }

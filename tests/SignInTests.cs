@@ -7,12 +7,10 @@ using Xunit;
 /// <summary>Starting the game, signing in, and the main menu's account details.</summary>
 public class SignInTests
 {
-    static readonly string[] NationsByIndex = { "Germany", "France", "England", "Russia", "Italy", "USA" };
-
     static string[] OwnedNations()
     {
         BuyNation nations = Resources.FindObjectsOfTypeAll<BuyNation>()[0];
-        return NationsByIndex.Where(n => ((GameObject)typeof(BuyNation).GetField("Select" + n + "Button").GetValue(nations)).activeSelf).ToArray();
+        return TestScene.Nations.Where(n => TestScene.NationButton(nations, "Select" + n).activeSelf).ToArray();
     }
 
     [Fact]
@@ -33,7 +31,7 @@ public class SignInTests
         Assert.Equal(2, database.MenuDeckList.transform.childCount);
         string[] nations = OwnedNations();
         Assert.Single(nations);
-        Assert.Equal(nations[0], NationsByIndex[Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectedNation]);
+        Assert.Equal(nations[0], TestScene.Nations[Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectedNation]);
 
         TestScene.Boot(store);
 
@@ -50,7 +48,7 @@ public class SignInTests
         for (int i = 0; i < 10; i++)
         {
             TestScene.Boot();
-            Assert.Equal(OwnedNations().Single(), NationsByIndex[Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectedNation]);
+            Assert.Equal(OwnedNations().Single(), TestScene.Nations[Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectedNation]);
         }
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using GameSparks.Core;
 using UnityEngine;
@@ -24,6 +25,43 @@ public static class TestScene
     public static void Do(string command)
     {
         GameHost.Execute(command);
+    }
+
+    /// <summary>Boots and starts the selected campaign level as its Start button does, on a free port.</summary>
+    public static string StartLevel(string store = null)
+    {
+        store = Boot(store);
+        UnityEngine.Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>().networkPort = 0;
+        Do("click Campaign Campaign.LoadCampaign");
+        Do("click Campaign Campaign.StartLevel");
+        Engine.Run(1f);
+        return store;
+    }
+
+    /// <summary>What the game prints while the action runs.</summary>
+    public static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>The nations in the order of their index (SELECT_NATION, Player.NationID).</summary>
+    public static readonly string[] Nations = { "Germany", "France", "England", "Russia", "Italy", "USA" };
+
+    /// <summary>A nation's Buy or Select button, e.g. "SelectFrance".</summary>
+    public static GameObject NationButton(BuyNation buy, string name)
+    {
+        return (GameObject)typeof(BuyNation).GetField(name + "Button").GetValue(buy);
     }
 
     public static string Text(string path)

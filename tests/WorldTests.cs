@@ -68,11 +68,8 @@ public class MapTapTests
     [Fact]
     public void ATapShowsTerrainOwnerAndWarOrPeaceAndATapOffTheMapDoesNothing()
     {
-        TestScene.Boot();
-        Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>().networkPort = 0;
-        TestScene.Do("click Campaign Campaign.LoadCampaign");
-        TestScene.Do("click Campaign Campaign.StartLevel");
-        Engine.Run(25f);
+        TestScene.StartLevel();
+        Engine.Run(24f);
         PlayerManager players = Object.FindObjectOfType<PlayerManager>();
         Player me = players.ActivePlayer, ai = players.Players[1];
         Hex aiCapital = ai.CapitalCity;
@@ -87,12 +84,7 @@ public class MapTapTests
         Tap(aiCapital.position);
         Assert.Equal(city + "\nAt War", TestScene.Text("HUD/TileInfo/Text"));
 
-        System.IO.TextWriter console = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        Tap(new Vector3i(40, -20, -20));
-        System.Console.SetOut(console);
-        Assert.Equal("", log.ToString());
+        Assert.Equal("", TestScene.Logged(() => Tap(new Vector3i(40, -20, -20))));
         Assert.Equal(city + "\nAt War", TestScene.Text("HUD/TileInfo/Text"));
         Assert.Same(aiCapital, Object.FindObjectOfType<HexSelector>().SelectedHex);
     }
