@@ -209,7 +209,8 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in current)
             {
-                if (b.started && Ready(b))
+                // Most scripts have no method for a message: that is looked up before the costlier state checks.
+                if (b.started && Methods(b.GetType())[(int)msg] != null && Ready(b))
                 {
                     Send(b, msg);
                 }
@@ -221,11 +222,10 @@ namespace UnityEngine
             return !b.destroyed && b.awoken && b.enabled && !b.gameObject.isAsset && b.gameObject.activeInHierarchy;
         }
 
-        /// <summary>Calls the script's parameterless method of that message name (private ones and inherited ones too).</summary>
-        internal static void Send(MonoBehaviour b, Msg msg)
+        /// <summary>A script type's message methods, indexed by Msg (null where it has none), found once per type.</summary>
+        static MethodInfo[] Methods(Type type)
         {
             MethodInfo[] found;
-            Type type = b.GetType();
             if (!messages.TryGetValue(type, out found))
             {
                 found = new MethodInfo[9];
@@ -235,7 +235,13 @@ namespace UnityEngine
                 }
                 messages[type] = found;
             }
-            MethodInfo m = found[(int)msg];
+            return found;
+        }
+
+        /// <summary>Calls the script's parameterless method of that message name (private ones and inherited ones too).</summary>
+        internal static void Send(MonoBehaviour b, Msg msg)
+        {
+            MethodInfo m = Methods(b.GetType())[(int)msg];
             if (m != null && !b.destroyed)
             {
                 try
