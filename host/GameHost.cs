@@ -223,7 +223,7 @@ public static class GameHost
         return text.ToString();
     }
 
-    static string Position(Vector3i p)
+    public static string Position(Vector3i p)
     {
         return p.x + " " + p.y + " " + p.z;
     }

@@ -59,16 +59,9 @@ public static class Prefabs
         return prefab;
     }
 
-    static GameObject Node(string name, Transform parent)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent);
-        return go;
-    }
-
     static T Add<T>(string name, Transform parent) where T : Component
     {
-        return Node(name, parent).AddComponent<T>();
+        return Scenes.Node(parent.gameObject, name).AddComponent<T>();
     }
 
     static GameObject Single<T>(string name) where T : Component
@@ -113,7 +106,7 @@ public static class Prefabs
         }
         foreach (string cost in new[] { "CardGoldCost", "CardMPCost" })
         {
-            Add<Text>("Circle", Node(cost, face).transform).gameObject.SetActive(false);
+            Add<Text>("Circle", Scenes.Node(face.gameObject, cost).transform).gameObject.SetActive(false);
         }
         if (!menu)
         {
@@ -128,7 +121,7 @@ public static class Prefabs
     static GameObject VisualCard()
     {
         var root = new GameObject("VisualCardTemplate");
-        GameObject card = Node("Card", root.transform);
+        GameObject card = Scenes.Node(root, "Card");
         Collider hit = card.AddComponent<Collider>();
         hit.size = new Vector3(2.6f, 3.6f, 0.2f);
         Face(Add<Canvas>("Canvas", card.transform).transform, false);
@@ -142,7 +135,7 @@ public static class Prefabs
     static GameObject VisualDeck()
     {
         var root = new GameObject("VisualDeckTemplate");
-        Collider pile = Node("Pile", root.transform).AddComponent<Collider>();
+        Collider pile = Scenes.Node(root, "Pile").AddComponent<Collider>();
         pile.size = new Vector3(2.6f, 1f, 3.6f);
         Transform labels = Add<Canvas>("Labels", root.transform).transform;
         Add<Text>("Label", labels);
@@ -167,7 +160,7 @@ public static class Prefabs
     static GameObject MenuCard()
     {
         var root = new GameObject("MenuCard");
-        Transform face = Add<DeckEditorLibraryCard>("Face", Node("Card", root.transform).transform).transform;
+        Transform face = Add<DeckEditorLibraryCard>("Face", Scenes.Node(root, "Card").transform).transform;
         Face(face, true);
         return root;
     }
@@ -176,7 +169,7 @@ public static class Prefabs
     static GameObject MenuDeck()
     {
         var root = new GameObject("MenuDeck");
-        Transform button = Add<DeckClick>("DeckButton", Node("Deck", root.transform).transform).transform;
+        Transform button = Add<DeckClick>("DeckButton", Scenes.Node(root, "Deck").transform).transform;
         Add<Text>("Title", button);
         Add<Text>("Quantity", button);
         Add<Image>("Owned", button).gameObject.SetActive(false);
@@ -187,7 +180,7 @@ public static class Prefabs
     static GameObject DeckCard()
     {
         var root = new GameObject("DeckCard");
-        Transform button = Add<DeckEditorDeckCard>("RowButton", Node("Row", root.transform).transform).transform;
+        Transform button = Add<DeckEditorDeckCard>("RowButton", Scenes.Node(root, "Row").transform).transform;
         Add<Text>("Name", button);
         Add<Text>("Count", button);
         return root;
@@ -199,7 +192,7 @@ public static class Prefabs
         var root = new GameObject("Level");
         root.AddComponent<Toggle>();
         Add<Text>("Text", root.transform);
-        Transform stars = Node("Stars", root.transform).transform;
+        Transform stars = Scenes.Node(root, "Stars").transform;
         foreach (string star in new[] { "Active", "Unfinished", "StarClear", "StarExtra1", "StarExtra2" })
         {
             Add<Image>(star, stars);

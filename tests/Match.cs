@@ -52,7 +52,7 @@ public static class Match
 
     public static string S(Vector3i p)
     {
-        return p.x + " " + p.y + " " + p.z;
+        return GameHost.Position(p);
     }
 
     public static int Distance(Vector3i a, Vector3i b)

@@ -52,8 +52,7 @@ public class WorldTests
         Assert.All(world.CityValues, site => Assert.Contains(MHTerrain.Type.Plains, site.Value.terrainType.source.typeList));
         Hex best = world.CityValues[world.CityValues.Count - 1].Value;
         Hex second = world.CityValues[world.CityValues.Count - 2].Value;
-        Vector3i gap = new Vector3i(best.position.x - second.position.x, best.position.y - second.position.y, best.position.z - second.position.z);
-        Assert.True((System.Math.Abs(gap.x) + System.Math.Abs(gap.y) + System.Math.Abs(gap.z)) / 2 >= 6);
+        Assert.True(Match.Distance(best.position, second.position) >= 6);
     }
 }
 
