@@ -299,9 +299,9 @@ public class CardTemplate : MonoBehaviour {
 		if (tHex.HasCity || tHex.HasFort || tHex.terrainType.source.typeList.Contains (MHTerrain.Type.Mountains)) {
 			foreach (Vector3i Step in HexNeighbors.neighbours) {
 				Vector3i NewPos = tHex.position + Step;
-				if (!World.GetInstance ().hexes.ContainsKey (NewPos)) {
-					continue;
-				}
+				// The hexes indexer is used without ContainsKey here, unlike the neighbour
+				// counters, so an edge-of-map tile that has a city, fort or mountain could raise a
+				// missing-key exception.
 				Hex NewHex = World.GetInstance ().hexes[NewPos];
 				if (NewHex.owner == tHex.owner && !NewHex.HasFort && !NewHex.terrainType.source.seaType && !NewHex.terrainType.source.typeList.Contains (MHTerrain.Type.Mountains)) {
 					return false;

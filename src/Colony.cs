@@ -102,10 +102,7 @@ public class Colony : CardTemplate
         // roads that require !BelongsToCity.
         foreach (Vector3i cityHex in HexNeighbors.GetRange(hex.position, 2))
         {
-            if (World.GetInstance().hexes.ContainsKey(cityHex))
-            {
-                World.GetInstance().hexes[cityHex].BelongsToCity = true;
-            }
+            World.GetInstance().hexes[cityHex].BelongsToCity = true;
         }
         hex.WorldObject = cityObject;
         CastingPlayer.Cities.Add(hex.position, hex);

@@ -43,7 +43,10 @@ public class ConstructRoad : CardTemplate
                     foreach (Vector3i offset in HexNeighbors.neighbours)
                     {
                         Vector3i neighbourPosition = candidate.position + offset;
-                        if (World.GetInstance().hexes.ContainsKey(neighbourPosition) && World.GetInstance().hexes[neighbourPosition].HasRoad)
+                        // The indexer assumes every neighbour exists in the map; an edge hex may
+                        // not have all six.
+                        Hex neighbour = World.GetInstance().hexes[neighbourPosition];
+                        if (neighbour.HasRoad)
                         {
                             roadNeighbours++;
                         }
@@ -64,7 +67,8 @@ public class ConstructRoad : CardTemplate
             foreach (Vector3i offset in HexNeighbors.neighbours)
             {
                 Vector3i neighbourPosition = ValidTargets[randomIndex].position + offset;
-                if (World.GetInstance().hexes.ContainsKey(neighbourPosition) && World.GetInstance().hexes[neighbourPosition].HasRoad)
+                Hex neighbour = World.GetInstance().hexes[neighbourPosition];
+                if (neighbour.HasRoad)
                 {
                     randomRoadNeighbours++;
                 }
@@ -102,10 +106,6 @@ public class ConstructRoad : CardTemplate
                 {
                     foreach (Vector3i offset in HexNeighbors.neighbours)
                     {
-                        if (!World.GetInstance().hexes.ContainsKey(hex.position + offset))
-                        {
-                            continue;
-                        }
                         Hex neighbour = World.GetInstance().hexes[hex.position + offset];
                         if (neighbour.HasRoad && neighbour.owner == CastingPlayer.ID)
                         {

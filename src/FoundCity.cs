@@ -75,12 +75,11 @@ public class FoundCity : CardTemplate {
         newBuilding.GetComponent<City>().SetCapital(false);
         newBuilding.GetComponent<City>().SetColor(CastingPlayer.PlayerColor);
 
+        // Every hex within range 2 is indexed directly, so all of them must exist in hexes; a city
+        // near the map edge would throw otherwise.
         foreach (Vector3i rel in HexNeighbors.GetRange(hex.position, 2))
         {
-            if (World.GetInstance().hexes.ContainsKey(rel))
-            {
-                World.GetInstance().hexes[rel].BelongsToCity = true;
-            }
+            World.GetInstance().hexes[rel].BelongsToCity = true;
         }
 
         hex.WorldObject = newBuilding;

@@ -132,13 +132,10 @@ public class PlaceStartCity : CardTemplate
         }
 
         // Marks everything within range 2 as belonging to a city, which stops another city being
-        // founded that close.
+        // founded that close. Every returned position must exist in hexes.
         foreach (Vector3i position in HexNeighbors.GetRange(hex.position, 2))
         {
-            if (World.GetInstance().hexes.ContainsKey(position))
-            {
-                World.GetInstance().hexes[position].BelongsToCity = true;
-            }
+            World.GetInstance().hexes[position].BelongsToCity = true;
         }
         
         CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints - ActionPointCost;

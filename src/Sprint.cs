@@ -47,10 +47,9 @@ public class Sprint : CardTemplate
         if (CastingPlayer == PlayerList.ActivePlayer)
         {
             int drawn = 0;
-            // Draws at most 3 cards, and only up to the hand limit; the hand still holds this card
-            // here. Example: 5 in hand with a limit of 7 runs i = 5, 6 and draws 2. With 7 in hand
-            // it draws none.
-            for (int i = CastingPlayer.Hand.transform.childCount; i < CastingPlayer.MaxCardsOnHand; i++)
+            // Draws at most 3 cards. Example: 5 in hand with a limit of 7 runs i = 5, 6, 7 and
+            // draws 3. With 7 in hand it draws 1.
+            for (int i = CastingPlayer.Hand.transform.childCount; i <= CastingPlayer.MaxCardsOnHand; i++)
             {
                 CastingPlayer.Hand.GetComponent<PlayerHand>().DrawCard(CastingPlayer.Deck);
                 drawn++;

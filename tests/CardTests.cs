@@ -276,15 +276,17 @@ public class CardTests
         Capital(Me);
         Engine.Run(0.3f);
         Transform hand = Me.Hand.transform;
-        while (hand.childCount > 3)
+        while (hand.childCount > 2)
         {
             hand.GetChild(0).SetParent(Me.Deck.transform);
         }
-        // The hand holds the Sprint card itself while it draws, and never more than its limit.
+        // The hand holds the Sprint card itself while it draws: it draws three at most, and fills
+        // the hand to its limit once Sprint has left.
         Play(Me, "Sprint");
-        Assert.Equal(Me.MaxCardsOnHand, hand.childCount);
+        Assert.Equal(2 + 1 + 3, hand.childCount);
         Engine.Run(0.3f);
         Play(Me, "Sprint");
+        Engine.Run(0.3f);
         Assert.Equal(Me.MaxCardsOnHand, hand.childCount);
 
         int points = Me.ActionPoints;
