@@ -67,10 +67,13 @@ public static class GameHost
         RunFrames(FramesPerCommand);
     }
 
-    /// <summary>Finds an active object by its path, as the button a player can see: not in a hidden window.</summary>
+    /// <summary>
+    /// Finds an active object by its path, as the button a player can see: not in a hidden window. A path part
+    /// "name#n" picks the n-th (from 1) of the children that share that name.
+    /// </summary>
     public static GameObject Find(string path)
     {
-        GameObject found = GameObject.Find(path.Replace('+', ' '));
+        GameObject found = FindNth(path.Replace('+', ' '));
         for (Transform node = found == null ? null : found.transform; node != null; node = node.parent)
         {
             UIWindow window = node.GetComponent<UIWindow>();
@@ -85,6 +88,32 @@ public static class GameHost
             Console.WriteLine("no active object " + path);
         }
         return found;
+    }
+
+    static GameObject FindNth(string path)
+    {
+        int mark = path.IndexOf('#');
+        if (mark < 0)
+        {
+            return GameObject.Find(path);
+        }
+        int start = path.LastIndexOf('/', mark), end = path.IndexOf('/', mark);
+        GameObject parent = GameObject.Find(path.Substring(0, Math.Max(start, 0)));
+        string name = path.Substring(start + 1, mark - start - 1);
+        int n = int.Parse(path.Substring(mark + 1, (end < 0 ? path.Length : end) - mark - 1));
+        Transform child = null;
+        for (int i = 0; parent != null && i < parent.transform.childCount && n > 0; i++)
+        {
+            if (parent.transform.GetChild(i).name == name && --n == 0)
+            {
+                child = parent.transform.GetChild(i);
+            }
+        }
+        if (child != null && end >= 0)
+        {
+            child = child.FindChild(path.Substring(end + 1));
+        }
+        return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
     }
 
     /// <summary>A UI button's click: calls Component.Method on the object, with its argument.</summary>
@@ -159,7 +188,7 @@ public static class GameHost
         {
             Transform hand = player.Hand.transform;
             int card = words[1] == "card" ? int.Parse(words[2]) : 1;
-            if (card < 1 || card > hand.childCount)
+            if (words[1] == "card" && (card < 1 || card > hand.childCount))
             {
                 Console.WriteLine("the hand holds " + hand.childCount + " cards");
                 return;

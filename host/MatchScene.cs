@@ -107,7 +107,7 @@ public static partial class Scenes
         Node(message, "Panel", false).AddComponent<Text>();
         GameObject description = Window(ui, "CardDescription", false);
         Label(description, "Text");
-        Window(ui, "CardActions", false);
+        GameObject actions = Window(ui, "CardActions", false);
         GameObject tileInfo = Window(ui, "TileInfo", false);
         Label(tileInfo, "Text");
         Node(tileInfo, "Image").AddComponent<RawImage>();
@@ -126,6 +126,9 @@ public static partial class Scenes
         Node(cardGui.gameObject, "Sound").AddComponent<AudioSource>();
         cardGui.WorldHexSelector = selector;
         cardGui.Globals = globals;
+        Button(actions, "Discard", cardGui.gameObject);
+        Button(actions, "Store", cardGui.gameObject);
+        Button(actions, "Destroy", cardGui.gameObject);
         FingerTap tap = Root("FingerTap").AddComponent<FingerTap>();
         tap.CardSelect = Node(tap.gameObject, "Sound").AddComponent<AudioSource>();
 

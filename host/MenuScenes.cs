@@ -10,7 +10,7 @@ public class ClickTarget : MonoBehaviour
 public static partial class Scenes
 {
     /// <summary>
-    /// The deck editor: its script object stays active (the Save and Revert buttons call it); Show swaps the main
+    /// The deck editor: its script object stays active (the Save and Revert buttons in its name panel call it); Show swaps the main
     /// menu's card and deck lists (StartMenu1, 2) for the deck list, the collection lists and the name panel.
     /// </summary>
     static GameObject BuildDeckEditor(GameObject menu, CardDatabase cards, GameObject deckList)
@@ -37,6 +37,8 @@ public static partial class Scenes
         editor.DeckNameInput = Field(editor.DeckMenu3, "DeckName");
         editor.MsgBox = Node(editor.DeckMenu3, "MsgBox", false);
         Label(editor.MsgBox, "Text", "A deck needs at least 20 cards.");
+        Button(editor.DeckMenu3, "Save", window);
+        Button(editor.DeckMenu3, "Revert", window);
         return window;
     }
 

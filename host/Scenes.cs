@@ -178,8 +178,10 @@ public static partial class Scenes
         {
             GameObject row = Node(nations, nation);
             GameObject buyButton = Node(row, "Buy");
+            buyButton.AddComponent<ClickTarget>().Target = nations;
             Label(buyButton, "Text", "Buy " + nation);
             GameObject selectButton = Node(row, "Select", false);
+            selectButton.AddComponent<ClickTarget>().Target = nations;
             Label(selectButton, "Text", "Select " + nation);
             GameObject flag = Node(row, "Flag");
             flag.AddComponent<Image>().sprite = new Sprite { name = nation };

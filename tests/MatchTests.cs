@@ -198,7 +198,7 @@ public class MatchTests
         Assert.Equal(new[] { 5, 5 - me.CardCost }, new[] { Hand(me), me.ActionPoints });
 
         TestScene.Do("tap card 1");
-        TestScene.Do("click CardGUI CardGUI.StoreActiveCard");
+        TestScene.Do("click CardActions/Store CardGUI.StoreActiveCard");
         TestScene.Do("tap reserves");
         Assert.Equal(new[] { 5, 4 - me.CardCost, 0 }, new[] { Hand(me), me.ActionPoints, me.Reserves.transform.childCount });
 
@@ -210,6 +210,13 @@ public class MatchTests
         Assert.Equal(6, Hand(me));
         TestScene.Do("tap deck");
         Assert.Equal(new[] { 6, 10 - me.CardCost }, new[] { Hand(me), me.ActionPoints });
+
+        while (Hand(me) > 0)
+        {
+            me.Hand.transform.GetChild(0).SetParent(me.Deck.transform);
+        }
+        TestScene.Do("tap deck");
+        Assert.Equal(1, Hand(me));
     }
 
     [Fact]
@@ -217,12 +224,12 @@ public class MatchTests
     {
         Player me = StartLevel();
         int total = me.GetTotalDeckCount();
-        string[] order = { "DiscardActiveCard", "StoreActiveCard", "DestroyActiveCard" };
+        string[] order = { "Discard", "Store", "Destroy" };
         foreach (string action in order)
         {
             string name = me.Hand.transform.GetChild(0).name;
             TestScene.Do("tap card 1");
-            TestScene.Do("click CardGUI CardGUI." + action);
+            TestScene.Do("click CardActions/" + action + " CardGUI." + action + "ActiveCard");
             Assert.Equal(4 - Array.IndexOf(order, action), Hand(me));
         }
         Assert.Single(me.Discard.GetComponentsInChildren<CardTemplate>(true));
@@ -237,11 +244,14 @@ public class MatchTests
         foreach (string action in new[] { "store", "destroy" })
         {
             TestScene.Do("tap card 1");
-            TestScene.Do("click CardGUI CardGUI." + order[action == "store" ? 1 : 2]);
+            string button = order[action == "store" ? 1 : 2];
+            TestScene.Do("click CardActions/" + button + " CardGUI." + button + "ActiveCard");
             Assert.Equal("Unable to " + action + " card! Active deck must have at least 20 cards.", TestScene.Text("HUD/GameMessage/Panel"));
             Assert.Equal(2, Hand(me));
             TestScene.Do("tap card 1");
         }
+        // With no card selected the card actions are hidden.
+        Assert.Contains("hidden window CardActions", TestScene.Logged(() => TestScene.Do("click CardActions/Discard CardGUI.DiscardActiveCard")));
     }
 
     [Fact]

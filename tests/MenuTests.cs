@@ -11,7 +11,13 @@ using Object = UnityEngine.Object;
 public class MenuTests
 {
     const string Menu = "click PersistentObjects/Main+Menu/Menu/";
-    const string Nation = Menu + "PlayerOverviewWindow/Nations BuyNation.";
+    const string Editor = Menu + "DeckEditor/DeckMenu3/";
+
+    /// <summary>Presses a nation's Buy or Select button.</summary>
+    static void Nation(string action, string nation)
+    {
+        TestScene.Do(Menu + "PlayerOverviewWindow/Nations/" + nation + "/" + action + " BuyNation." + action + nation);
+    }
 
     /// <summary>The gold shown once its count animation has run.</summary>
     static int Gold()
@@ -44,10 +50,16 @@ public class MenuTests
         BuyNation buy = Resources.FindObjectsOfTypeAll<BuyNation>()[0];
         string[] toBuy = TestScene.Nations.Where(n => TestScene.NationButton(buy, "Buy" + n).activeSelf).ToArray();
         Assert.Equal(5, toBuy.Length);
+        int first = buy.SelectedNation;
+        // An unowned nation's Select button is hidden, and so is an owned one's Buy button.
+        Nation("Select", toBuy[0]);
+        Nation("Buy", TestScene.Nations[first]);
+        Assert.Equal(first, buy.SelectedNation);
+        Assert.Equal(500, Gold());
 
-        TestScene.Do(Nation + "Buy" + toBuy[0]);
+        Nation("Buy", toBuy[0]);
         Assert.Equal(0, Gold());
-        TestScene.Do(Nation + "Buy" + toBuy[1]);
+        Nation("Buy", toBuy[1]);
         Assert.True(TestScene.NationButton(buy, "Buy" + toBuy[1]).activeSelf);
         Assert.False(TestScene.NationButton(buy, "Select" + toBuy[1]).activeSelf);
         Assert.EndsWith("Nations:\n\n2 / 6\n\n\n", TestScene.Text("PlayerStats"));
@@ -55,17 +67,16 @@ public class MenuTests
         TestScene.Do(Menu + "Shop FreeGold.GiveFreeAlphaGold");
         foreach (string nation in toBuy.Skip(1))
         {
-            TestScene.Do(Nation + "Buy" + nation);
+            Nation("Buy", nation);
         }
         Assert.Equal(0, Gold());
         Assert.EndsWith("Nations:\n\n6 / 6\n\n\n", TestScene.Text("PlayerStats"));
         Assert.All(TestScene.Nations, n => Assert.True(TestScene.NationButton(buy, "Select" + n).activeSelf && !TestScene.NationButton(buy, "Buy" + n).activeSelf));
 
-        int first = buy.SelectedNation;
         for (int i = 1; i <= 6; i++)
         {
             int nation = (first + i + 1) % 6;
-            TestScene.Do(Nation + "Select" + TestScene.Nations[nation]);
+            Nation("Select", TestScene.Nations[nation]);
             Assert.Equal(nation, buy.SelectedNation);
             Assert.Equal(TestScene.Nations[nation], buy.NationFlag.GetComponent<Image>().sprite.name);
         }
@@ -134,7 +145,7 @@ public class MenuTests
         TestScene.Do(Menu + "DeckEditor/DeckMenu2/ConstructionCardList/Farm/Card/Face DeckEditorLibraryCard.DecreaseCardCount");
         Assert.Equal(new[] { "32", "1", "1/2" }, new[] { "DeckCardCount", Farm + "/Count", "Farm/Card/Face/Quantity" }.Select(TestScene.Text));
 
-        TestScene.Do(Menu + "DeckEditor DeckEditor.RevertDeck");
+        TestScene.Do(Editor + "Revert DeckEditor.RevertDeck");
         Assert.Null(GameObject.Find("DeckMenu1"));
         TestScene.Do(Menu + "Decks/MenuDeck(Clone)/Deck/DeckButton DeckClick.ClickDeck");
         Assert.Equal(new[] { "33", "2", "0/2" }, new[] { "DeckCardCount", Farm + "/Count", "Farm/Card/Face/Quantity" }.Select(TestScene.Text));
@@ -143,14 +154,15 @@ public class MenuTests
         {
             Click(Object.FindObjectOfType<DeckEditorDeckCard>(), "DecreaseCardCount");
         }
-        TestScene.Do(Menu + "DeckEditor DeckEditor.SaveDeck");
+        TestScene.Do(Editor + "Save DeckEditor.SaveDeck");
         Assert.Equal("19", TestScene.Text("DeckCardCount"));
         Assert.NotNull(GameObject.Find("DeckMenu3/MsgBox"));
         AddAvailableCopy();
         TestScene.Do("type PersistentObjects/Main+Menu/Menu/DeckEditor/DeckMenu3/DeckName Twenty");
-        TestScene.Do(Menu + "DeckEditor DeckEditor.SaveDeck");
+        TestScene.Do(Editor + "Save DeckEditor.SaveDeck");
         Assert.Null(GameObject.Find("DeckMenu1"));
         Assert.Equal("Twenty", Object.FindObjectOfType<CardDatabase>().SelectedPlayerDeck.name);
+        Assert.Contains("no active object", TestScene.Logged(() => TestScene.Do(Editor + "Save DeckEditor.SaveDeck")));
 
         TestScene.Boot(store);
         Assert.Equal(new[] { "Twenty", "20" }, new[] { "Title", "Quantity" }.Select(t => TestScene.Text("Decks/MenuDeck(Clone)/Deck/DeckButton/" + t)));
@@ -170,15 +182,13 @@ public class MenuTests
         Transform entry = database.MenuDeckList.transform.GetChild(2);
         Assert.Equal(new[] { "Deck 2", "0" }, entry.GetComponentsInChildren<Text>().Select(t => t.text));
 
-        // A second "MenuDeck(Clone)" has no path of its own, so its button is pressed here.
-        entry.GetComponentInChildren<DeckClick>().ClickDeck();
-        GameHost.RunFrames(GameHost.FramesPerCommand);
+        TestScene.Do(Menu + "Decks/MenuDeck(Clone)#2/Deck/DeckButton DeckClick.ClickDeck");
         for (int i = 0; i < 20; i++)
         {
             AddAvailableCopy();
         }
         Assert.Equal("20", TestScene.Text("DeckCardCount"));
-        TestScene.Do(Menu + "DeckEditor DeckEditor.SaveDeck");
+        TestScene.Do(Editor + "Save DeckEditor.SaveDeck");
         Assert.Equal(deck, database.SelectedPlayerDeck);
         Assert.Equal(new[] { false, true }, new[] { 1, 2 }.Select(i => database.MenuDeckList.transform.GetChild(i).GetChild(0).GetChild(0).FindChild("Owned").gameObject.activeSelf));
 

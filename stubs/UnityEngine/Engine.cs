@@ -176,7 +176,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys everything (scene, DontDestroyOnLoad, prefabs), forgets scenes and prefabs, resets Time, Random and Input.</summary>
+        /// <summary>Destroys everything (scene, DontDestroyOnLoad, prefabs), forgets scenes and prefabs, resets Time and Input, and seeds Random from the clock, as each start of Unity does.</summary>
         public static void Reset()
         {
             inFrame = false;
@@ -200,7 +200,7 @@ namespace UnityEngine
             now = 0;
             QuitRequested = false;
             BuildingPrefab = false;
-            Random.seed = 0;
+            Random.seed = Environment.TickCount;
             Input.SetMouse(Vector3.zero, false);
             Application.targetFrameRate = -1;
         }
