@@ -27,11 +27,15 @@ public static class TestScene
         GameHost.Execute(command);
     }
 
-    /// <summary>Boots and starts the selected campaign level as its Start button does, on a free port.</summary>
+    /// <summary>
+    /// Boots and starts the selected campaign level as its Start button does, on a free port, with Random seeded
+    /// so the hands and the AI's moves are the same at every run.
+    /// </summary>
     public static string StartLevel(string store = null)
     {
         store = Boot(store);
         UnityEngine.Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>().networkPort = 0;
+        UnityEngine.Random.seed = 0;
         Do("click Campaign Campaign.LoadCampaign");
         Do("click Campaign Campaign.StartLevel");
         Engine.Run(1f);
