@@ -186,14 +186,18 @@ public static class GameHost
         }
         else
         {
-            Transform hand = player.Hand.transform;
-            int card = words[1] == "card" ? int.Parse(words[2]) : 1;
-            if (words[1] == "card" && (card < 1 || card > hand.childCount))
+            Transform target = (words[1] == "deck" ? player.DeckParent : player.ReservesParent).transform.GetChild(1);
+            if (words[1] == "card")
             {
-                Console.WriteLine("the hand holds " + hand.childCount + " cards");
-                return;
+                Transform hand = player.Hand.transform;
+                int card = int.Parse(words[2]);
+                if (card < 1 || card > hand.childCount)
+                {
+                    Console.WriteLine("the hand holds " + hand.childCount + " cards");
+                    return;
+                }
+                target = hand.GetChild(card - 1);
             }
-            Transform target = words[1] == "card" ? hand.GetChild(card - 1) : (words[1] == "deck" ? player.DeckParent : player.ReservesParent).transform.GetChild(1);
             point = GameObject.Find("InterfaceCamera").GetComponent<Camera>().WorldToScreenPoint(target.GetComponentInChildren<Collider>().transform.position);
         }
         Lean.LeanTouch.SimulateTap(new Vector2(point.x, point.y));

@@ -121,15 +121,13 @@ public static partial class Scenes
         Field(overview, "PlayerNationName").gameObject.AddComponent<ChangePlayerName>();
         BuildNations(overview, gold);
 
-        GameObject cardList = Node(menu, "Cards");
-        cardList.AddComponent<RectTransform>();
+        GameObject cardList = List(menu, "Cards");
         MenuCardList menuCards = cardList.AddComponent<MenuCardList>();
         menuCards.MenuCardPrefab = Prefabs.Get("MenuCardPrefab");
         menuCards.AllCards = cards.PlayerCards;
         cards.MenuCardList = cardList;
 
-        GameObject deckList = Node(menu, "Decks");
-        deckList.AddComponent<RectTransform>();
+        GameObject deckList = List(menu, "Decks");
         MenuDeckList menuDecks = deckList.AddComponent<MenuDeckList>();
         menuDecks.MenuDeckPrefab = Prefabs.Get("MenuDeckPrefab");
         menuDecks.PlayerDecks = cards.PlayerDeckLibrary;
