@@ -22,8 +22,7 @@ public class Annex : CardTemplate {
         TargetPosition.Clear();
         if (ValidTargets.Count>0 && CastingPlayer.MilitaryPower>=ManpowerCost
             && CastingPlayer.Money>=GoldCost) {
-            // Random.value can reach 1.0, and then the index would equal Count.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count*UnityEngine.Random.value)].position);
+            TargetPosition.Add(ValidTargets[UnityEngine.Random.Range(0, ValidTargets.Count)].position);
             return 10000;
         } else return -1;
     }

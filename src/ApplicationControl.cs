@@ -146,18 +146,17 @@ public class ApplicationControl : NetworkBehaviour
             NetworkStartPhase = 6;
             new LogEventRequest().SetEventKey("REGISTER_MATCH_STARTED").Send((response) =>
             {
-                // Only a successful response sets GameRunning and phase 7. On failure the match
-                // stays at 6.
+                // The match starts whether or not the backend registered it.
                 if (!response.HasErrors)
                 {
                     Debug.Log("Match start registered!");
-                    Globals.GameRunning = true;
-                    NetworkStartPhase = 7;
                 }
                 else
                 {
                     Debug.Log("Match start registered failed!");
                 }
+                Globals.GameRunning = true;
+                NetworkStartPhase = 7;
             });
         }
     }

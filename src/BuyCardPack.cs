@@ -174,11 +174,11 @@ public class BuyCardPack : MonoBehaviour
                              }
                          }
 
-                         UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
-                         UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
-                         UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
-                         UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
-                         UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                         UpdateCard(Card1, cards[Random.Range(0, cards.Count)]);
+                         UpdateCard(Card2, cards[Random.Range(0, cards.Count)]);
+                         UpdateCard(Card3, cards[Random.Range(0, cards.Count)]);
+                         UpdateCard(Card4, cards[Random.Range(0, cards.Count)]);
+                         UpdateCard(Card5, cards[Random.Range(0, cards.Count)]);
                          SaveCardDatabase();
                          
                          Debug.Log("Civilian Card Pack Bought Successfully...");
@@ -216,11 +216,11 @@ public class BuyCardPack : MonoBehaviour
                          }
                      }
 
-                     UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card1, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card2, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card3, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card4, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card5, cards[Random.Range(0, cards.Count)]);
                      SaveCardDatabase();
 
                      Debug.Log("Military Card Pack Bought Successfully...");
@@ -257,11 +257,11 @@ public class BuyCardPack : MonoBehaviour
                          }
                      }
 
-                     UpdateCard(Card1, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card2, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card3, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card4, cards[(int)(cards.Count * Random.value)]);
-                     UpdateCard(Card5, cards[(int)(cards.Count * Random.value)]);
+                     UpdateCard(Card1, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card2, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card3, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card4, cards[Random.Range(0, cards.Count)]);
+                     UpdateCard(Card5, cards[Random.Range(0, cards.Count)]);
                      SaveCardDatabase();
 
                      Debug.Log("Mixed Card Pack Bought Successfully...");

@@ -503,43 +503,44 @@ public class BuyNation : MonoBehaviour {
 			{
 				Debug.Log("Error Retrieving Account Details...");
 			}
-		});
-		
-		new LogEventRequest()
-			.SetEventKey("LOAD_PLAYER_STATS")
-			.Send((response) => {
 
-				if (!response.HasErrors)
-				{   
-					Debug.Log("Received Player Data From GameSparks...");
-					string stats = response.ScriptData.ToString();
-					if (stats != null) 
-					{
-						int playerCampaignStars = 0;
-						// Reading .Value on a missing key does not fall back to a default. All
-						// five keys must be present in the script data.
-						int playerLevel = response.ScriptData.GetInt("playerLevel").Value;
-						int playerEXP = response.ScriptData.GetInt("playerEXP").Value;
-						int playerGamesPlayed = response.ScriptData.GetInt("playerGamesPlayed").Value;
-						int playerGamesWon = response.ScriptData.GetInt("playerGamesWon").Value;
-						playerCampaignStars = response.ScriptData.GetInt("playerCampaignStars").Value;
+			// The stats are asked for once the nations are counted, so that their text shows them.
+			new LogEventRequest()
+				.SetEventKey("LOAD_PLAYER_STATS")
+				.Send((response2) => {
 
-						GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = playerLevel.ToString();
+					if (!response2.HasErrors)
+					{   
+						Debug.Log("Received Player Data From GameSparks...");
+						string stats = response2.ScriptData.ToString();
+						if (stats != null) 
+						{
+							int playerCampaignStars = 0;
+							// Reading .Value on a missing key does not fall back to a default. All
+							// five keys must be present in the script data.
+							int playerLevel = response2.ScriptData.GetInt("playerLevel").Value;
+							int playerEXP = response2.ScriptData.GetInt("playerEXP").Value;
+							int playerGamesPlayed = response2.ScriptData.GetInt("playerGamesPlayed").Value;
+							int playerGamesWon = response2.ScriptData.GetInt("playerGamesWon").Value;
+							playerCampaignStars = response2.ScriptData.GetInt("playerCampaignStars").Value;
+
+							GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = playerLevel.ToString();
 								
-						// The "/ 2500" experience cap and the "/ 6" nation total are fixed in this
-						// text. The 6 matches the six nations handled in this class.
-						GameObject.Find("PlayerStats").GetComponent<Text>().text = "Experience:\n\n " + playerEXP.ToString() + " / 2500" +
-														"\n\n\nCampaign Stars:\n\n" + playerCampaignStars.ToString() + 
-														"\n\n\nWins:\n\n" + playerGamesWon.ToString() + 
-														"\n\n\nCards:\n\n" + UniqueCardCount.ToString() + 
-														"\n\n\nNations:\n\n" + numNations.ToString() + " / 6\n\n\n";
+							// The "/ 2500" experience cap and the "/ 6" nation total are fixed in this
+							// text. The 6 matches the six nations handled in this class.
+							GameObject.Find("PlayerStats").GetComponent<Text>().text = "Experience:\n\n " + playerEXP.ToString() + " / 2500" +
+															"\n\n\nCampaign Stars:\n\n" + playerCampaignStars.ToString() + 
+															"\n\n\nWins:\n\n" + playerGamesWon.ToString() + 
+															"\n\n\nCards:\n\n" + UniqueCardCount.ToString() + 
+															"\n\n\nNations:\n\n" + numNations.ToString() + " / 6\n\n\n";
+						}
 					}
-				}
-				else
-				{
-					Debug.Log("Error Loading Player Data...");
-				}
-			});
+					else
+					{
+						Debug.Log("Error Loading Player Data...");
+					}
+				});
+		});
 
 	}
 

@@ -99,10 +99,12 @@ public class CardDatabase : MonoBehaviour {
 		JSONClass SavedPlayerDecks = new JSONClass();
 		if (tDeckString.Length > 0)
 		{
-			// Strips escaping and surrounding quotes so the stored string parses as a JSON object.
-			tDeckString = tDeckString.Replace("\\", string.Empty);
-			tDeckString = tDeckString.TrimStart('\"');
-			tDeckString = tDeckString.TrimEnd('\"');
+			// A value stored as an escaped JSON string is unescaped once, so a deck name keeps its
+			// quotes and backslashes.
+			if (tDeckString.StartsWith("\""))
+			{
+				tDeckString = JSON.Parse(tDeckString).Value;
+			}
 			SavedPlayerDecks = JSON.Parse(tDeckString).AsObject;
 		}
 
@@ -357,12 +359,11 @@ public class CardDatabase : MonoBehaviour {
 	}
 	public GameObject GetRandomAIDeck()
 	{
-		// Scales Random.value by the child count to pick a deck index.
-		return AIDeckLibrary.transform.GetChild((int)(AIDeckLibrary.transform.childCount*Random.value)).gameObject;
+		return AIDeckLibrary.transform.GetChild(Random.Range(0, AIDeckLibrary.transform.childCount)).gameObject;
 	}
 	public GameObject GetRandomPlayerDeck()
 	{
-		return PlayerDeckLibrary.transform.GetChild((int)(PlayerDeckLibrary.transform.childCount*Random.value)).gameObject;
+		return PlayerDeckLibrary.transform.GetChild(Random.Range(0, PlayerDeckLibrary.transform.childCount)).gameObject;
 	}
 	public GameObject GetSelectedPlayerDeck()
 	{

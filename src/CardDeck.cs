@@ -64,6 +64,9 @@ public class CardDeck : MonoBehaviour
             Source.GetComponent<CardDeck>().MoveAll(Owner.Discard);
             Source.GetComponent<CardDeck>().Shuffle();
         }
+        // With no card found, nothing is drawn.
+        if(Source.GetComponentInChildren<CardTemplate>(true) == null)
+        { return; }
 
         // Takes the first CardTemplate under the source, inactive ones included, so the top card
         // is the first child.
@@ -159,9 +162,7 @@ public class CardDeck : MonoBehaviour
     public void AddRandomCard(GameObject Source)
     {
         CardTemplate[] CardPool = Source.GetComponentsInChildren<CardTemplate>(true);
-        // Index is in the range 0 to pool size minus one, except when Random.value returns exactly
-        // 1.
-        int CardIndex = (int)(UnityEngine.Random.value * CardPool.GetLength(0));
+        int CardIndex = UnityEngine.Random.Range(0, CardPool.GetLength(0));
         AddCard(Source, CardIndex);
     }
 
@@ -184,9 +185,8 @@ public class CardDeck : MonoBehaviour
         for(int n = 0; n < totalCards ; n++)
         {
             // Picks uniformly from the cards not yet placed, so each re-parent appends to the end
-            // and the final child order is a random permutation. Random.value can return 1, giving
-            // an index equal to the remaining count and going out of range.
-            int currentCard = (int)(UnityEngine.Random.value * (totalCards - n));
+            // and the final child order is a random permutation.
+            int currentCard = UnityEngine.Random.Range(0, totalCards - n);
             NewOrder[currentCard].transform.SetParent(transform);
             NewOrder[currentCard].transform.transform.rotation = Quaternion.identity;
             NewOrder[currentCard].transform.localPosition = new Vector3(-8.65f, 1.675f, 0);

@@ -18,7 +18,7 @@ public class Claim : CardTemplate {
         TargetPosition.Clear();
         if (ValidTargets.Count>0 && CastingPlayer.MilitaryPower>=ManpowerCost
             && CastingPlayer.Money>=GoldCost) {
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count*UnityEngine.Random.value)].position);
+            TargetPosition.Add(ValidTargets[UnityEngine.Random.Range(0, ValidTargets.Count)].position);
             return 800;
         } else return -1;
     }

@@ -18,8 +18,7 @@ public class Colony : CardTemplate
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can return 1, which would index one past the end of the list.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * UnityEngine.Random.value)].position);
+            TargetPosition.Add(ValidTargets[UnityEngine.Random.Range(0, ValidTargets.Count)].position);
             // A very high score makes founding a colony win over nearly any other card the AI
             // could play.
             return 100000;

@@ -62,7 +62,7 @@ public class ConstructRoad : CardTemplate
                 }
             }
             // Fallback: a random target, rejected if it too is crowded with roads.
-            int randomIndex = (int)(ValidTargets.Count * UnityEngine.Random.value);
+            int randomIndex = UnityEngine.Random.Range(0, ValidTargets.Count);
             int randomRoadNeighbours = 1;
             foreach (Vector3i offset in HexNeighbors.neighbours)
             {

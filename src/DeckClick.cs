@@ -107,11 +107,12 @@ public class DeckClick : MonoBehaviour {
 						if(split_string != null){
 							string PlayerDeckData = response.ScriptData.GetString("playerDecks");
 
-							// Strips escaping and outer quotes so the stored string parses as
-							// JSON; any backslash inside a value is lost too.
-							PlayerDeckData = PlayerDeckData.Replace("\\", string.Empty);
-							PlayerDeckData = PlayerDeckData.TrimStart(new char[] { '"' });
-							PlayerDeckData = PlayerDeckData.TrimEnd(new char[] { '"' });
+							// A value stored as an escaped JSON string is unescaped once before
+							// parsing.
+							if (PlayerDeckData.StartsWith("\""))
+							{
+								PlayerDeckData = JSON.Parse(PlayerDeckData).Value;
+							}
 
 							JSONClass PlayerDeckLibraryJSON = JSON.Parse(PlayerDeckData).AsObject;
 

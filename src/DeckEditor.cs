@@ -70,24 +70,30 @@ public class DeckEditor : MonoBehaviour {
 
 	/// <summary>
 	/// Destroy is deferred to the end of the frame, so childCount and the index stay stable while
-	/// looping.
+	/// looping; the children are then detached, so the lists rebuilt in this frame hold only the
+	/// new ones.
 	/// </summary>
 	public void Reset(){
 		for (int i = 0; i < DeckCardList.transform.childCount; i++) {
 			Destroy (DeckCardList.transform.GetChild (i).gameObject);
 		}
+		DeckCardList.transform.DetachChildren ();
 		for (int i = 0; i < CivilianCardList.transform.childCount; i++) {
 			Destroy (CivilianCardList.transform.GetChild (i).gameObject);
 		}
+		CivilianCardList.transform.DetachChildren ();
 		for (int i = 0; i < MilitaryCardList.transform.childCount; i++) {
 			Destroy (MilitaryCardList.transform.GetChild (i).gameObject);
 		}
+		MilitaryCardList.transform.DetachChildren ();
 		for (int i = 0; i < ConstructionCardList.transform.childCount; i++) {
 			Destroy (ConstructionCardList.transform.GetChild (i).gameObject);
 		}
+		ConstructionCardList.transform.DetachChildren ();
 		for (int i = 0; i < DiplomacyCardList.transform.childCount; i++) {
 			Destroy (DiplomacyCardList.transform.GetChild (i).gameObject);
 		}
+		DiplomacyCardList.transform.DetachChildren ();
 		deckCardData.Clear ();
 		libraryCardData.Clear ();
 	}
@@ -148,11 +154,10 @@ public class DeckEditor : MonoBehaviour {
 				string playerData = (response.ScriptData).ToString();
 				if(playerData != null){
 					string playerJSON = response.ScriptData.GetString("playerDecks");
-					// The stored value arrives as an escaped JSON string; every backslash and the
-					// surrounding quotes are stripped before parsing.
-					playerJSON = playerJSON.Replace("\\",string.Empty);
-					playerJSON = playerJSON.TrimStart(new char[] {'"'});
-					playerJSON = playerJSON.TrimEnd(new char[] {'"'});
+					// A value stored as an escaped JSON string is unescaped once before parsing.
+					if (playerJSON.StartsWith("\"")) {
+						playerJSON = JSON.Parse(playerJSON).Value;
+					}
 
 					var dataFile = JSON.Parse(playerJSON).AsObject;
 					// The stored selection is the sibling index of the entry's grandparent minus
@@ -334,7 +339,7 @@ public class DeckEditor : MonoBehaviour {
 			card.transform.GetChild (0).GetChild (0).GetComponentInChildren<Image> ().sprite = PlayerCards.transform.GetChild(i).GetComponent<CardTemplate>().CardImage;
 			(card.transform.GetChild (0).GetChild (0).FindChild ("Front").GetComponent<Image> ()).color = PlayerCards.transform.GetChild(i).GetComponent<CardTemplate>().CardColor;
 			if (deckEditorLibraryCard.LinkedDeckCard.NumberInDeck > deckEditorLibraryCard.LinkedLibraryCard.NumberInDeck) {
-				deckEditorLibraryCard.LinkedDeckCard.TempNumberInDeck = deckEditorLibraryCard.LinkedDeckCard.NumberInDeck;
+				deckEditorLibraryCard.LinkedDeckCard.TempNumberInDeck = deckEditorLibraryCard.LinkedLibraryCard.NumberInDeck;
 			}
 			// Turns the collection working count into copies available: the owned total minus the
 			// deck's working count, looked up by name, so a deck child with that name must exist.

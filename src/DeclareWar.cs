@@ -14,7 +14,8 @@ public class DeclareWar : CardTemplate
     public override int AIEvaluate(Player CastingPlayer)
     {
         Select(CastingPlayer);
-        // -1 means no candidate yet; the first living rival always becomes the initial choice.
+        // targetPlayer -1 means no candidate yet; the first living rival always becomes the
+        // initial choice.
         float lowestPower = -1f;
         int targetPlayer = -1;
         for (int i = 0; i < PlayerList.Players.Count; i++)
@@ -42,9 +43,8 @@ public class DeclareWar : CardTemplate
             }
             if (i != CastingPlayer.ID)
             {
-                // The comparison uses raw MilitaryPower while lowestPower holds the adjusted
-                // value, so the two scales differ.
-                if (lowestPower == -1f || PlayerList.Players[i].MilitaryPower < lowestPower)
+                // A rival already at war with the caster has no hex to declare war on.
+                if (!CastingPlayer.AtWar[i])
                 {
                     if (!PlayerList.Players[i].IsDefeated)
                     {
@@ -65,8 +65,12 @@ public class DeclareWar : CardTemplate
                             // cannot be fought.
                             power *= 2f;
                         }
-                        lowestPower = power;
-                        targetPlayer = i;
+                        // The rivals are compared by their adjusted power.
+                        if (targetPlayer == -1 || power < lowestPower)
+                        {
+                            lowestPower = power;
+                            targetPlayer = i;
+                        }
                     }
                 }
             }

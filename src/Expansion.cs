@@ -17,7 +17,7 @@ public class Expansion : CardTemplate
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * UnityEngine.Random.value)].position);
+            TargetPosition.Add(ValidTargets[UnityEngine.Random.Range(0, ValidTargets.Count)].position);
             return 50;
         }
         return -1;

@@ -26,13 +26,11 @@ public class Feint : CardTemplate {
         // pick is removed from it.
         if (ValidTargets.Count > 0 && ValidTargets2.Count > 1 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can be 1.0, which would make the index equal Count and fall outside the
-            // list.
-            int a = (int)(ValidTargets.Count * Random.value);
+            int a = Random.Range(0, ValidTargets.Count);
             TargetPosition.Add(ValidTargets[a].position);
             // The first pick is removed so that the second target can never be the same tile.
             ValidTargets2.Remove(ValidTargets[a]);
-            TargetPosition.Add(ValidTargets2[(int)(ValidTargets2.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets2[Random.Range(0, ValidTargets2.Count)].position);
             return 300;
         }
 

@@ -22,8 +22,7 @@ public class Fishery : CardTemplate {
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can return 1.0, which would make the index equal Count.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             return 600;
         }
 

@@ -23,8 +23,7 @@ public class Fort : CardTemplate
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can be 1.0, which would make i equal Count.
-            int i = (int)(ValidTargets.Count * Random.value);
+            int i = Random.Range(0, ValidTargets.Count);
             // If the random tile is plains, the AI gives up this turn instead of drawing again, so
             // the evaluation can fail even when valid tiles exist.
             if (!World.GetInstance().hexes[ValidTargets[i].position].terrainType.source.typeList.Contains(MHTerrain.Type.Plains))

@@ -22,8 +22,7 @@ public class Fortress : CardTemplate {
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can be 1.0, which would make the index equal Count.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
 
             // Tiles inside the border score 1000 and those on the edge score 500, so interior
             // sites are preferred.

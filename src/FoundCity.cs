@@ -22,7 +22,7 @@ public class FoundCity : CardTemplate {
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             // This score is far above every other card, so the AI founds a city whenever it can.
             return 150000;
         }

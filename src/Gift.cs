@@ -102,8 +102,7 @@ public class Gift : CardTemplate {
 	public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position) {
         PlayerList.Players[World.GetInstance().hexes[Position[0]].owner].GiveMoney(GoldCost);
 
-        // Action points are set to the maximum instead of being reduced by the cost.
-        CastingPlayer.NetworkActionPoints = CastingPlayer.MaxActionPoints;
+        CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints - ActionPointCost;
         CastingPlayer.GiveMoney(-GoldCost);
         CastingPlayer.AddMilitaryPower(-ManpowerCost);
 

@@ -19,9 +19,8 @@ public class LandGrab : CardTemplate
         TargetPosition.Clear();
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            // Random.value can return 1, which would make the index equal to Count; a plain random
-            // pick scores a fixed 50.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            // A plain random pick scores a fixed 50.
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             return 50;
         }
         return -1; //invalid

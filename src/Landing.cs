@@ -21,7 +21,7 @@ public class Landing : CardTemplate
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
             // A random coastal target is scored a fixed 250, above a plain land grab at 50.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             return 250;
         }
         return -1; //invalid

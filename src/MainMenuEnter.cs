@@ -60,8 +60,8 @@ public class MainMenuEnter : MonoBehaviour
             }
         }
 
-		// Both callbacks capture this counter. The stats text shows the full count only if the
-		// account details response is handled before the stats response.
+		// Both callbacks capture this counter. The stats are asked for once the account details
+		// response has counted the nations, so the stats text shows them all.
 		int numNations = 0;
         //Getting Nation Name
         new AccountDetailsRequest().Send((response) =>
@@ -122,51 +122,51 @@ public class MainMenuEnter : MonoBehaviour
             {
                 Debug.Log("Error Retrieving Account Details...");
             }
+
+            //Getting Player Stats
+            new LogEventRequest().SetEventKey("LOAD_PLAYER_STATS").Send((response2) =>
+                {
+                    if(!response2.HasErrors)
+                    {
+                        Debug.Log("Received Player Data From GameSparks...");
+                        string JsonString = response2.ScriptData.ToString();
+                        if(JsonString != null)
+                        {
+                            int PlayerSelectedNation = 0;
+                            int playerStarsInNation = 0;
+
+                            // These casts read the stats the backend script returned under these keys.
+                            int playerLevel = (int)response2.ScriptData.GetInt("playerLevel");
+                            int playerEXP = (int)response2.ScriptData.GetInt("playerEXP");
+                            int playerGamesPlayed = (int)response2.ScriptData.GetInt("playerGamesPlayed");
+                            int playerGamesWon = (int)response2.ScriptData.GetInt("playerGamesWon");
+                            PlayerSelectedNation = (int)response2.ScriptData.GetInt("playerSelectedNation");
+                            playerStarsInNation = (int)response2.ScriptData.GetInt("playerCampaignStars");
+
+                            // Takes the first BuyNation found, including inactive ones. Index 0 throws
+                            // if none is loaded.
+                            Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectCurrentNation(PlayerSelectedNation);
+                            GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = playerLevel.ToString();
+                            // With EXP 1200 this shows "1200 / 2500". The 2500 and 6 totals are fixed
+                            // here and are not read from the backend.
+                            GameObject.Find("PlayerStats").GetComponent<Text>().text = 
+                                "Experience:" +
+                                "\n\n " + playerEXP.ToString() + " / 2500\n" +
+                                "\n\nCampaign Stars:\n\n" + playerStarsInNation.ToString() +
+                                "\n\n\nWins:\n\n" + playerGamesWon.ToString() +
+                                "\n\n\nCards:\n\n" + UniqueCardCount.ToString() +
+                                "\n\n\nNations:\n\n" + numNations.ToString() + " / 6" +
+                                "\n\n\n";
+                        }
+                    }
+                    else
+                    {
+                        Debug.Log("Error Loading Player Data...");
+                    }
+                });
         });
 
-        //Getting Player Stats
-        new LogEventRequest().SetEventKey("LOAD_PLAYER_STATS").Send((response) =>
-            {
-                if(!response.HasErrors)
-                {
-                    Debug.Log("Received Player Data From GameSparks...");
-                    string JsonString = response.ScriptData.ToString();
-                    if(JsonString != null)
-                    {
-                        int PlayerSelectedNation = 0;
-                        int playerStarsInNation = 0;
-
-                        // These casts read the stats the backend script returned under these keys.
-                        int playerLevel = (int)response.ScriptData.GetInt("playerLevel");
-                        int playerEXP = (int)response.ScriptData.GetInt("playerEXP");
-                        int playerGamesPlayed = (int)response.ScriptData.GetInt("playerGamesPlayed");
-                        int playerGamesWon = (int)response.ScriptData.GetInt("playerGamesWon");
-                        PlayerSelectedNation = (int)response.ScriptData.GetInt("playerSelectedNation");
-                        playerStarsInNation = (int)response.ScriptData.GetInt("playerCampaignStars");
-
-                        // Takes the first BuyNation found, including inactive ones. Index 0 throws
-                        // if none is loaded.
-                        Resources.FindObjectsOfTypeAll<BuyNation>()[0].SelectCurrentNation(PlayerSelectedNation);
-                        GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = playerLevel.ToString();
-                        // With EXP 1200 this shows "1200 / 2500". The 2500 and 6 totals are fixed
-                        // here and are not read from the backend.
-                        GameObject.Find("PlayerStats").GetComponent<Text>().text = 
-                            "Experience:" +
-                            "\n\n " + playerEXP.ToString() + " / 2500\n" +
-                            "\n\nCampaign Stars:\n\n" + playerStarsInNation.ToString() +
-                            "\n\n\nWins:\n\n" + playerGamesWon.ToString() +
-                            "\n\n\nCards:\n\n" + UniqueCardCount.ToString() +
-                            "\n\n\nNations:\n\n" + numNations.ToString() + " / 6" +
-                            "\n\n\n";
-                    }
-                }
-                else
-                {
-                    Debug.Log("Error Loading Player Data...");
-                }
-            });
-
-        // This runs right after both requests are sent and does not wait for either response.
+        // This runs right after the account request is sent and does not wait for a response.
         Resources.FindObjectsOfTypeAll<BuyNation>()[0].InitBuyButtons();
 	}
 	

@@ -14,8 +14,8 @@ internal static class MasterUtility {
         int n = list.Count;
         while (n > 1) {
             n--;
-            // k falls in 0..n, because Random.value is at most 1 only at its rare upper bound.
-            int k = (int)(UnityEngine.Random.value*(n+1));
+            // k falls in 0..n.
+            int k = UnityEngine.Random.Range(0, n+1);
             T value = list[k];
             list[k] = list[n];
             list[n] = value;

@@ -55,10 +55,10 @@ public class Mobilization : CardTemplate
         {
             var manpower = 200;
 
-            //keep at least 100, after us taking the pop
+            //keep at least 100, after us taking the pop; a city of less gives none
             if (target.WorldObject.GetComponent<City>().Population - manpower < 100)
             {
-                manpower = target.WorldObject.GetComponent<City>().Population - 100;
+                manpower = Mathf.Max(target.WorldObject.GetComponent<City>().Population - 100, 0);
             }
             CastingPlayer.AddMilitaryPower(manpower);
 

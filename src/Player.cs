@@ -88,6 +88,9 @@ public class Player : NetworkBehaviour
 
 	void Start ()
     {
+        // Set here rather than where it is declared: Unity's Random is not to be called while a
+        // component is constructed.
+        AIStartDelay = 5.0f + UnityEngine.Random.value * 15.0f + Time.deltaTime;
         MasterCardDatabase = GameObject.Find("Card Database").GetComponent<CardDatabase>();
         Globals = GameObject.Find("Globals").GetComponent<Globals>();
         PlayerList = GameObject.Find("PlayerManager").GetComponent<PlayerManager>();
@@ -342,7 +345,7 @@ public class Player : NetworkBehaviour
                 break;
 
             default:
-                name = "Unknown";
+                Name = "Unknown";
                 CityNames.Add("Capital");
                 CityNames.Add("City");
                 CityNames.Add("City");
@@ -398,7 +401,7 @@ public class Player : NetworkBehaviour
         }
     }
 
-    float AIStartDelay = 5.0f + UnityEngine.Random.value * 15.0f + Time.deltaTime;
+    float AIStartDelay;
     public List<Player> ControlledCapitals = new List<Player>();
     int AICounter = 10;
 
@@ -964,12 +967,16 @@ public class Player : NetworkBehaviour
     [Command]
     public void CmdFinishedLoading(GameObject CastingPlayer)
     {
+        // A client may only act for its own player.
+        if (CastingPlayer != gameObject) { return; }
         CastingPlayer.GetComponent<Player>().HasFinishedLoading = true;
     }
 
     [Command]
     public void CmdPlayOnTarget(GameObject CastingPlayer, string CardID, byte[] Position)
     {
+        // A client may only play for its own player.
+        if (CastingPlayer != gameObject) { return; }
         RpcPlayOnTarget(CastingPlayer, CardID, Position);
     }
 

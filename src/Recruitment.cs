@@ -77,8 +77,9 @@ public class Recruitment : CardTemplate
         if (World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().Population - 500 < 100)
         {
             // Recruits are capped so that 100 people stay in the city. Example: population 550
-            // gives 550 - 500 = 50, which is below 100, so 450 are taken.
-            manpower = World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().Population - 100;
+            // gives 550 - 500 = 50, which is below 100, so 450 are taken; a city of less than 100
+            // gives none.
+            manpower = Mathf.Max(World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().Population - 100, 0);
         }
 
         // Troops are added before the base ManpowerCost is taken, so the cost comes out of the new

@@ -19,7 +19,7 @@ public class Settlers : CardTemplate
         
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             return 60;
         }
 

@@ -23,6 +23,8 @@ public class StaticBatching : MonoBehaviour {
 
     void OnDestroy()
     {
+        // When a scene unloads, the controller may already be gone; nothing is batched again then.
+        if (FindObjectOfType<StaticBatchingController>() == null) { return; }
         string tag = this.gameObject.tag;
         this.tag = "Destroyed";
 

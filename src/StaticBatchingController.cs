@@ -52,7 +52,11 @@ public class StaticBatchingController : MonoBehaviour {
     {
         foreach (BatchJob EachJob in BatchJobs)
         {
-            RunBatching(EachJob.Parent, EachJob.Tag);
+            // A parent destroyed since its job was queued has nothing left to batch.
+            if (EachJob.Parent != null)
+            {
+                RunBatching(EachJob.Parent, EachJob.Tag);
+            }
         }
 
         BatchJobs.Clear();

@@ -17,7 +17,7 @@ public class Strike : CardTemplate
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
             // Fixed score of 250. The target is a random hex that can be conquered.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * Random.value)].position);
+            TargetPosition.Add(ValidTargets[Random.Range(0, ValidTargets.Count)].position);
             return 250;
         }
 

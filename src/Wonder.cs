@@ -27,8 +27,7 @@ public class Wonder : CardTemplate {
         // it can afford the following stages too.
         if (ValidTargets.Count > 0 && CastingPlayer.MilitaryPower >= ManpowerCost * 3 && CastingPlayer.Money >= GoldCost * 3)
         {
-            // Random.value can be exactly 1.0, which would index one past the end.
-            TargetPosition.Add(ValidTargets[(int)(ValidTargets.Count * UnityEngine.Random.value)].position);
+            TargetPosition.Add(ValidTargets[UnityEngine.Random.Range(0, ValidTargets.Count)].position);
             return 300 * CastingPlayer.Cities.Count;
         }
 

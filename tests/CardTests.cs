@@ -76,6 +76,10 @@ public class CardTests
         Assert.Equal(-1, At(scorched).owner);
         Assert.Equal(0, HexMarkers.instance.markers[HexMarkers.Layer.Borders][scorched].type);
         AssertBorders();
+        // With Random.value at exactly 1, the pick stays inside the list of targets.
+        UnityEngine.Random.seed = FirstValueOne;
+        Assert.Equal(50, Give(Me, "Expansion").AIEvaluate(Me));
+        UnityEngine.Random.seed = 1;
         Play(Me, "Expansion", capital);
         Assert.Equal(Me.ID, At(scorched).owner);
 
@@ -128,6 +132,19 @@ public class CardTests
         Play(Ai, "DeclareWar", capital + HexNeighbors.neighbours.First(d => !At(capital + d).terrainType.source.seaType));
         Assert.True(Me.AtWar[Ai.ID] && Ai.AtWar[Me.ID]);
         Assert.Equal(Ai.Name + " has declared war on " + Me.Name + "!", TestScene.Text("HUD/GameMessage/Panel"));
+        // Feint's two picks, and HumanWave's shuffle (seeded with the world seed and the list's length), stay inside
+        // their lists when Random.value is exactly 1.
+        foreach (int seed in new[] { FirstValueOne, SecondValueOne })
+        {
+            UnityEngine.Random.seed = seed;
+            Assert.Equal(300, Give(Ai, "Feint").AIEvaluate(Ai));
+        }
+        CardTemplate wave = Give(Ai, "HumanWave");
+        wave.Select(Ai);
+        int worldSeed = Map.WorldSeed;
+        Map.WorldSeed = FirstValueOne - wave.ValidTargets.Count;
+        Assert.True(wave.AIEvaluate(Ai) > 0);
+        Map.WorldSeed = worldSeed;
         foreach (string card in new[] { "Strike", "Assault", "Feint", "Attack", "Landing", "Breakthrough", "Offensive" })
         {
             Ai.AddMilitaryPower(1000);
@@ -173,6 +190,8 @@ public class CardTests
             ("Woodcutter", h => new[] { "Wood" }), ("Fishery", h => new[] { even(h) ? "Fish" : "Shellfish" }),
             ("Farm", h => new[] { even(h) ? "Chicken" : "Cheese" }), ("Church", h => new[] { "Blessing" }), ("Cathedral", h => new[] { "Blessing", "Blessing" }),
         };
+        UnityEngine.Random.seed = FirstValueOne;
+        Assert.Equal(500, Give(Me, "Farm").AIEvaluate(Me));
         foreach (var (card, gift) in gifts)
         {
             Me.Money = 2000;
@@ -256,12 +275,15 @@ public class CardTests
         Gain(capital, "Volunteers", 0, 100);
         Gain(capital, "Recruitment", 0, 500, -500);
         Gain(capital, "Mobilization", 0, 200, -200);
+        // A city of less than 100 people gives no troops.
+        At(capital).WorldObject.GetComponent<City>().SetPopulation(50);
+        Gain(capital, "Mobilization", 0, 0);
 
         float theirs = Ai.Money;
         Me.NetworkActionPoints = 1;
         Gain(capital, "Gift", 0, 0);
         Assert.Equal(theirs + 200 * Ai.GoldModifier, Ai.Money, 2);
-        Assert.Equal(Me.MaxActionPoints, Me.ActionPoints);
+        Assert.Equal(0, Me.ActionPoints);
         Play(Me, "DeclareWar", Ai.CapitalCity.position);
         Assert.True(Me.AtWar[Ai.ID] && Ai.AtWar[Me.ID] && Me.IsAtWar());
         CardTemplate gift = Give(Me, "Gift");
@@ -380,6 +402,26 @@ public class CardTests
         RunAI(Ai);
         Assert.NotNull(Ai.Hand.transform.FindChild("Attack"));
         Assert.Equal(points - 2, Ai.ActionPoints);
+    }
+
+    [Fact]
+    public void TheAIDeclaresWarOnItsWeakestRivalCountingWondersButNotOnOneItIsAtWarWith()
+    {
+        Start(2);
+        Player third = List.Players[2];
+        foreach (Player p in List.Players)
+        {
+            Capital(p);
+        }
+        Me.MilitaryPower = 400;
+        Ai.MilitaryPower = 1000;
+        third.MilitaryPower = 5000;
+        // Two wonder stages ahead of the caster, Ai counts as 1000 weaker than its troops.
+        Ai.NetworkWonderLevel = 2;
+        Play(third, "DeclareWar");
+        Assert.True(third.AtWar[Ai.ID] && !third.AtWar[Me.ID]);
+        Play(third, "DeclareWar");
+        Assert.True(third.AtWar[Me.ID]);
     }
 
     [Fact]

@@ -18,6 +18,9 @@ public static class Match
     public static Player Ai { get { return List.Players[1]; } }
     public static World Map { get { return World.GetInstance(); } }
 
+    /// <summary>Seeds whose first, or second, Random.value is exactly 1, the top of its range.</summary>
+    public const int FirstValueOne = 1077281552, SecondValueOne = 29210659;
+
     /// <summary>What Campaign.StartLevel does, on a free port; returns once the match runs, before the AIs' first move.</summary>
     public static void Start(int ais, int seed = 2000)
     {

@@ -79,9 +79,12 @@ public class MatchTests
         Assert.Equal("LevelLocked", levels.GetChild(levels.childCount - 1).name);
 
         Object.FindObjectOfType<LobbyManager>().networkPort = 0;
+        // A lapsed session: the backend refuses to register the match start, and the match starts all the same.
+        GameSparks.Core.GameServer.StorePath = GameSparks.Core.GameServer.StorePath;
         TestScene.Do("click Campaign Campaign.StartLevel");
         Engine.Run(1f);
         Globals globals = Object.FindObjectOfType<Globals>();
+        Assert.True(globals.GameRunning);
         Assert.Equal(2, globals.CampaignLevelNum);
         Assert.Equal(4000, World.GetInstance().WorldSeed);
         Assert.Equal(new[] { false, true, true, true }, List.Players.Select(p => p.IsAI));
@@ -216,6 +219,16 @@ public class MatchTests
             me.Hand.transform.GetChild(0).SetParent(me.Deck.transform);
         }
         TestScene.Do("tap deck");
+        Assert.Equal(1, Hand(me));
+        // With the deck and the discard pile both empty, a tap draws nothing.
+        foreach (GameObject pile in new[] { me.Deck, me.Discard })
+        {
+            while (pile.transform.childCount > 0)
+            {
+                pile.transform.GetChild(0).SetParent(me.Reserves.transform);
+            }
+        }
+        Assert.DoesNotContain("Exception", TestScene.Logged(() => TestScene.Do("tap deck")));
         Assert.Equal(1, Hand(me));
     }
 

@@ -137,6 +137,10 @@ public class MenuTests
         const string Farm = "DeckCardList/Farm/Row/RowButton";
         TestScene.Do(Menu + "Decks/MenuDeck(Clone)/Deck/DeckButton DeckClick.ClickDeck");
         Assert.Equal(new[] { "33", "2", "0/2" }, new[] { "DeckCardCount", Farm + "/Count", "ConstructionCardList/Farm/Card/Face/Quantity" }.Select(TestScene.Text));
+        DeckEditor editor = Object.FindObjectOfType<DeckEditor>();
+        Func<Vector2[]> sizes = () => new[] { editor.DeckCardList, editor.CivilianCardList, editor.MilitaryCardList, editor.ConstructionCardList, editor.DiplomacyCardList }
+            .Select(l => l.GetComponent<RectTransform>().sizeDelta).ToArray();
+        Vector2[] shown = sizes();
         Assert.Null(GameObject.Find("Decks"));
         TestScene.Do(Menu + "DeckEditor/DeckMenu1/" + Farm + " DeckEditorDeckCard.DecreaseCardCount");
         TestScene.Do(Menu + "DeckEditor/DeckMenu1/" + Farm + " DeckEditorDeckCard.DecreaseCardCount");
@@ -149,6 +153,8 @@ public class MenuTests
         Assert.Null(GameObject.Find("DeckMenu1"));
         TestScene.Do(Menu + "Decks/MenuDeck(Clone)/Deck/DeckButton DeckClick.ClickDeck");
         Assert.Equal(new[] { "33", "2", "0/2" }, new[] { "DeckCardCount", Farm + "/Count", "Farm/Card/Face/Quantity" }.Select(TestScene.Text));
+        // Shown again, the lists are sized for their new rows alone.
+        Assert.Equal(shown, sizes());
 
         for (int i = 0; i < 14; i++)
         {
@@ -158,14 +164,21 @@ public class MenuTests
         Assert.Equal("19", TestScene.Text("DeckCardCount"));
         Assert.NotNull(GameObject.Find("DeckMenu3/MsgBox"));
         AddAvailableCopy();
-        TestScene.Do("type PersistentObjects/Main+Menu/Menu/DeckEditor/DeckMenu3/DeckName Twenty");
+        const string Name = "\"Twenty\" \\o/";
+        TestScene.Do("type PersistentObjects/Main+Menu/Menu/DeckEditor/DeckMenu3/DeckName " + Name);
         TestScene.Do(Editor + "Save DeckEditor.SaveDeck");
         Assert.Null(GameObject.Find("DeckMenu1"));
-        Assert.Equal("Twenty", Object.FindObjectOfType<CardDatabase>().SelectedPlayerDeck.name);
+        Assert.Equal(Name, Object.FindObjectOfType<CardDatabase>().SelectedPlayerDeck.name);
         Assert.Contains("no active object", TestScene.Logged(() => TestScene.Do(Editor + "Save DeckEditor.SaveDeck")));
 
         TestScene.Boot(store);
-        Assert.Equal(new[] { "Twenty", "20" }, new[] { "Title", "Quantity" }.Select(t => TestScene.Text("Decks/MenuDeck(Clone)/Deck/DeckButton/" + t)));
+        Assert.Equal(new[] { Name, "20" }, new[] { "Title", "Quantity" }.Select(t => TestScene.Text("Decks/MenuDeck(Clone)/Deck/DeckButton/" + t)));
+        // A deck that holds more copies than are owned offers none of them; it is saved again, its name read back.
+        CardTemplate farm = Object.FindObjectOfType<CardDatabase>().SelectedPlayerDeck.transform.FindChild("Farm").GetComponent<CardTemplate>();
+        farm.NumberInDeck = farm.TempNumberInDeck = 3;
+        TestScene.Do(Menu + "Decks/MenuDeck(Clone)/Deck/DeckButton DeckClick.ClickDeck");
+        Assert.Equal("0/2", TestScene.Text("Farm/Card/Face/Quantity"));
+        Assert.DoesNotContain("Exception", TestScene.Logged(() => { TestScene.Do(Editor + "Save DeckEditor.SaveDeck"); Engine.Run(1f); }));
     }
 
     [Fact]

@@ -209,6 +209,11 @@ namespace UnityEngine
             return a + (b - a) * Clamp(t, 0, 1);
         }
 
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
+
         public static float Min(float a, float b)
         {
             return a < b ? a : b;
@@ -247,8 +252,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>In [0, 1).</summary>
-        public static float value { get { return rng.Next(1 << 24) / (float)(1 << 24); } }
+        /// <summary>In [0, 1], both ends included, as Unity's.</summary>
+        public static float value { get { return rng.Next((1 << 24) + 1) / (float)(1 << 24); } }
 
         /// <summary>min included, max excluded.</summary>
         public static int Range(int min, int max)
