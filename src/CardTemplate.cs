@@ -199,13 +199,14 @@ public class CardTemplate : MonoBehaviour {
 			CastingPlayer.PlayOnTarget (this.gameObject, CardTargets);
 			Deselect (CastingPlayer);
 		} else if (PlayType == 2) { //All available targets in random order
+			// With no targets the card is not played.
 			if (ValidTargets.Count > 0) {
 				foreach (Hex TargetHex in ValidTargets) {
 					CardTargets.Add (TargetHex.position);
 				}
 				MasterUtility.ShuffleList (CardTargets);
+				CastingPlayer.PlayOnTarget (this.gameObject, CardTargets);
 			}
-			CastingPlayer.PlayOnTarget (this.gameObject, CardTargets);
 			Deselect (CastingPlayer);
 		} else if (PlayType == 1) { //Explicitly targeted compnent, random extras
 			// The selected hex always comes first in the list.
@@ -460,9 +461,12 @@ public class CardTemplate : MonoBehaviour {
 				} else { 
 					TargetHex.WorldObject.transform.FindChild ("Canvas").transform.FindChild ("CityCapitalIndicator").gameObject.SetActive (false);
 					// Capturing someone else's capital marks that player as having lost it and
-					// records the capture on the new owner.
+					// records the capture on the new owner alone.
 					if (TargetHex.CapitalForPlayer != -1) {
 						PlayerList.Players [(int)TargetHex.CapitalForPlayer].HasLostCapital = true;
+						foreach (Player checkPlayer in PlayerList.Players) {
+							checkPlayer.ControlledCapitals.Remove (PlayerList.Players [(int)TargetHex.CapitalForPlayer]);
+						}
 						PlayerList.Players [(int)TargetHex.owner].ControlledCapitals.Add (PlayerList.Players [(int)TargetHex.CapitalForPlayer]);
 					}
 				}

@@ -80,7 +80,8 @@ public class Colony : CardTemplate
         hex.HasCity = true;
         Roads.SetRoad(Position[0], true);
         World.GetInstance().hexes[Position[0]].HasRoad = true;
-        CastingPlayer.Roads.Add(hex.position, hex);
+        // The hex may already be the caster's, with a road of its own.
+        CastingPlayer.Roads[hex.position] = hex;
         GameObject cityObject = (GameObject)Instantiate(Building, new Vector3(hex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(hex.position)), hex.GetWorldPosition().y), Quaternion.identity);
         Chunk chunk = Chunk.WorldToChunk(hex.GetWorldPosition());
         cityObject.transform.SetParent(chunk.chunkObject.transform.GetChild(1));

@@ -146,6 +146,11 @@ public class DeckEditor : MonoBehaviour {
 	/// document back so other decks and settings are kept.
 	/// </summary>
 	public void SaveDeckToAccount(){
+		// The deck is read now, as another one may be opened before the backend answers.
+		int tDeckID = DeckID;
+		string tDeckName = DeckNameInput.text;
+		GameObject tDeck = CurrentDeck;
+		int tSelectedDeck = DeckListObject.transform.parent.parent.GetSiblingIndex() - 1;
 
 		LogEventRequest playerDataRequest = new LogEventRequest ().SetEventKey ("LOAD_PLAYER_DECKS");
 		playerDataRequest.Send((response) => {
@@ -162,23 +167,23 @@ public class DeckEditor : MonoBehaviour {
 					var dataFile = JSON.Parse(playerJSON).AsObject;
 					// The stored selection is the sibling index of the entry's grandparent minus
 					// one; index 3 stores 2.
-					dataFile["settings"]["selected_deck"] = new JSONData(DeckListObject.transform.parent.parent.GetSiblingIndex() -1);
+					dataFile["settings"]["selected_deck"] = new JSONData(tSelectedDeck);
 
 					string deckPath = "start_deck";
 
 					// DeckID 0 or below writes "start_deck"; DeckID 3 writes "deck3".
-					if (DeckID > 0) {
-						deckPath = "deck" + DeckID.ToString ();
+					if (tDeckID > 0) {
+						deckPath = "deck" + tDeckID.ToString ();
 					}
 
-					dataFile["decks"][deckPath]["name"] = DeckNameInput.text;
+					dataFile["decks"][deckPath]["name"] = tDeckName;
 					dataFile["decks"][deckPath]["ai_only"] = new JSONData(false);
 					int cardCount = 0;
 					// One entry per deck child in child order, cards with count zero included. It
 					// reads committed counts, so SaveDeck must copy the working counts first.
-					for(int i = 0; i < CurrentDeck.transform.childCount; i++){
-						dataFile["decks"][deckPath]["cards"][cardCount]["name"] = new JSONData(CurrentDeck.transform.GetChild(i).gameObject.name);
-						dataFile["decks"][deckPath]["cards"][cardCount]["count"] = new JSONData(CurrentDeck.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
+					for(int i = 0; i < tDeck.transform.childCount; i++){
+						dataFile["decks"][deckPath]["cards"][cardCount]["name"] = new JSONData(tDeck.transform.GetChild(i).gameObject.name);
+						dataFile["decks"][deckPath]["cards"][cardCount]["count"] = new JSONData(tDeck.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
 						cardCount++;
 					}
 

@@ -850,7 +850,8 @@ public class Player : NetworkBehaviour
                 ActionPoints = ActionPoints - 1;
                 return;
             }
-            else if (ActionPoints >= CardCost && Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) <= MaxCardsOnHand - Cities.Count)
+            // Without a city a draw brings no card, so none is paid for.
+            else if (ActionPoints >= CardCost && Cities.Count > 0 && Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) <= MaxCardsOnHand - Cities.Count)
             {
                 for (int i = 0; i < Cities.Count; i++)
                 {

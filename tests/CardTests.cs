@@ -58,8 +58,14 @@ public class CardTests
         Assert.False(At(capital + d + d + d).WorldObject.GetComponent<City>().IsCapital);
 
         Me.AddMilitaryPower(500);
-        CardTemplate colony = Play(Me, "Colony");
+        // The colony goes on a coastal hex that the player already holds, with a road.
+        CardTemplate colony = Give(Me, "Colony");
+        Assert.True(colony.AIEvaluate(Me) >= 0);
         Hex coast = At(colony.TargetPosition[0]);
+        coast.owner = Me.ID;
+        coast.HasRoad = true;
+        colony.UpdateBorders(coast);
+        Play(Me, colony, coast.position);
         Assert.True(coast.HasCity && coast.HasRoad && Around(coast.position).Any(n => n.terrainType.source.seaType));
         Assert.Equal(3, Me.Cities.Count);
         AssertBorders();
@@ -281,6 +287,15 @@ public class CardTests
 
         float theirs = Ai.Money;
         Me.NetworkActionPoints = 1;
+        // At peace Human Wave has no target, and a tap on a hex plays nothing.
+        CardTemplate wave = Take(Me, "HumanWave");
+        wave.Play(Me);
+        Assert.Empty(wave.ValidTargets);
+        float troops = Me.MilitaryPower;
+        sbyte centre = At(new Vector3i(0, 0, 0)).owner;
+        wave.OnTargetSelect(Me);
+        Assert.Equal(new object[] { troops, centre }, new object[] { Me.MilitaryPower, At(new Vector3i(0, 0, 0)).owner });
+
         Gain(capital, "Gift", 0, 0);
         Assert.Equal(theirs + 200 * Ai.GoldModifier, Ai.Money, 2);
         Assert.Equal(0, Me.ActionPoints);
@@ -375,7 +390,11 @@ public class CardTests
     {
         Start(1);
         Capital(Me);
-        Capital(Ai);
+        // Without a city a draw brings no card: the AI founds its capital rather than pay for one.
+        Ai.NetworkActionPoints = 10;
+        Hand(Ai, "PlaceStartCity");
+        RunAI(Ai);
+        Assert.Single(Ai.Cities);
         Ai.NetworkActionPoints = 10;
         Hand(Ai, "Attack", "Gift", "Crystals", "Levy", "Settlers", "Draft");
         RunAI(Ai);
@@ -405,7 +424,7 @@ public class CardTests
     }
 
     [Fact]
-    public void TheAIDeclaresWarOnItsWeakestRivalCountingWondersButNotOnOneItIsAtWarWith()
+    public void TheAIDeclaresWarOnItsWeakestRivalAtPeaceAndACapitalTakenOnIsHeldByItsLastConqueror()
     {
         Start(2);
         Player third = List.Players[2];
@@ -422,6 +441,16 @@ public class CardTests
         Assert.True(third.AtWar[Ai.ID] && !third.AtWar[Me.ID]);
         Play(third, "DeclareWar");
         Assert.True(third.AtWar[Me.ID]);
+
+        // A capital taken on from its first conqueror is held by the second alone.
+        Hex capital = Me.CapitalCity;
+        CardTemplate strike = Give(third, "Strike");
+        foreach (Player p in new[] { Ai, third })
+        {
+            capital.owner = p.ID;
+            strike.UpdateBorders(capital);
+        }
+        Assert.True(third.ControlledCapitals.Contains(Me) && !Ai.ControlledCapitals.Contains(Me));
     }
 
     [Fact]
