@@ -64,13 +64,12 @@ public class CardDeck : MonoBehaviour
             Source.GetComponent<CardDeck>().MoveAll(Owner.Discard);
             Source.GetComponent<CardDeck>().Shuffle();
         }
-        // With no card found, nothing is drawn.
-        if(Source.GetComponentInChildren<CardTemplate>(true) == null)
-        { return; }
-
         // Takes the first CardTemplate under the source, inactive ones included, so the top card
-        // is the first child.
-        GameObject DrawnCard = Source.GetComponentInChildren<CardTemplate>(true).gameObject;
+        // is the first child. With no card found, nothing is drawn.
+        CardTemplate TopCard = Source.GetComponentInChildren<CardTemplate>(true);
+        if(TopCard == null)
+        { return; }
+        GameObject DrawnCard = TopCard.gameObject;
 
         // Only the active player's hand shows cards; cards moved into any other deck stay hidden.
         if(this is PlayerHand && Owner.IsActive == true)

@@ -24,21 +24,22 @@ public class StaticBatching : MonoBehaviour {
     void OnDestroy()
     {
         // When a scene unloads, the controller may already be gone; nothing is batched again then.
-        if (FindObjectOfType<StaticBatchingController>() == null) { return; }
+        StaticBatchingController tController = FindObjectOfType<StaticBatchingController>();
+        if (tController == null) { return; }
         string tag = this.gameObject.tag;
         this.tag = "Destroyed";
 
         if (NoParent)
         {
-            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.gameObject, tag);
+            tController.StartBatching(this.gameObject.transform.parent.gameObject, tag);
         }
         else if (ExtraParentLevel)
         {
-            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.parent.gameObject, tag);
+            tController.StartBatching(this.gameObject.transform.parent.parent.parent.gameObject, tag);
         }
         else
         {
-            FindObjectOfType<StaticBatchingController>().StartBatching(this.gameObject.transform.parent.parent.gameObject, tag);
+            tController.StartBatching(this.gameObject.transform.parent.parent.gameObject, tag);
         }
     }
     
