@@ -6,7 +6,6 @@ using UnityEngine.Networking;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using System.Runtime.InteropServices;
 using UnityEngine.UI;
 
 /// <summary>
@@ -57,8 +56,8 @@ public class ApplicationControl : NetworkBehaviour
             GameObject tWorld = GameObject.Find("World");
             if (tWorld != null)
             {
-                World tState = tWorld.GetComponent<World>();
-                if (tState.status == World.Status.Ready)
+                World tWorldComponent = tWorld.GetComponent<World>();
+                if (tWorldComponent.status == World.Status.Ready)
                 {
                     // A host sets its own flag through the sync property, while a remote client
                     // must ask the server by command.
@@ -68,8 +67,7 @@ public class ApplicationControl : NetworkBehaviour
                     }
                     else
                     {
-                        Player pl = PlayerList.GetComponent<PlayerManager>().ActivePlayer;
-                        PlayerList.ActivePlayer.CallCmdFinishedLoading(pl.gameObject);
+                        PlayerList.ActivePlayer.CallCmdFinishedLoading(PlayerList.ActivePlayer.gameObject);
                     }
                     ReadyWorld = true;
                 }
@@ -224,13 +222,11 @@ public class ApplicationControl : NetworkBehaviour
     public int NetworkStartPhase
     {
         get { return StartPhase; }
-        [param: In]
         set { SetSyncVar(value, ref StartPhase, 1u); }
     }
     public int NetworkSeed
     {
         get { return Seed; }
-        [param: In]
         set { SetSyncVar(value, ref Seed, 2u); }
     }
 
@@ -238,42 +234,42 @@ public class ApplicationControl : NetworkBehaviour
     {
     }
 
-    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    public override bool OnSerialize(NetworkWriter writer, bool initialState)
     {
         // A full send writes both values with no mask, and OnDeserialize reads them in the same
         // order.
-        if (forceAll)
+        if (initialState)
         {
             writer.WritePackedUInt32((uint)StartPhase);
             writer.WritePackedUInt32((uint)Seed);
             return true;
         }
-        bool flag = false;
+        bool dirtyBitsWritten = false;
         // The mask goes out once, before the first changed value, then the values follow in bit
         // order. If only Seed changed, mask 2 is written, then Seed.
         if ((syncVarDirtyBits & 1u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)StartPhase);
         }
         if ((syncVarDirtyBits & 2u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)Seed);
         }
-        if (!flag)
+        if (!dirtyBitsWritten)
         {
             writer.WritePackedUInt32(syncVarDirtyBits);
         }
-        return flag;
+        return dirtyBitsWritten;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -284,12 +280,12 @@ public class ApplicationControl : NetworkBehaviour
             Seed = (int)reader.ReadPackedUInt32();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             StartPhase = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             Seed = (int)reader.ReadPackedUInt32();
         }

@@ -33,9 +33,9 @@ public class CardDeck : MonoBehaviour
     public void SetupVisuals(string Name)
     {
         VisualDeck = Instantiate(Resources.Load<GameObject>("VisualDeckTemplate"));
-        VisualDeck.transform.SetParent(transform.parent.transform);
-        VisualDeck.transform.localPosition = new Vector3(0, 0, 0);
-        VisualDeck.transform.localScale = new Vector3(1, 1, 1);
+        VisualDeck.transform.SetParent(transform.parent);
+        VisualDeck.transform.localPosition = Vector3.zero;
+        VisualDeck.transform.localScale = Vector3.one;
         VisualDeck.name = "Visual";
 
         VisualDeck.transform.GetChild(1).GetChild(0).GetComponent <Text>().text = Name;
@@ -72,7 +72,7 @@ public class CardDeck : MonoBehaviour
         GameObject DrawnCard = TopCard.gameObject;
 
         // Only the active player's hand shows cards; cards moved into any other deck stay hidden.
-        if(this is PlayerHand && Owner.IsActive == true)
+        if(this is PlayerHand && Owner.IsActive)
         { DrawnCard.SetActive(true); }
         else { DrawnCard.SetActive(false); }
 
@@ -135,7 +135,7 @@ public class CardDeck : MonoBehaviour
 
         NewCard.GetComponent<CardTemplate>().SetupVisuals();
 
-        if(this is PlayerHand && Owner.IsActive == true)
+        if(this is PlayerHand && Owner.IsActive)
         { NewCard.SetActive(true); }
         else { NewCard.SetActive(false); }
     }
@@ -161,7 +161,7 @@ public class CardDeck : MonoBehaviour
     public void AddRandomCard(GameObject Source)
     {
         CardTemplate[] CardPool = Source.GetComponentsInChildren<CardTemplate>(true);
-        int CardIndex = UnityEngine.Random.Range(0, CardPool.GetLength(0));
+        int CardIndex = UnityEngine.Random.Range(0, CardPool.Length);
         AddCard(Source, CardIndex);
     }
 
@@ -187,7 +187,7 @@ public class CardDeck : MonoBehaviour
             // and the final child order is a random permutation.
             int currentCard = UnityEngine.Random.Range(0, totalCards - n);
             NewOrder[currentCard].transform.SetParent(transform);
-            NewOrder[currentCard].transform.transform.rotation = Quaternion.identity;
+            NewOrder[currentCard].transform.rotation = Quaternion.identity;
             NewOrder[currentCard].transform.localPosition = new Vector3(-8.65f, 1.675f, 0);
             NewOrder[currentCard].transform.Rotate(Vector3.left, 180);
             NewOrder.Remove(NewOrder[currentCard]);
@@ -200,11 +200,11 @@ public class CardDeck : MonoBehaviour
         // indices of the ones not yet moved.
         for(int i = Source.transform.childCount - 1; i >= 0;  i--)
         {
-            GameObject DrawnCard = Source.transform.GetChild(i).gameObject;
-            DrawnCard.transform.SetParent(transform);
-            DrawnCard.transform.rotation = Quaternion.identity;
-            DrawnCard.transform.localPosition = new Vector3(-8.65f, 1.675f, 0);
-            DrawnCard.transform.Rotate(Vector3.left, 180);
+            GameObject MovedCard = Source.transform.GetChild(i).gameObject;
+            MovedCard.transform.SetParent(transform);
+            MovedCard.transform.rotation = Quaternion.identity;
+            MovedCard.transform.localPosition = new Vector3(-8.65f, 1.675f, 0);
+            MovedCard.transform.Rotate(Vector3.left, 180);
         }
    }
 }

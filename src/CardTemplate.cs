@@ -130,8 +130,8 @@ public class CardTemplate : MonoBehaviour {
 	public void SetupVisuals() {
 		VisualCard = Instantiate (Resources.Load<GameObject> ("VisualCardTemplate"));
 		VisualCard.transform.SetParent (this.transform);
-		VisualCard.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
-		VisualCard.transform.localScale = new Vector3 (1.0f, 1.0f, 1.0f);
+		VisualCard.transform.localPosition = Vector3.zero;
+		VisualCard.transform.localScale = Vector3.one;
 		VisualCard.name = "Visual";
 		// Assumes the first three Text components under the template's first child are the name,
 		// the action point cost and the top description, in that order.
@@ -188,13 +188,11 @@ public class CardTemplate : MonoBehaviour {
 		// call falls through to the other branches, and since none of them match PlayType 3, it
 		// lands in the final else.
 		if (PlayType == 3 && ValidTargets.Count > 0 && NumberOfRandomTargets > 0) {
-			if (ValidTargets.Count > 0 && NumberOfRandomTargets > 0) {
-				MasterUtility.ShuffleList (ValidTargets);
-				// Mathf.Min caps the pick count at the number of valid targets. Example: 5
-				// requested from 3 valid targets yields 3.
-				for (int i = 0; i < Mathf.Min(NumberOfRandomTargets, ValidTargets.Count); i++) {
-					CardTargets.Add (ValidTargets [i].position);
-				}
+			MasterUtility.ShuffleList (ValidTargets);
+			// Mathf.Min caps the pick count at the number of valid targets. Example: 5
+			// requested from 3 valid targets yields 3.
+			for (int i = 0; i < Mathf.Min(NumberOfRandomTargets, ValidTargets.Count); i++) {
+				CardTargets.Add (ValidTargets [i].position);
 			}
 			CastingPlayer.PlayOnTarget (this.gameObject, CardTargets);
 			Deselect (CastingPlayer);
@@ -308,7 +306,6 @@ public class CardTemplate : MonoBehaviour {
 					return false;
 				}
 			}
-			return true;
 		} 
 		return  true;
 	}
@@ -478,7 +475,7 @@ public class CardTemplate : MonoBehaviour {
 				PlayerList.Players [(int)TargetHex.owner].Roads.Add (TargetHex.position, TargetHex);
 			}
 		}
-		int NumFriendly = 0;
+		int NumForeign = 0;
 		int NumFriendlyAtPos = 0;
 		int PosCounter = 0;
 		// Holds the 0..5 indices in neighbours_ordered of the neighbours that share
@@ -501,11 +498,10 @@ public class CardTemplate : MonoBehaviour {
 						BorderPlayer.OutsideBorderHexes.Remove (NewPos);
 					}
 				}
-				// "Friendly" is relative to TargetHex's new owner. NumFriendly actually counts
-				// neighbours with a different owner, and a nonzero count makes TargetHex an
-				// inside-border hex.
+				// NumForeign counts neighbours with a different owner than TargetHex; a nonzero
+				// count makes TargetHex an inside-border hex.
 				if (CurHex.owner != TargetHex.owner) {//compare current position with original position
-					NumFriendly++;
+					NumForeign++;
 					if (CurHex.owner != -1) {
 						if (!PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.ContainsKey (TargetHex.position)) {
 							PlayerList.Players [(int)CurHex.owner].OutsideBorderHexes.Add (TargetHex.position, TargetHex);
@@ -515,7 +511,7 @@ public class CardTemplate : MonoBehaviour {
 					PosArray [NumFriendlyAtPos] = PosCounter;
 					NumFriendlyAtPos++;
 				}
-				int NumFriendlyReverse = 0;
+				int NumForeignReverse = 0;
 				int NumFriendlyReverseAtPos = 0;
 				int PosCounterReverse = 0;
 				int[] PosArrayReverse = new int[7];
@@ -526,7 +522,7 @@ public class CardTemplate : MonoBehaviour {
 					if (World.GetInstance ().hexes.ContainsKey(NewPosReverse)) {
 						Hex CurHexReverse = World.GetInstance ().hexes [NewPosReverse];
 						if (CurHex.owner != CurHexReverse.owner) {
-							NumFriendlyReverse++;
+							NumForeignReverse++;
 							if (CurHexReverse.owner != -1) {
 								if (!PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.ContainsKey (NewPos)) {
 									PlayerList.Players [(int)CurHexReverse.owner].OutsideBorderHexes.Add (NewPos, CurHex);
@@ -542,7 +538,7 @@ public class CardTemplate : MonoBehaviour {
 				}
 				UpdateBorderMarkers (CurHex, PosArrayReverse, NumFriendlyReverseAtPos);
 				if (CurHex.owner != -1) {
-					if (NumFriendlyReverse > 0) {
+					if (NumForeignReverse > 0) {
 						// Dictionary.Add throws on a duplicate key. It holds here because
 						// NewPos was removed from every player's InsideBorderHexes at the top
 						// of this iteration.
@@ -556,7 +552,7 @@ public class CardTemplate : MonoBehaviour {
 			PosCounter++;
 		}
 		UpdateBorderMarkers (TargetHex, PosArray, NumFriendlyAtPos);
-		if (NumFriendly > 0 && TargetHex.owner != -1) {
+		if (NumForeign > 0 && TargetHex.owner != -1) {
 			// TargetHex.position was removed from every player's inside and outside sets at
 			// the start of this method, so this Add cannot hit a duplicate key.
 			PlayerList.Players [(int)TargetHex.owner].InsideBorderHexes.Add (TargetHex.position, TargetHex);

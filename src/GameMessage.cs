@@ -28,14 +28,14 @@ public class GameMessage : MonoBehaviour
 	}
 
     /// <summary>
-    /// Shows the first child's text for Time seconds. A new call restarts the countdown from Time
+    /// Shows the first child's text for Duration seconds. A new call restarts the countdown from Duration
     /// instead of adding to what remains.
     /// </summary>
-    public void ShowMsg(string MsgText, float Time)
+    public void ShowMsg(string MsgText, float Duration)
     {
         transform.GetChild(0).gameObject.SetActive(true);
         transform.GetChild(0).GetComponent<Text>().text = MsgText;
-        MsgTime = Time;
+        MsgTime = Duration;
         MsgShown = true;
     }
 }

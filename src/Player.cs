@@ -119,7 +119,7 @@ public class Player : NetworkBehaviour
             IsAI = true;
             HasFinishedLoading = true;
             InGame = true;
-            DifficultyMod = GameObject.Find("Globals").GetComponent<Globals>().DifficultyMod;
+            DifficultyMod = Globals.DifficultyMod;
         }
 
         if (IsAI)
@@ -134,7 +134,7 @@ public class Player : NetworkBehaviour
         AddMilitaryPower(1000.0f);
         SetNationalUnity(1.0f);
 
-        Library = Instantiate(Library) as GameObject;
+        Library = Instantiate(Library);
         Library.name = "Library";
         Library.transform.SetParent(transform);
         Library.GetComponent<CardDeck>().Owner = this;
@@ -477,9 +477,9 @@ public class Player : NetworkBehaviour
             new GameSparks.Api.Requests.LogEventRequest()
                 .SetEventKey("GIVE_PLAYER_EXP")
                 .SetEventAttribute("EXP", exp_gain)
-                .Send((response2) =>
+                .Send((response) =>
                 {
-                    if (!response2.HasErrors)
+                    if (!response.HasErrors)
                     {
                         Debug.Log(exp_gain.ToString() + " experience gained!");
                         PlayerList.InterfaceCamera.GetComponent<Camera>().enabled = false;
@@ -583,7 +583,7 @@ public class Player : NetworkBehaviour
                     }
                 });
 
-            if (Globals.GetComponent<Globals>().CampaignLevelNum != -1)
+            if (Globals.CampaignLevelNum != -1)
             {
                 new GameSparks.Api.Requests.LogEventRequest()
                 .SetEventKey("LOAD_PLAYER_CAMPAIGN")
@@ -596,31 +596,29 @@ public class Player : NetworkBehaviour
 
                         if (null != tData)
                         {
-                            var tCampaignJSON = new SimpleJSON.JSONClass();
-
-                            var keyValue = response.ScriptData.GetString("playerCampaignLevels");
-                            keyValue = keyValue.Replace("\\", string.Empty);
-                            keyValue = keyValue.TrimStart(new char[] { '"' });
-                            keyValue = keyValue.TrimEnd(new char[] { '"' });
-                            tCampaignJSON = SimpleJSON.JSON.Parse(keyValue).AsObject;
+                            var tCampaignText = response.ScriptData.GetString("playerCampaignLevels");
+                            tCampaignText = tCampaignText.Replace("\\", string.Empty);
+                            tCampaignText = tCampaignText.TrimStart(new char[] { '"' });
+                            tCampaignText = tCampaignText.TrimEnd(new char[] { '"' });
+                            var tCampaignJSON = SimpleJSON.JSON.Parse(tCampaignText).AsObject;
 
                             int tResult = 1;
-                            if (Globals.GetComponent<Globals>().TotalAP < (400 + (PlayerList.Players.Count - 1) * 200))
+                            if (Globals.TotalAP < (400 + (PlayerList.Players.Count - 1) * 200))
                             {
                                 tResult = 2;
                             }
 
-                            if (Globals.GetComponent<Globals>().TotalAP < (200 + (PlayerList.Players.Count - 1) * 100))
+                            if (Globals.TotalAP < (200 + (PlayerList.Players.Count - 1) * 100))
                             {
                                 tResult = 3;
                             }
 
-                            if (tResult < tCampaignJSON[(Globals.GetComponent<Globals>().CampaignLevelNum + 1).ToString()]["progress"].AsInt)
+                            if (tResult < tCampaignJSON[(Globals.CampaignLevelNum + 1).ToString()]["progress"].AsInt)
                             {
-                                tResult = tCampaignJSON[(Globals.GetComponent<Globals>().CampaignLevelNum + 1).ToString()]["progress"].AsInt;
+                                tResult = tCampaignJSON[(Globals.CampaignLevelNum + 1).ToString()]["progress"].AsInt;
                             }
 
-                            tCampaignJSON[(Globals.GetComponent<Globals>().CampaignLevelNum + 1).ToString()]["progress"] = new SimpleJSON.JSONData(tResult);
+                            tCampaignJSON[(Globals.CampaignLevelNum + 1).ToString()]["progress"] = new SimpleJSON.JSONData(tResult);
 
                             int tTotalStars = 0;
                             for (int tIndex = 0; tIndex < tCampaignJSON.Count; tIndex++)
@@ -696,10 +694,10 @@ public class Player : NetworkBehaviour
     {
         int i = 0;
 
-        var tLibraries = Library.GetComponentsInChildren<CardTemplate>(true);
-        foreach (var tLib in tLibraries)
+        var tLibraryCards = Library.GetComponentsInChildren<CardTemplate>(true);
+        foreach (var tLibraryCard in tLibraryCards)
         {
-            AddCardsToDeck(i, tLib.NumberInDeck);
+            AddCardsToDeck(i, tLibraryCard.NumberInDeck);
             i++;
         }
         ShuffleDeck();
@@ -752,7 +750,7 @@ public class Player : NetworkBehaviour
     {
         for (int i = 0; i < num; i++)
         {
-            GameObject tTempCard = Instantiate(Card) as GameObject;
+            GameObject tTempCard = Instantiate(Card);
             tTempCard.name = tTempCard.GetComponent<CardTemplate>().CardName;
             // The visuals are set up while the copy is still active: under the inactive Discard,
             // GetComponentsInChildren would find none of the card's texts.
@@ -766,7 +764,7 @@ public class Player : NetworkBehaviour
 
     public GameObject GiveCardToDiscard(GameObject Card)
     {
-        GameObject tTempCard = Instantiate(Card) as GameObject;
+        GameObject tTempCard = Instantiate(Card);
         tTempCard.name = tTempCard.GetComponent<CardTemplate>().CardName;
         tTempCard.GetComponent<CardTemplate>().SetupVisuals();
         tTempCard.transform.SetParent(Discard.transform);
@@ -842,7 +840,7 @@ public class Player : NetworkBehaviour
             }
         }
 
-        if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) < MaxCardsOnHand)
+        if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).Length < MaxCardsOnHand)
         {
             if(tIsAtWar && Reserves.transform.childCount > 0 && ActionPoints >= 1)
             {
@@ -851,11 +849,11 @@ public class Player : NetworkBehaviour
                 return;
             }
             // Without a city a draw brings no card, so none is paid for.
-            else if (ActionPoints >= CardCost && Cities.Count > 0 && Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) <= MaxCardsOnHand - Cities.Count)
+            else if (ActionPoints >= CardCost && Cities.Count > 0 && Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).Length <= MaxCardsOnHand - Cities.Count)
             {
                 for (int i = 0; i < Cities.Count; i++)
                 {
-                    if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < MaxCardsOnHand)
+                    if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().Length < MaxCardsOnHand)
                     {
                         Hand.GetComponent<PlayerHand>().DrawCard(Deck);
                     }
@@ -867,7 +865,7 @@ public class Player : NetworkBehaviour
 
         int tBestCard = -1;
         int tBestValue = -1;
-        int i2 = 0;
+        int tCardIndex = 0;
         foreach (CardTemplate tCard in Hand.GetComponentsInChildren<CardTemplate>(true))
         {
             if(!tCard.IsPlayed)
@@ -876,10 +874,10 @@ public class Player : NetworkBehaviour
                 if (tValue > tBestValue)
                 {
                     tBestValue = tValue;
-                    tBestCard = i2;
+                    tBestCard = tCardIndex;
                 }
             }
-            i2++;
+            tCardIndex++;
         }
 
         if (tBestCard != -1)
@@ -888,7 +886,7 @@ public class Player : NetworkBehaviour
         }
         else
         {
-            if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).GetLength(0) < MaxCardsOnHand)
+            if (Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>(true).Length < MaxCardsOnHand)
             {
                 // A draw is paid for like a player's, so the points never go below zero.
                 if (ActionPoints >= CardCost)
@@ -921,7 +919,7 @@ public class Player : NetworkBehaviour
     }
 
     [ClientRpc]
-    public void RpcPlayOnTarget(GameObject CastingPlayer, string CardID, byte[] sPosition)
+    public void RpcPlayOnTarget(GameObject CastingPlayer, string CardName, byte[] sPosition)
     {
         BinaryReader tReader = new BinaryReader(new MemoryStream(sPosition));
         int tCount = tReader.ReadInt32();
@@ -930,14 +928,14 @@ public class Player : NetworkBehaviour
         {
             Position.Add(new Vector3i(tReader.ReadInt32(), tReader.ReadInt32(), tReader.ReadInt32()));
         }
-        PlayOnTarget(CastingPlayer, CardID, Position);
+        PlayOnTarget(CastingPlayer, CardName, Position);
     }
 
-    public void PlayOnTarget(GameObject CastingPlayer, string CardID, List<Vector3i> Position)
+    public void PlayOnTarget(GameObject CastingPlayer, string CardName, List<Vector3i> Position)
     {
         for (int i = 0; i < PlayerList.AllCards.transform.childCount; i++)
         {
-            if (PlayerList.AllCards.transform.GetChild(i).GetComponent<CardTemplate>().CardName.CompareTo(CardID) == 0)
+            if (PlayerList.AllCards.transform.GetChild(i).GetComponent<CardTemplate>().CardName.CompareTo(CardName) == 0)
             {
                 GameObject tChosenCard = Instantiate(PlayerList.AllCards.transform.GetChild(i).gameObject);
 
@@ -953,7 +951,7 @@ public class Player : NetworkBehaviour
 
                 Destroy(tChosenCard);
 
-                if ((bool)WorldHexSelector.ActiveCard)
+                if (WorldHexSelector.ActiveCard)
                 {
                     GameObject tSavedRef = WorldHexSelector.ActiveCard;
                     WorldHexSelector.ActiveCard.GetComponent<CardTemplate>().Deselect(PlayerList.ActivePlayer);
@@ -974,11 +972,11 @@ public class Player : NetworkBehaviour
     }
 
     [Command]
-    public void CmdPlayOnTarget(GameObject CastingPlayer, string CardID, byte[] Position)
+    public void CmdPlayOnTarget(GameObject CastingPlayer, string CardName, byte[] sPosition)
     {
         // A client may only play for its own player.
         if (CastingPlayer != gameObject) { return; }
-        RpcPlayOnTarget(CastingPlayer, CardID, Position);
+        RpcPlayOnTarget(CastingPlayer, CardName, sPosition);
     }
 
     public void PlayOnTarget(GameObject Card, List<Vector3i> Position)
