@@ -49,9 +49,9 @@ public class BuyCardPack : MonoBehaviour
             playerCardDatabase["cards"]["standard"]["cards"][i]["count"] = new JSONData(PlayerLibrary.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
 
         }
-        new LogEventRequest().SetEventKey("SAVE_CARDS").SetEventAttribute("PLAYER_CARDS", playerCardDatabase.ToString()).Send((response2) =>
+        new LogEventRequest().SetEventKey("SAVE_CARDS").SetEventAttribute("PLAYER_CARDS", playerCardDatabase.ToString()).Send((response) =>
         {
-            if (!response2.HasErrors)
+            if (!response.HasErrors)
             {
                 Debug.Log("Card database saved!");
             }
@@ -73,21 +73,21 @@ public class BuyCardPack : MonoBehaviour
 
         // number of nations owned
         int numNations = 0;
-        new AccountDetailsRequest().Send((responses) =>
+        new AccountDetailsRequest().Send((response) =>
         {
-            if (!responses.HasErrors)
+            if (!response.HasErrors)
             {
-                if(responses.VirtualGoods.ContainsKey("NATION_GERMANY"))
+                if(response.VirtualGoods.ContainsKey("NATION_GERMANY"))
                     numNations++;
-                if(responses.VirtualGoods.ContainsKey("NATION_ENGLAND"))
+                if(response.VirtualGoods.ContainsKey("NATION_ENGLAND"))
                     numNations++;
-                if(responses.VirtualGoods.ContainsKey("NATION_FRANCE"))
+                if(response.VirtualGoods.ContainsKey("NATION_FRANCE"))
                     numNations++;
-                if(responses.VirtualGoods.ContainsKey("NATION_ITALY"))
+                if(response.VirtualGoods.ContainsKey("NATION_ITALY"))
                     numNations++;
-                if(responses.VirtualGoods.ContainsKey("NATION_RUSSIA"))
+                if(response.VirtualGoods.ContainsKey("NATION_RUSSIA"))
                     numNations++;
-                if(responses.VirtualGoods.ContainsKey("NATION_USA"))
+                if(response.VirtualGoods.ContainsKey("NATION_USA"))
                     numNations++;
             }
             else
@@ -102,8 +102,8 @@ public class BuyCardPack : MonoBehaviour
             {
                 Debug.Log("Received Player Data From GameSparks...");
 
-                string jsonCardDatabase = response.ScriptData.ToString();
-                if (jsonCardDatabase != null)
+                string stats = response.ScriptData.ToString();
+                if (stats != null)
                 {
                     // wins, games played, exp, campaign stars,
 
@@ -275,61 +275,61 @@ public class BuyCardPack : MonoBehaviour
     }
 
     // display the front of the card
-    void UpdateCard(GameObject GivenCard, GameObject CardTemplate)
+    void UpdateCard(GameObject GivenCard, GameObject TemplateCard)
     {
         // get text components
         Text[] tx = GivenCard.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Text>();
-        tx[0].text = CardTemplate.GetComponent<CardTemplate>().CardName;
-        tx[1].text = CardTemplate.GetComponent<CardTemplate>().ActionPointCost.ToString();
-        tx[2].text = CardTemplate.GetComponent<CardTemplate>().CardDescriptionTop;
+        tx[0].text = TemplateCard.GetComponent<CardTemplate>().CardName;
+        tx[1].text = TemplateCard.GetComponent<CardTemplate>().ActionPointCost.ToString();
+        tx[2].text = TemplateCard.GetComponent<CardTemplate>().CardDescriptionTop;
 
         int extrarows = 0;
         GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardGoldCost").GetChild(0).gameObject.SetActive(false);
         GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardMPCost").GetChild(0).gameObject.SetActive(false);
 
-        if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0 || CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+        if (TemplateCard.GetComponent<CardTemplate>().GoldCost > 0 || TemplateCard.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
         {
             GameObject GoldCR = GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardGoldCost").gameObject;
             GoldCR.transform.GetChild(0).gameObject.SetActive(true);
-            if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0 && CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+            if (TemplateCard.GetComponent<CardTemplate>().GoldCost > 0 && TemplateCard.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
             {
-                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCost.ToString() + " + " + CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget + "X";
+                GoldCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().GoldCost.ToString() + " + " + TemplateCard.GetComponent<CardTemplate>().GoldCostPerTarget + "X";
             }
-            else if (CardTemplate.GetComponent<CardTemplate>().GoldCost > 0)
+            else if (TemplateCard.GetComponent<CardTemplate>().GoldCost > 0)
             {
-                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCost.ToString();
+                GoldCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().GoldCost.ToString();
             }
-            else if (CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
+            else if (TemplateCard.GetComponent<CardTemplate>().GoldCostPerTarget > 0)
             {
-                GoldCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().GoldCostPerTarget + "x";
+                GoldCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().GoldCostPerTarget + "x";
             }
             extrarows++;
         }
-        if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0 || CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+        if (TemplateCard.GetComponent<CardTemplate>().ManpowerCost > 0 || TemplateCard.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
         {
             GameObject ManpowerCR = GivenCard.transform.GetChild(0).GetChild(0).FindChild("CardMPCost").gameObject;
             ManpowerCR.transform.GetChild(0).gameObject.SetActive(true);
-            if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0 && CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+            if (TemplateCard.GetComponent<CardTemplate>().ManpowerCost > 0 && TemplateCard.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
             {
-                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCost.ToString() + " + " + CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget + "X";
+                ManpowerCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().ManpowerCost.ToString() + " + " + TemplateCard.GetComponent<CardTemplate>().ManpowerCostPerTarget + "X";
             }
-            else if (CardTemplate.GetComponent<CardTemplate>().ManpowerCost > 0)
+            else if (TemplateCard.GetComponent<CardTemplate>().ManpowerCost > 0)
             {
-                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCost.ToString();
+                ManpowerCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().ManpowerCost.ToString();
             }
-            else if (CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
+            else if (TemplateCard.GetComponent<CardTemplate>().ManpowerCostPerTarget > 0)
             {
-                ManpowerCR.GetComponentInChildren<Text>().text = CardTemplate.GetComponent<CardTemplate>().ManpowerCostPerTarget + "x";
+                ManpowerCR.GetComponentInChildren<Text>().text = TemplateCard.GetComponent<CardTemplate>().ManpowerCostPerTarget + "x";
             }
             ManpowerCR.transform.GetChild(0).localPosition = new Vector3(42, 26 + (40 * extrarows), 0);
             extrarows++;
         }
 
-        GivenCard.transform.GetChild(0).GetChild(0).GetComponentInChildren<Image>().sprite = CardTemplate.GetComponent<CardTemplate>().CardImage;
-        GivenCard.transform.GetChild(0).GetChild(0).FindChild("Front").GetComponent<Image>().color = CardTemplate.GetComponent<CardTemplate>().CardColor;
+        GivenCard.transform.GetChild(0).GetChild(0).GetComponentInChildren<Image>().sprite = TemplateCard.GetComponent<CardTemplate>().CardImage;
+        GivenCard.transform.GetChild(0).GetChild(0).FindChild("Front").GetComponent<Image>().color = TemplateCard.GetComponent<CardTemplate>().CardColor;
 
-        CardTemplate.GetComponent<CardTemplate>().NumberInDeck++;
-        CardTemplate.GetComponent<CardTemplate>().TempNumberInDeck = CardTemplate.GetComponent<CardTemplate>().NumberInDeck;
+        TemplateCard.GetComponent<CardTemplate>().NumberInDeck++;
+        TemplateCard.GetComponent<CardTemplate>().TempNumberInDeck = TemplateCard.GetComponent<CardTemplate>().NumberInDeck;
 
     }
 }

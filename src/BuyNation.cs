@@ -103,8 +103,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -129,8 +129,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -154,8 +154,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -179,8 +179,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -205,8 +205,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -230,8 +230,8 @@ public class BuyNation : MonoBehaviour {
 		new LogEventRequest()
 			.SetEventKey("SELECT_NATION")
 			.SetEventAttribute("SELECTED_NATION", SelectedNation)
-			.Send((response3) => {
-				if (!response3.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Nation selected!");	
 				}
@@ -462,12 +462,12 @@ public class BuyNation : MonoBehaviour {
 	public void UpdateMainMenuDetails() {
 
 		// Requires a scene object named "Player Library" whose children all carry a CardTemplate.
-		GameObject playerDeck = GameObject.Find("Player Library");
+		GameObject playerLibrary = GameObject.Find("Player Library");
 		int UniqueCardCount = 0;
-		for (int i = 0; i < playerDeck.transform.childCount; i++) {  
+		for (int i = 0; i < playerLibrary.transform.childCount; i++) {  
 			// Counts distinct cards with at least one copy in the deck, not the total number of
 			// copies. For example, three children holding 2, 0 and 1 copies give a count of 2.
-			if (playerDeck.transform.GetChild(i).GetComponent<CardTemplate>().NumberInDeck > 0) {
+			if (playerLibrary.transform.GetChild(i).GetComponent<CardTemplate>().NumberInDeck > 0) {
 				UniqueCardCount++;
 			}
         }
@@ -507,22 +507,22 @@ public class BuyNation : MonoBehaviour {
 			// The stats are asked for once the nations are counted, so that their text shows them.
 			new LogEventRequest()
 				.SetEventKey("LOAD_PLAYER_STATS")
-				.Send((response2) => {
+				.Send((statsResponse) => {
 
-					if (!response2.HasErrors)
+					if (!statsResponse.HasErrors)
 					{   
 						Debug.Log("Received Player Data From GameSparks...");
-						string stats = response2.ScriptData.ToString();
+						string stats = statsResponse.ScriptData.ToString();
 						if (stats != null) 
 						{
 							int playerCampaignStars = 0;
 							// Reading .Value on a missing key does not fall back to a default. All
 							// five keys must be present in the script data.
-							int playerLevel = response2.ScriptData.GetInt("playerLevel").Value;
-							int playerEXP = response2.ScriptData.GetInt("playerEXP").Value;
-							int playerGamesPlayed = response2.ScriptData.GetInt("playerGamesPlayed").Value;
-							int playerGamesWon = response2.ScriptData.GetInt("playerGamesWon").Value;
-							playerCampaignStars = response2.ScriptData.GetInt("playerCampaignStars").Value;
+							int playerLevel = statsResponse.ScriptData.GetInt("playerLevel").Value;
+							int playerEXP = statsResponse.ScriptData.GetInt("playerEXP").Value;
+							int playerGamesPlayed = statsResponse.ScriptData.GetInt("playerGamesPlayed").Value;
+							int playerGamesWon = statsResponse.ScriptData.GetInt("playerGamesWon").Value;
+							playerCampaignStars = statsResponse.ScriptData.GetInt("playerCampaignStars").Value;
 
 							GameObject.Find("PlayerLevel").GetComponentInChildren<Text>().text = playerLevel.ToString();
 								

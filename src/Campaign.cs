@@ -87,9 +87,9 @@ public class Campaign : MonoBehaviour {
 							new GameSparks.Api.Requests.LogEventRequest()
 								.SetEventKey("SAVE_CAMPAIGN")
 								.SetEventAttribute("CAMPAIGN_LEVELS", SavedCampaignLevels.ToString())
-								.Send((response2) => 
+								.Send((saveResponse) => 
 									{
-										if (!response2.HasErrors)
+										if (!saveResponse.HasErrors)
 										{
 											Debug.Log("Campaign data saved!");
 											for(int i = 0; i < LevelsCompleted.Count; i++)
@@ -110,12 +110,12 @@ public class Campaign : MonoBehaviour {
 												}
 												if(!lev)
 												{
-													lev = Instantiate(LevelPrefab) as GameObject;
+													lev = Instantiate(LevelPrefab);
 													lev.transform.SetParent(transform);
 													lev.transform.localPosition = Vector3.zero;
 													lev.transform.localScale = Vector3.one;
 													lev.name = "Level" + (i+1).ToString();
-													lev.transform.FindChild("Text").GetComponent<Text>().text = ((i+1)).ToString();
+													lev.transform.FindChild("Text").GetComponent<Text>().text = (i+1).ToString();
 													lev.GetComponent<Toggle>().group = gameObject.GetComponent<ToggleGroup>();
 												}
 												// Progress 0 means open with no stars. Progress 1

@@ -58,15 +58,15 @@ public class CardDatabase : MonoBehaviour {
 						}
 
 						new GameSparks.Api.Requests.AccountDetailsRequest()
-							.Send((response2) => 
+							.Send((accountResponse) => 
 								{
-									if (!response2.HasErrors)
+									if (!accountResponse.HasErrors)
 									{
 										// If the pack key is absent, StartItemsGiven keeps its
 										// earlier value, which Load sets to false.
-										if(response2.VirtualGoods.ContainsKey("STARTER_PACK"))
+										if(accountResponse.VirtualGoods.ContainsKey("STARTER_PACK"))
 										{
-											StartItemsGiven = (int)response2.VirtualGoods.GetNumber("STARTER_PACK") >= 1;
+											StartItemsGiven = (int)accountResponse.VirtualGoods.GetNumber("STARTER_PACK") >= 1;
 										}
 										if(StartItemsGiven)
 										{
@@ -180,8 +180,8 @@ public class CardDatabase : MonoBehaviour {
 							.SetCurrencyType(1)
 							.SetQuantity(1)
 							.SetShortCode(tNation)
-							.Send((response2) => {
-								if(!response2.HasErrors)
+							.Send((nationResponse) => {
+								if(!nationResponse.HasErrors)
 								{
 									new GameSparks.Api.Requests.LogEventRequest()
 										.SetEventKey("SAVE_PLAYER")
@@ -195,9 +195,9 @@ public class CardDatabase : MonoBehaviour {
 										.SetEventAttribute("GAMES_LOST", 0)
 										.SetEventAttribute("GAMES_PLAYED", 0)
 										.SetEventAttribute("SELECTED_NATION", RandomNationID-1)
-										.Send((response3) => 
+										.Send((saveResponse) => 
 											{
-												if (!response3.HasErrors)
+												if (!saveResponse.HasErrors)
 												{
 													Debug.Log("Player data saved!");
 													FindObjectOfType<GoldIndicator>().UpdateValue();
@@ -209,9 +209,9 @@ public class CardDatabase : MonoBehaviour {
 													new GameSparks.Api.Requests.LogEventRequest()
 														.SetEventKey("GIVE_PLAYER_EXP")
 														.SetEventAttribute("EXP", 0)
-														.Send((response4) => 
+														.Send((expResponse) => 
 															{
-																if (!response4.HasErrors)
+																if (!expResponse.HasErrors)
 																{
 																	ParseDecks();
 																	Debug.Log(0 + " experience gained!");
@@ -299,7 +299,7 @@ public class CardDatabase : MonoBehaviour {
 				// count of 0.
 				for(int c = 0; c < AllCards.transform.childCount;c++)
 				{
-					GameObject card = Instantiate(AllCards.transform.GetChild(c).gameObject) as GameObject;
+					GameObject card = Instantiate(AllCards.transform.GetChild(c).gameObject);
 					card.name = AllCards.transform.GetChild(c).gameObject.name;
 					card.GetComponent<CardTemplate>().NumberInDeck = 0;
 					for(int u = 0; u < SavedPlayerDecks[0][i]["cards"].Count;u++)
@@ -327,7 +327,7 @@ public class CardDatabase : MonoBehaviour {
 		}
 		for(int c = 0; c < AllCards.transform.childCount;c++)
 		{
-			GameObject card = Instantiate(AllCards.transform.GetChild(c).gameObject) as GameObject;
+			GameObject card = Instantiate(AllCards.transform.GetChild(c).gameObject);
 			card.name = AllCards.transform.GetChild(c).gameObject.name;
 			card.GetComponent<CardTemplate>().NumberInDeck = 0;
 			// [0][0] is the first group under the first key, the "standard" card group written on

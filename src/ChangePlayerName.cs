@@ -26,8 +26,8 @@ public class ChangePlayerName : MonoBehaviour {
 
 		new ChangeUserDetailsRequest()
 			.SetDisplayName(gameObject.GetComponent<InputField>().text)
-			.Send((response2) => {
-				if (!response2.HasErrors)
+			.Send((response) => {
+				if (!response.HasErrors)
 				{
 					Debug.Log("Player name changed successfully!");
 				}

@@ -74,7 +74,7 @@ public class DeckClick : MonoBehaviour {
 
 				GameObject btnDeck = Instantiate(MenuDeckPrefab);
 				btnDeck.transform.SetParent(MenuDecks.transform);
-				btnDeck.transform.localScale = new Vector3(1.0f,1.0f,1.0f);	// For some reason Instantiate distortes the scales of the buttons?
+				btnDeck.transform.localScale = Vector3.one;	// For some reason Instantiate distortes the scales of the buttons?
 				btnDeck.transform.localPosition = new Vector3(btnDeck.transform.localPosition.x, btnDeck.transform.localPosition.y, 0f);
 
 				int DefaultCards = 0;
@@ -84,7 +84,7 @@ public class DeckClick : MonoBehaviour {
 				btnTexts[0].text = tDeck.transform.name;
 				btnTexts[1].text = DefaultCards.ToString();
 
-				btnDeck.transform.GetChild(0).GetComponentInChildren<DeckClick>().LinkedDeck = tDeck.gameObject;
+				btnDeck.transform.GetChild(0).GetComponentInChildren<DeckClick>().LinkedDeck = tDeck;
 				// Equals the new deck's index, because tDeck was parented into PlayerDeckLibrary
 				// above; with three decks now present, the ID is 2.
 				btnDeck.transform.GetChild(0).GetComponentInChildren<DeckClick>().DeckID = PlayerDeckLibrary.transform.childCount-1;
@@ -98,13 +98,13 @@ public class DeckClick : MonoBehaviour {
 				// deck merged in, not the new deck alone.
 				new LogEventRequest()
 					.SetEventKey("LOAD_PLAYER_DECKS")
-					.Send((GameSparks.Api.Responses.LogEventResponse response) => {	// Second Nested...
+					.Send((GameSparks.Api.Responses.LogEventResponse response) => {
 					if (!response.HasErrors) {
 
 						Debug.Log("Received Player Data From GameSparks...");
 
-						string split_string = ((object)response.ScriptData).ToString();
-						if(split_string != null){
+						string tScriptData = response.ScriptData.ToString();
+						if(tScriptData != null){
 							string PlayerDeckData = response.ScriptData.GetString("playerDecks");
 
 							// A value stored as an escaped JSON string is unescaped once before
@@ -120,22 +120,22 @@ public class DeckClick : MonoBehaviour {
 							// index, so it must run after tDeck was added to the library.
 							DeckID = PlayerDeckLibrary.transform.childCount-1;
 							// The first deck (ID 0) is stored as start_deck
-							string tempDeckID = "start_deck";
+							string tDeckKey = "start_deck";
 							if(DeckID > 0){
-								tempDeckID = "deck" + DeckID.ToString();
+								tDeckKey = "deck" + DeckID.ToString();
 							}
 
 							// Default Attributes for deck
-							PlayerDeckLibraryJSON["decks"][tempDeckID]["name"] = tDeck.name;
-							PlayerDeckLibraryJSON["decks"][tempDeckID]["ai_only"] = new JSONData(false);
+							PlayerDeckLibraryJSON["decks"][tDeckKey]["name"] = tDeck.name;
+							PlayerDeckLibraryJSON["decks"][tDeckKey]["ai_only"] = new JSONData(false);
 
 							// Copy cards to currently edited deck
 							int i=0;
 							// Every card is written, including those at zero copies, so the saved
 							// deck lists the full card pool.
 							for(int j=0; j < tDeck.transform.childCount; j++){
-								PlayerDeckLibraryJSON["decks"][tempDeckID]["cards"][i]["name"] = new JSONData(tDeck.transform.GetChild(j).gameObject.name);
-								PlayerDeckLibraryJSON["decks"][tempDeckID]["cards"][i]["count"] = new JSONData(tDeck.transform.GetChild(j).gameObject.GetComponent<CardTemplate>().NumberInDeck);
+								PlayerDeckLibraryJSON["decks"][tDeckKey]["cards"][i]["name"] = new JSONData(tDeck.transform.GetChild(j).gameObject.name);
+								PlayerDeckLibraryJSON["decks"][tDeckKey]["cards"][i]["count"] = new JSONData(tDeck.transform.GetChild(j).gameObject.GetComponent<CardTemplate>().NumberInDeck);
 								i++;
 							}
 
@@ -143,8 +143,8 @@ public class DeckClick : MonoBehaviour {
 							new LogEventRequest()
 								.SetEventKey("SAVE_DECKS")
 								.SetEventAttribute("PLAYER_DECKS",PlayerDeckLibraryJSON.ToString())
-								.Send((GameSparks.Api.Responses.LogEventResponse response2) => {
-								if (!response2.HasErrors){
+								.Send((GameSparks.Api.Responses.LogEventResponse saveResponse) => {
+								if (!saveResponse.HasErrors){
 									Debug.Log ("Deck data saved!");
 								}
 								else{

@@ -156,7 +156,7 @@ public class DeckEditor : MonoBehaviour {
 		playerDataRequest.Send((response) => {
 			if (!response.HasErrors) {
 				Debug.Log("Received Player Data From GameSparks...");
-				string playerData = (response.ScriptData).ToString();
+				string playerData = response.ScriptData.ToString();
 				if(playerData != null){
 					string playerJSON = response.ScriptData.GetString("playerDecks");
 					// A value stored as an escaped JSON string is unescaped once before parsing.
@@ -164,10 +164,10 @@ public class DeckEditor : MonoBehaviour {
 						playerJSON = JSON.Parse(playerJSON).Value;
 					}
 
-					var dataFile = JSON.Parse(playerJSON).AsObject;
+					var savedDecks = JSON.Parse(playerJSON).AsObject;
 					// The stored selection is the sibling index of the entry's grandparent minus
 					// one; index 3 stores 2.
-					dataFile["settings"]["selected_deck"] = new JSONData(tSelectedDeck);
+					savedDecks["settings"]["selected_deck"] = new JSONData(tSelectedDeck);
 
 					string deckPath = "start_deck";
 
@@ -176,20 +176,20 @@ public class DeckEditor : MonoBehaviour {
 						deckPath = "deck" + tDeckID.ToString ();
 					}
 
-					dataFile["decks"][deckPath]["name"] = tDeckName;
-					dataFile["decks"][deckPath]["ai_only"] = new JSONData(false);
+					savedDecks["decks"][deckPath]["name"] = tDeckName;
+					savedDecks["decks"][deckPath]["ai_only"] = new JSONData(false);
 					int cardCount = 0;
 					// One entry per deck child in child order, cards with count zero included. It
 					// reads committed counts, so SaveDeck must copy the working counts first.
 					for(int i = 0; i < tDeck.transform.childCount; i++){
-						dataFile["decks"][deckPath]["cards"][cardCount]["name"] = new JSONData(tDeck.transform.GetChild(i).gameObject.name);
-						dataFile["decks"][deckPath]["cards"][cardCount]["count"] = new JSONData(tDeck.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
+						savedDecks["decks"][deckPath]["cards"][cardCount]["name"] = new JSONData(tDeck.transform.GetChild(i).gameObject.name);
+						savedDecks["decks"][deckPath]["cards"][cardCount]["count"] = new JSONData(tDeck.transform.GetChild(i).gameObject.GetComponent<CardTemplate>().NumberInDeck);
 						cardCount++;
 					}
 
-					LogEventRequest saveDataRequest = new LogEventRequest().SetEventKey ("SAVE_DECKS").SetEventAttribute ("PLAYER_DECKS", dataFile.ToString ());
-					saveDataRequest.Send ((response2) => {
-						if (!response2.HasErrors) {
+					LogEventRequest saveDataRequest = new LogEventRequest().SetEventKey ("SAVE_DECKS").SetEventAttribute ("PLAYER_DECKS", savedDecks.ToString ());
+					saveDataRequest.Send ((saveResponse) => {
+						if (!saveResponse.HasErrors) {
 							Debug.Log ("Deck data saved!");
 						} else {
 							Debug.Log ("Error saving deck data!");
@@ -228,7 +228,7 @@ public class DeckEditor : MonoBehaviour {
 			// SetParent keeps the world transform by default, so scale and depth are reset to fit
 			// the list.
 			deckCard.transform.SetParent (DeckCardList.transform);
-			deckCard.transform.localScale = new Vector3 (1,1,1);
+			deckCard.transform.localScale = Vector3.one;
 			deckCard.transform.localPosition = new Vector3 (deckCard.transform.localPosition.x,deckCard.transform.localPosition.y,0);
 
 			DeckEditorDeckCard deckEditorDeckCard = deckCard.GetComponentInChildren<DeckEditorDeckCard> ();
@@ -296,7 +296,7 @@ public class DeckEditor : MonoBehaviour {
 			if (PlayerCards.transform.GetChild (i).GetComponent<CardTemplate> ().Category == 3) {
 				card.transform.SetParent (DiplomacyCardList.transform);
 			}
-			card.transform.localScale = new Vector3 (1,1,1);
+			card.transform.localScale = Vector3.one;
 			card.transform.localPosition = new Vector3 (card.transform.localPosition.x,card.transform.localPosition.y,0);
 
 			DeckEditorLibraryCard deckEditorLibraryCard = card.GetComponentInChildren<DeckEditorLibraryCard> ();
@@ -342,7 +342,7 @@ public class DeckEditor : MonoBehaviour {
 			}
 
 			card.transform.GetChild (0).GetChild (0).GetComponentInChildren<Image> ().sprite = PlayerCards.transform.GetChild(i).GetComponent<CardTemplate>().CardImage;
-			(card.transform.GetChild (0).GetChild (0).FindChild ("Front").GetComponent<Image> ()).color = PlayerCards.transform.GetChild(i).GetComponent<CardTemplate>().CardColor;
+			card.transform.GetChild (0).GetChild (0).FindChild ("Front").GetComponent<Image> ().color = PlayerCards.transform.GetChild(i).GetComponent<CardTemplate>().CardColor;
 			if (deckEditorLibraryCard.LinkedDeckCard.NumberInDeck > deckEditorLibraryCard.LinkedLibraryCard.NumberInDeck) {
 				deckEditorLibraryCard.LinkedDeckCard.TempNumberInDeck = deckEditorLibraryCard.LinkedLibraryCard.NumberInDeck;
 			}

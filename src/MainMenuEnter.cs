@@ -98,9 +98,9 @@ public class MainMenuEnter : MonoBehaviour
                         GameObject.Find("PlayerNationName").GetComponent<InputField>().text = "New Player";
                     }
                     //Set New Display Name
-                    new ChangeUserDetailsRequest().SetDisplayName("New Player").Send((response2) =>
+                    new ChangeUserDetailsRequest().SetDisplayName("New Player").Send((renameResponse) =>
                     {
-                        if(!response2.HasErrors)
+                        if(!renameResponse.HasErrors)
                         {
                             Debug.Log("Player name changed successfully!");
                         }
@@ -124,24 +124,24 @@ public class MainMenuEnter : MonoBehaviour
             }
 
             //Getting Player Stats
-            new LogEventRequest().SetEventKey("LOAD_PLAYER_STATS").Send((response2) =>
+            new LogEventRequest().SetEventKey("LOAD_PLAYER_STATS").Send((statsResponse) =>
                 {
-                    if(!response2.HasErrors)
+                    if(!statsResponse.HasErrors)
                     {
                         Debug.Log("Received Player Data From GameSparks...");
-                        string JsonString = response2.ScriptData.ToString();
+                        string JsonString = statsResponse.ScriptData.ToString();
                         if(JsonString != null)
                         {
                             int PlayerSelectedNation = 0;
-                            int playerStarsInNation = 0;
+                            int playerCampaignStars = 0;
 
                             // These casts read the stats the backend script returned under these keys.
-                            int playerLevel = (int)response2.ScriptData.GetInt("playerLevel");
-                            int playerEXP = (int)response2.ScriptData.GetInt("playerEXP");
-                            int playerGamesPlayed = (int)response2.ScriptData.GetInt("playerGamesPlayed");
-                            int playerGamesWon = (int)response2.ScriptData.GetInt("playerGamesWon");
-                            PlayerSelectedNation = (int)response2.ScriptData.GetInt("playerSelectedNation");
-                            playerStarsInNation = (int)response2.ScriptData.GetInt("playerCampaignStars");
+                            int playerLevel = (int)statsResponse.ScriptData.GetInt("playerLevel");
+                            int playerEXP = (int)statsResponse.ScriptData.GetInt("playerEXP");
+                            int playerGamesPlayed = (int)statsResponse.ScriptData.GetInt("playerGamesPlayed");
+                            int playerGamesWon = (int)statsResponse.ScriptData.GetInt("playerGamesWon");
+                            PlayerSelectedNation = (int)statsResponse.ScriptData.GetInt("playerSelectedNation");
+                            playerCampaignStars = (int)statsResponse.ScriptData.GetInt("playerCampaignStars");
 
                             // Takes the first BuyNation found, including inactive ones. Index 0 throws
                             // if none is loaded.
@@ -152,7 +152,7 @@ public class MainMenuEnter : MonoBehaviour
                             GameObject.Find("PlayerStats").GetComponent<Text>().text = 
                                 "Experience:" +
                                 "\n\n " + playerEXP.ToString() + " / 2500\n" +
-                                "\n\nCampaign Stars:\n\n" + playerStarsInNation.ToString() +
+                                "\n\nCampaign Stars:\n\n" + playerCampaignStars.ToString() +
                                 "\n\n\nWins:\n\n" + playerGamesWon.ToString() +
                                 "\n\n\nCards:\n\n" + UniqueCardCount.ToString() +
                                 "\n\n\nNations:\n\n" + numNations.ToString() + " / 6" +

@@ -70,14 +70,14 @@ public class RegisterAccount : MonoBehaviour {
                     ConnectingPanel.SetActive(false);
                     MsgPanel.SetActive(true);
 
-                    string s = response.Errors.JSON.ToString();
+                    string tMessage = response.Errors.JSON;
 
-                    if (response.Errors.JSON.ToString().Contains("TAKEN"))
+                    if (response.Errors.JSON.Contains("TAKEN"))
                     {
-                        s = "Account already exists!";
+                        tMessage = "Account already exists!";
                     }
 
-                    MsgText.text = s;
+                    MsgText.text = tMessage;
                     Debug.Log("Error Authenticating Player... \n " + response.Errors.JSON);
                 }
             });
@@ -113,19 +113,19 @@ public class RegisterAccount : MonoBehaviour {
                   MsgPanel.SetActive(true);               
 
 
-                  string s = response.Errors.JSON.ToString();
+                  string tMessage = response.Errors.JSON;
 
-                  if (response.Errors.JSON.ToString().Contains("UNRECOGNISED"))
+                  if (response.Errors.JSON.Contains("UNRECOGNISED"))
                   {
-                      s = "Incorrect login!";
+                      tMessage = "Incorrect login!";
                   }
 
-                  if (response.Errors.JSON.ToString().Contains("timeout"))
+                  if (response.Errors.JSON.Contains("timeout"))
                   {
-                      s = "No connection to server!";
+                      tMessage = "No connection to server!";
                   }
 
-                    MsgText.text = s;
+                    MsgText.text = tMessage;
 
                 Debug.Log("Error Authenticating Player... \n " + response.Errors.JSON);
               }

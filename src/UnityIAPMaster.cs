@@ -19,27 +19,27 @@ public class UnityIAPMaster : MonoBehaviour, IStoreListener {
 
     void Start()
     {
-        ConfigurationBuilder b = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        b.AddProduct("1000_gold_pack", ProductType.Consumable, new IDs {
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        builder.AddProduct("1000_gold_pack", ProductType.Consumable, new IDs {
 
         });
 
-        b.AddProduct("2000_gold_pack", ProductType.Consumable, new IDs
+        builder.AddProduct("2000_gold_pack", ProductType.Consumable, new IDs
         {
 
         });
 
-        b.AddProduct("5000_gold_pack", ProductType.Consumable, new IDs
+        builder.AddProduct("5000_gold_pack", ProductType.Consumable, new IDs
         {
 
         });
 
-        b.AddProduct("10000_gold_pack", ProductType.Consumable, new IDs
+        builder.AddProduct("10000_gold_pack", ProductType.Consumable, new IDs
         {
 
         });
 
-        UnityPurchasing.Initialize(this, b);
+        UnityPurchasing.Initialize(this, builder);
 
         Debug.Log("Master IAP Init");
     }
@@ -136,9 +136,9 @@ public class UnityIAPMaster : MonoBehaviour, IStoreListener {
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
-        Debug.Log(p);
+        Debug.Log(failureReason);
     }
 
     public void Buy1000Gold()
