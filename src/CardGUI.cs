@@ -18,7 +18,7 @@ public class CardGUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (UnityEngine.Networking.NetworkClient.active && Globals.GameRunning == true)
+        if (UnityEngine.Networking.NetworkClient.active && Globals.GameRunning)
         {
             if (Input.GetMouseButtonDown(1) && WorldHexSelector.ActiveCard)
             {
@@ -33,9 +33,9 @@ public class CardGUI : MonoBehaviour
             foreach (CardTemplate aCard in PlayerList.ActivePlayer.Hand.GetComponentsInChildren<CardTemplate>(true).Reverse())
             {
                 // Active Animations
-                Vector3 ScaleGoal = new Vector3(1f, 1f, 1f);
-                // The rotation is set to its target here only to read that target; line 269 turns
-                // from PreRot towards it by at most 500 degrees per second.
+                Vector3 ScaleGoal = Vector3.one;
+                // The rotation is set to its target here only to read that target; the RotateTowards call
+                // below turns from PreRot towards it by at most 500 degrees per second.
                 var PreRot = aCard.transform.rotation;
                 aCard.transform.rotation = Quaternion.identity;
                 aCard.transform.Rotate(Vector3.forward, 180);
@@ -43,7 +43,7 @@ public class CardGUI : MonoBehaviour
                 // Cards are spaced 2.85 apart from x = -5, and z rises 0.01 per slot so later
                 // cards sit behind earlier ones: slot 2 lands at (0.7, 2.5, -0.98).
                 Vector3 SlotGoal = new Vector3(-5 + 2.85f * Index, 2.5f, -1 + Index * 0.01f);
-                if (aCard.Active == true)
+                if (aCard.Active)
                 {
                     SlotGoal.y = 5f;
                     SlotGoal.z = -1.1f;
@@ -51,11 +51,11 @@ public class CardGUI : MonoBehaviour
                 }
 
                 // Played Animations
-                if (aCard.IsPlayed == true)
+                if (aCard.IsPlayed)
                 {
                     SlotGoal.z = 20;
                     SlotGoal.y = 0;
-                    ScaleGoal = new Vector3(0f, 0f, 0f);
+                    ScaleGoal = Vector3.zero;
                     aCard.transform.Rotate(Vector3.right, -30);
                 }
 
@@ -94,7 +94,7 @@ public class CardGUI : MonoBehaviour
                 }
                 else
                 {
-                    if (aCard.Active == false)
+                    if (!aCard.Active)
                     {
                         aCard.Available();
                     }

@@ -48,7 +48,6 @@ public class FingerTap : MonoBehaviour
 			// Cards and piles are hit through the interface camera, not the world camera.
 			Ray ray = finger.GetRay(InterfaceCamera);
 			RaycastHit hit;
-			hit = new RaycastHit();
 			
 			if (Physics.Raycast(ray, out hit, Mathf.Infinity, LayerMask))
 			{
@@ -79,7 +78,7 @@ public class FingerTap : MonoBehaviour
 					CardSelect.Play();
 				}
 				
-				else if (LeanTouch.GuiInUse == false)
+				else if (!LeanTouch.GuiInUse)
 				{
 					// A pile is recognised by the first child of its collider's grandparent; that
 					// chain needs two parents or it throws.
@@ -87,13 +86,13 @@ public class FingerTap : MonoBehaviour
 					{
 						// Drawing from the deck needs action points for CardCost, at least one
 						// city, and room in hand.
-						if (PlayerList.ActivePlayer.ActionPoints >= PlayerList.ActivePlayer.CardCost && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < PlayerList.ActivePlayer.MaxCardsOnHand)
+						if (PlayerList.ActivePlayer.ActionPoints >= PlayerList.ActivePlayer.CardCost && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().Length < PlayerList.ActivePlayer.MaxCardsOnHand)
 						{
 							// Draws one card per city, stopping early when the hand fills; action
 							// points are still charged once for the whole draw.
 							for (int j = 0; j < PlayerList.ActivePlayer.Cities.Count; j++)
 							{
-								if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.ActionPoints >= PlayerList.ActivePlayer.CardCost)
+								if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().Length < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.ActionPoints >= PlayerList.ActivePlayer.CardCost)
 								{
 									PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().DrawCard(hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).gameObject);
 								}
@@ -111,7 +110,7 @@ public class FingerTap : MonoBehaviour
 						// Drawing from reserves takes a single card for one action point and needs
 						// the pile to be non-empty. The pile itself is hidden, so its cards are
 						// counted inactive ones included.
-						if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().GetLength(0) < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.ActionPoints >= 1 && hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponentsInChildren<CardTemplate>(true).GetLength(0) > 0)
+						if (PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().GetComponentsInChildren<CardTemplate>().Length < PlayerList.ActivePlayer.MaxCardsOnHand && PlayerList.ActivePlayer.Cities.Count > 0 && PlayerList.ActivePlayer.ActionPoints >= 1 && hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponentsInChildren<CardTemplate>(true).Length > 0)
 						{
 							PlayerList.ActivePlayer.Hand.GetComponent<PlayerHand>().DrawCard(hit.collider.gameObject.transform.parent.gameObject.transform.parent.gameObject.transform.GetChild(0).gameObject);
 							PlayerList.ActivePlayer.NetworkActionPoints = PlayerList.ActivePlayer.ActionPoints - 1;
@@ -128,7 +127,7 @@ public class FingerTap : MonoBehaviour
 			{
 				// Taps that miss all interface colliders go to the map unless a GUI element is in
 				// use.
-				if (LeanTouch.GuiInUse == false)
+				if (!LeanTouch.GuiInUse)
 				{
 					WorldHexSelector.MapClick (finger);
 				}

@@ -100,34 +100,34 @@ public class HexSelector : MonoBehaviour {
 
 						TileInfo.GetComponent<UIWindow>().Show();
 						// Drops the last three characters of the terrain name.
-						String tempString = h.terrainType.source.GetName().Remove(h.terrainType.source.GetName().Length - 3);
+						String tileText = h.terrainType.source.GetName().Remove(h.terrainType.source.GetName().Length - 3);
 						if (h.HasCity){
-							tempString = tempString + "\nCity";
+							tileText = tileText + "\nCity";
 						}
 						if (h.HasBuilding){
-							tempString = tempString + "\nBuilding";					
+							tileText = tileText + "\nBuilding";					
 						}
 						if (h.HasRoad){
-							tempString = tempString + "\nRoad";					
+							tileText = tileText + "\nRoad";					
 						}
 						if (h.owner != -1)
 						{
-							tempString = tempString + "\n" + PlayerList.Players[(int)h.owner].Name;
+							tileText = tileText + "\n" + PlayerList.Players[(int)h.owner].Name;
 							// AtWar is indexed by owner ID, so it needs an entry for every player.
 							if (PlayerList.ActivePlayer.AtWar[(int)h.owner])
 							{
-								tempString = tempString + "\nAt War";
+								tileText = tileText + "\nAt War";
 							}
 							else
 							{
-								tempString = tempString + "\nAt Peace";								
+								tileText = tileText + "\nAt Peace";								
 							}
 						}
 						else
 						{
-							tempString = tempString + "\nNeutral";
+							tileText = tileText + "\nNeutral";
 						}
-						TileInfo.GetComponentsInChildren<Text>()[0].text = tempString;
+						TileInfo.GetComponentsInChildren<Text>()[0].text = tileText;
 						TileInfo.GetComponentsInChildren<RawImage>()[0].texture = h.terrainType.diffuse;
 						ShowSelectionMarker();
 

@@ -28,9 +28,9 @@ public class MenuCardList : MonoBehaviour
     {
         for(int i = 0; i < AllCards.transform.childCount; i++)
         {
-            GameObject TempCard = Instantiate(MenuCardPrefab) as GameObject;
+            GameObject TempCard = Instantiate(MenuCardPrefab);
             TempCard.transform.SetParent(gameObject.transform);
-            TempCard.transform.localScale = new Vector3(1, 1, 1);
+            TempCard.transform.localScale = Vector3.one;
             // After reparenting, local z is set to zero and x and y are kept.
             TempCard.transform.localPosition = new Vector3(TempCard.transform.localPosition.x, TempCard.transform.localPosition.y, 0.0f);
 
@@ -133,6 +133,6 @@ public class MenuCardList : MonoBehaviour
         }
 
         //Adaptive deck size
-        gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2((211 * (Mathf.Round((float)AllCards.transform.childCount / 2f + 0.1f))) - 1, 590);
+        gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2((211 * (Mathf.Round(AllCards.transform.childCount / 2f + 0.1f))) - 1, 590);
     }
 }

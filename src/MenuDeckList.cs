@@ -26,10 +26,10 @@ public class MenuDeckList : MonoBehaviour
     {
         for(int i = 0; i < PlayerDecks.transform.childCount; i++)
         {
-            GameObject TempCard = Instantiate(MenuDeckPrefab) as GameObject;
-            TempCard.transform.SetParent(gameObject.transform);
-            TempCard.transform.localScale = new Vector3(1, 1, 1);
-            TempCard.transform.localPosition = new Vector3(TempCard.transform.localPosition.x, TempCard.transform.localPosition.y, 0.0f);
+            GameObject DeckEntry = Instantiate(MenuDeckPrefab);
+            DeckEntry.transform.SetParent(gameObject.transform);
+            DeckEntry.transform.localScale = Vector3.one;
+            DeckEntry.transform.localPosition = new Vector3(DeckEntry.transform.localPosition.x, DeckEntry.transform.localPosition.y, 0.0f);
 
             //Calculate deck cards
             int TotalCards = 0;
@@ -39,7 +39,7 @@ public class MenuDeckList : MonoBehaviour
                 TotalCards += PlayerDecks.transform.GetChild(i).transform.GetChild(j).gameObject.GetComponent<CardTemplate>().NumberInDeck;
             }
 
-            Text[] CardText = TempCard.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Text>();
+            Text[] CardText = DeckEntry.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Text>();
 
             //Set Deck Name
             CardText[0].text = PlayerDecks.transform.GetChild(i).transform.name;
@@ -47,14 +47,14 @@ public class MenuDeckList : MonoBehaviour
             //Set Deck Card Count
             CardText[1].text = TotalCards.ToString();
 
-            TempCard.transform.GetChild(0).GetComponentInChildren<DeckClick>().LinkedDeck = PlayerDecks.transform.GetChild(i).gameObject;
+            DeckEntry.transform.GetChild(0).GetComponentInChildren<DeckClick>().LinkedDeck = PlayerDecks.transform.GetChild(i).gameObject;
             // DeckID is the sibling index, the same value the selected-deck check below compares
             // against.
-            TempCard.transform.GetChild(0).GetComponentInChildren<DeckClick>().DeckID = i;
+            DeckEntry.transform.GetChild(0).GetComponentInChildren<DeckClick>().DeckID = i;
 
             if(FindObjectOfType<CardDatabase>().SelectedPlayerDeck.transform.GetSiblingIndex() == i)
             {
-                TempCard.transform.GetChild(0).GetChild(0).FindChild("Owned").gameObject.SetActive(true);
+                DeckEntry.transform.GetChild(0).GetChild(0).FindChild("Owned").gameObject.SetActive(true);
             }
         }
 

@@ -58,7 +58,7 @@ public class NetworkGameManager : NetworkManager
     IEnumerator SetupGame()
     {
         Globals Globals = FindObjectOfType<Globals>();
-        if (Globals.IsHost == false)
+        if (!Globals.IsHost)
         {
 
             // did not host themselves
@@ -69,7 +69,6 @@ public class NetworkGameManager : NetworkManager
         // A fixed one second pause gives the freshly spawned objects time to reach clients before
         // the world RPC is sent.
         yield return new WaitForSeconds(1);
-        PlayerManager PlayerList = GameObject.FindObjectOfType<PlayerManager>();
 
 
         // Every client builds the world from the same seed, so all players get an identical map.

@@ -22,11 +22,11 @@ public class StaticBatchingController : MonoBehaviour {
             }
         }
 
-        BatchJob tmp = new BatchJob();
-        tmp.Tag = Tag;
-        tmp.Parent = Parent;
+        BatchJob newJob = new BatchJob();
+        newJob.Tag = Tag;
+        newJob.Parent = Parent;
 
-        BatchJobs.Add(tmp);
+        BatchJobs.Add(newJob);
     }
 
 
@@ -39,8 +39,7 @@ public class StaticBatchingController : MonoBehaviour {
         }
 
         GameObject StaticBatchingObject;
-        GameObject Objects = Parent;
-        StaticBatchingObject = RuntimeMeshBatcher.CombineMeshes(true, Tag, false, 0, false, true, false, MeshBatcherGridType.Grid2D, 0f, Objects);
+        StaticBatchingObject = RuntimeMeshBatcher.CombineMeshes(true, Tag, false, 0, false, true, false, MeshBatcherGridType.Grid2D, 0f, Parent);
 
         StaticBatchingObject.name = "StaticBatch" + Parent.name + Tag;
 
