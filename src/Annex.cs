@@ -47,14 +47,14 @@ public class Annex : CardTemplate {
         Hex h = World.GetInstance().hexes[Position[0]];
         // The dictionary is copied so the source collection is not walked over while ownership
         // moves. The loser's own ControlledHexes is not emptied here.
-        foreach (Hex hh in new Dictionary<Vector3i,Hex>(PlayerList.Players[h.owner].ControlledHexes).Values) {
-                hh.owner = CastingPlayer.ID;
+        foreach (Hex capturedHex in new Dictionary<Vector3i,Hex>(PlayerList.Players[h.owner].ControlledHexes).Values) {
+                capturedHex.owner = CastingPlayer.ID;
                 // Dictionary.Add throws if the hex is already keyed in, for example when a hex the
                 // caster already holds is listed again.
-                CastingPlayer.ControlledHexes.Add(hh.position, hh);
-                UpdateBorders(hh);
+                CastingPlayer.ControlledHexes.Add(capturedHex.position, capturedHex);
+                UpdateBorders(capturedHex);
                 GameObject go = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
-                go.transform.position = HexCoordinates.HexToWorld3D(hh.position);
+                go.transform.position = HexCoordinates.HexToWorld3D(capturedHex.position);
                 go.GetComponent<ParticleSystem>().Play();
             }
 

@@ -44,21 +44,21 @@ public class Breakthrough : CardTemplate {
         // other.
         foreach (Vector3i d in HexNeighbors.neighbours) {
             Vector3i p = Position[0]+d;
-            Hex hh = World.GetInstance().hexes.ContainsKey(p) ? World.GetInstance().hexes[p] : null;
+            Hex neighbour = World.GetInstance().hexes.ContainsKey(p) ? World.GetInstance().hexes[p] : null;
             if (World.GetInstance().hexes.ContainsKey(p)
-                && hh.owner!=CastingPlayer.ID
+                && neighbour.owner!=CastingPlayer.ID
                 && !World.GetInstance().hexes[p].HasCity
                 && !World.GetInstance().hexes[p].HasFort
                 && !World.GetInstance().hexes[p].terrainType.source.seaType) {
                 // A neighbour held by a player at peace is skipped; the sweep goes on to the others.
-                if (hh.owner!=-1 && !CastingPlayer.AtWar[hh.owner]) { continue; }
-                hh.owner = CastingPlayer.ID;
+                if (neighbour.owner!=-1 && !CastingPlayer.AtWar[neighbour.owner]) { continue; }
+                neighbour.owner = CastingPlayer.ID;
                 
-                CastingPlayer.ControlledHexes.Add(hh.position, hh);
+                CastingPlayer.ControlledHexes.Add(neighbour.position, neighbour);
 
-                UpdateBorders(hh);
+                UpdateBorders(neighbour);
                 GameObject go = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
-                go.transform.position = HexCoordinates.HexToWorld3D(hh.position);
+                go.transform.position = HexCoordinates.HexToWorld3D(neighbour.position);
                 go.GetComponent<ParticleSystem>().Play();
             }
         }

@@ -57,10 +57,10 @@ public class Cathedral : CardTemplate {
         h.temp_owner = CastingPlayer.ID;
         h.HasBuilding = true;
         var newBuild = (GameObject)Instantiate(Building,new Vector3(h.GetWorldPosition().x,World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(h.position)),h.GetWorldPosition().y),Building.transform.rotation); 
-        Chunk t = Chunk.WorldToChunk(h.GetWorldPosition());
+        Chunk chunk = Chunk.WorldToChunk(h.GetWorldPosition());
         // The new building is parented to the second child of the chunk object, so the chunk
         // prefab must have at least two children.
-        newBuild.transform.SetParent(t.chunkObject.transform.GetChild(1));
+        newBuild.transform.SetParent(chunk.chunkObject.transform.GetChild(1));
         // The terrain is replaced with the first definition before GenerateForegroundData rebuilds
         // the hex visuals.
         h.terrainType = TerrainDefinition.definitions[0];

@@ -52,8 +52,8 @@ public class Church : CardTemplate {
         h.temp_owner = CastingPlayer.ID;
         h.HasBuilding = true;
         var newBuild = (GameObject)Instantiate(Building,new Vector3(h.GetWorldPosition().x,World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(h.position)),h.GetWorldPosition().y),Building.transform.rotation); 
-        Chunk t = Chunk.WorldToChunk(h.GetWorldPosition());
-        newBuild.transform.SetParent(t.chunkObject.transform.GetChild(1));
+        Chunk chunk = Chunk.WorldToChunk(h.GetWorldPosition());
+        newBuild.transform.SetParent(chunk.chunkObject.transform.GetChild(1));
         // The terrain is replaced before GenerateForegroundData rebuilds the hex.
         h.terrainType = TerrainDefinition.definitions[0];
         h.GenerateForegroundData();

@@ -45,18 +45,18 @@ public class City : MonoBehaviour
     /// Positive amounts are scaled by the owner's PopulationModifier and truncated, so 5 × 1.5 =
     /// 7.5 becomes 7. Other amounts are added as they are and need no Owner.
     /// </summary>
-    public void IncreasePopulation(int nPopulation)
+    public void IncreasePopulation(int nAmount)
     {
-        if(nPopulation > 0)
-            Population += (int)(nPopulation * Owner.PopulationModifier);
+        if(nAmount > 0)
+            Population += (int)(nAmount * Owner.PopulationModifier);
         else
-            Population += nPopulation;
+            Population += nAmount;
         SetPopulation(Population);
     }
 
-    public void DecreasePopulation(int nPopulation)
+    public void DecreasePopulation(int nAmount)
     {
-        Population -= nPopulation;
+        Population -= nAmount;
         SetPopulation(Population);
     }
 

@@ -66,7 +66,7 @@ public class CollectTaxes : CardTemplate
         CastingPlayer.AddMilitaryPower(-ManpowerCost);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

@@ -85,7 +85,7 @@ public class Colonization : CardTemplate
         }
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

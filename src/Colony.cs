@@ -116,7 +116,7 @@ public class Colony : CardTemplate
         GameMessage.GetComponent<GameMessage>().ShowMsg(cityObject.name + " was founded!", 5f);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

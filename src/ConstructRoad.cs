@@ -143,7 +143,7 @@ public class ConstructRoad : CardTemplate
         CastingPlayer.AddMilitaryPower(-ManpowerCost);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

@@ -137,7 +137,7 @@ public class DeclareWar : CardTemplate
         GameMessage.GetComponent<GameMessage>().ShowMsg(CastingPlayer.Name + " has declared war on " + PlayerList.Players[hex.owner].Name + "!", 5f);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

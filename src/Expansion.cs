@@ -74,7 +74,7 @@ public class Expansion : CardTemplate
         CastingPlayer.AddMilitaryPower(-ManpowerCost);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

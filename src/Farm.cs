@@ -93,7 +93,7 @@ public class Farm : CardTemplate
         CastingPlayer.AddMilitaryPower(-ManpowerCost);
         if (PlaySound != null)
         {
-            AudioSource.PlayClipAtPoint(PlaySound, (Vector3)Position[0]);
+            AudioSource.PlayClipAtPoint(PlaySound, Position[0]);
         }
         return true;
     }

@@ -26,10 +26,10 @@ public class Feint : CardTemplate {
         // pick is removed from it.
         if (ValidTargets.Count > 0 && ValidTargets2.Count > 1 && CastingPlayer.MilitaryPower >= ManpowerCost && CastingPlayer.Money >= GoldCost)
         {
-            int a = Random.Range(0, ValidTargets.Count);
-            TargetPosition.Add(ValidTargets[a].position);
+            int firstIndex = Random.Range(0, ValidTargets.Count);
+            TargetPosition.Add(ValidTargets[firstIndex].position);
             // The first pick is removed so that the second target can never be the same tile.
-            ValidTargets2.Remove(ValidTargets[a]);
+            ValidTargets2.Remove(ValidTargets[firstIndex]);
             TargetPosition.Add(ValidTargets2[Random.Range(0, ValidTargets2.Count)].position);
             return 300;
         }
@@ -48,7 +48,7 @@ public class Feint : CardTemplate {
         {
             // AtWar is indexed by owner, so the -1 check must come before it to avoid a negative
             // index.
-            if (hex.owner != CastingPlayer.ID && hex.owner != -1 && hex.terrainType.source.seaType == false && CastingPlayer.AtWar[hex.owner] && MayBeConquered(hex, CastingPlayer.ID))
+            if (hex.owner != CastingPlayer.ID && hex.owner != -1 && !hex.terrainType.source.seaType && CastingPlayer.AtWar[hex.owner] && MayBeConquered(hex, CastingPlayer.ID))
             {
                 // Only tiles with two or more owned neighbours are valid as the first target, but
                 // every tile that passes goes into the second list.

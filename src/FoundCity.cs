@@ -77,9 +77,9 @@ public class FoundCity : CardTemplate {
 
         // Every hex within range 2 is indexed directly, so all of them must exist in hexes; a city
         // near the map edge would throw otherwise.
-        foreach (Vector3i rel in HexNeighbors.GetRange(hex.position, 2))
+        foreach (Vector3i cityHex in HexNeighbors.GetRange(hex.position, 2))
         {
-            World.GetInstance().hexes[rel].BelongsToCity = true;
+            World.GetInstance().hexes[cityHex].BelongsToCity = true;
         }
 
         hex.WorldObject = newBuilding;

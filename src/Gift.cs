@@ -19,8 +19,8 @@ public class Gift : CardTemplate {
     {
         Select(CastingPlayer);
 
-        float maxPower = -1;
-        int maxPlayer = -1;
+        float lowestPower = -1;
+        int targetPlayer = -1;
 
         for(int i = 0; i < PlayerList.Players.Count; i++)
         {
@@ -29,7 +29,7 @@ public class Gift : CardTemplate {
             float power = PlayerList.Players[i].MilitaryPower + PlayerList.Players[i].Money*2f + PlayerList.Players[i].WonderLevel*2000 + PlayerList.Players[i].Cities.Count * 2000;
             if(i != CastingPlayer.ID)
             {
-                if(maxPower == -1 || PlayerList.Players[i].MilitaryPower < maxPower)
+                if(lowestPower == -1 || PlayerList.Players[i].MilitaryPower < lowestPower)
                 {
                     if (!PlayerList.Players[i].IsDefeated)
                     {
@@ -47,13 +47,13 @@ public class Gift : CardTemplate {
 
                         if (neighbour)
                         {
-                            // Doubling power for neighbours raises maxPower, which changes which
+                            // Doubling power for neighbours raises lowestPower, which changes which
                             // later players can replace this one.
                             power *= 2;
                         }
 
-                        maxPower = power;
-                        maxPlayer = i;
+                        lowestPower = power;
+                        targetPlayer = i;
                     }
                 }
             }
@@ -66,7 +66,7 @@ public class Gift : CardTemplate {
             {
                 // Any tile owned by the chosen player works, because the gift goes to the tile's
                 // owner.
-                if (hex.owner == maxPlayer)
+                if (hex.owner == targetPlayer)
                 {
                     TargetPosition.Add(hex.position);
                     return 1001;
@@ -86,7 +86,7 @@ public class Gift : CardTemplate {
         foreach (Hex hex in World.GetInstance().LandHexes.Values)
         {
             // AtWar is indexed by owner, so the -1 check must come first.
-            if (hex.owner != CastingPlayer.ID && hex.owner != -1 && hex.terrainType.source.seaType == false && CastingPlayer.AtWar[hex.owner] == false)
+            if (hex.owner != CastingPlayer.ID && hex.owner != -1 && !hex.terrainType.source.seaType && !CastingPlayer.AtWar[hex.owner])
             {
                 ValidTargets.Add(hex);
                 if (CastingPlayer.IsActive) {

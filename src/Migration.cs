@@ -62,8 +62,6 @@ public class Migration : CardTemplate
 
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
-        var target = World.GetInstance().hexes[Position[0]];
-
         // Population added equals ManpowerCost, which is then removed from military power,
         // converting troops into people one for one.
         World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().IncreasePopulation(ManpowerCost);

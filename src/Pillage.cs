@@ -67,11 +67,11 @@ public class Pillage : CardTemplate
 			CastingPlayer.GiveMoney(100);
 		}
 
-		var ConquerParticles = CFX_SpawnSystem.GetNextObject (TargetParticles, true);
+		var particles = CFX_SpawnSystem.GetNextObject (TargetParticles, true);
 		// The hex's 2D world position supplies x and z, with y taken from the terrain height so
 		// the effect sits on the ground.
-		ConquerParticles.transform.position = new UnityEngine.Vector3 (targetHex.GetWorldPosition ().x, World.GetWorldHeightAt (HoneyFramework.HexCoordinates.HexToWorld3D (targetHex.position)), targetHex.GetWorldPosition ().y);
-		ConquerParticles.GetComponent<ParticleSystem> ().Play ();
+		particles.transform.position = new UnityEngine.Vector3 (targetHex.GetWorldPosition ().x, World.GetWorldHeightAt (HoneyFramework.HexCoordinates.HexToWorld3D (targetHex.position)), targetHex.GetWorldPosition ().y);
+		particles.GetComponent<ParticleSystem> ().Play ();
 
 		CastingPlayer.NetworkActionPoints = CastingPlayer.ActionPoints - ActionPointCost;
 		CastingPlayer.GiveMoney (-GoldCost);

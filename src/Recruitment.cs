@@ -70,11 +70,10 @@ public class Recruitment : CardTemplate
     
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
-        Hex hex = World.GetInstance().hexes[Position[0]];
         int manpower = 500;
 
         // Don't remove too many people from the city
-        if (World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().Population - 500 < 100)
+        if (World.GetInstance().hexes[Position[0]].WorldObject.GetComponent<City>().Population - manpower < 100)
         {
             // Recruits are capped so that 100 people stay in the city. Example: population 550
             // gives 550 - 500 = 50, which is below 100, so 450 are taken; a city of less than 100

@@ -47,7 +47,7 @@ public class Wonder : CardTemplate {
         {
             // A target must be owned, empty of building, city and resource, and plains but not
             // sea.
-            if (h.owner == CastingPlayer.ID && h.HasBuilding == false && h.HasCity == false && h.HasResource == false
+            if (h.owner == CastingPlayer.ID && !h.HasBuilding && !h.HasCity && !h.HasResource
                 && !h.terrainType.source.typeList.Contains(MHTerrain.Type.Sea)
                 && h.terrainType.source.typeList.Contains(MHTerrain.Type.Plains))
             {

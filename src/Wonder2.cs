@@ -59,13 +59,13 @@ public class Wonder2 : CardTemplate {
 
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
-        Hex Wonder = World.GetInstance().hexes[Position[0]];
+        Hex wonderHex = World.GetInstance().hexes[Position[0]];
 
         // Half scale shows stage two; this assumes WorldObject was set by the first stage.
-        Wonder.WorldObject.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        wonderHex.WorldObject.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 
         GameObject particleEffect = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
-        particleEffect.transform.position = new Vector3(Wonder.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(Wonder.position)), Wonder.GetWorldPosition().y);
+        particleEffect.transform.position = new Vector3(wonderHex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(wonderHex.position)), wonderHex.GetWorldPosition().y);
         particleEffect.GetComponent<ParticleSystem>().Play();
 
         // "Wonder3" must exist under the Library or this throws.

@@ -57,13 +57,13 @@ public class Wonder3 : CardTemplate {
 
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
-        Hex Wonder = World.GetInstance().hexes[Position[0]];
+        Hex wonderHex = World.GetInstance().hexes[Position[0]];
 
         // Three quarter scale marks stage three.
-        Wonder.WorldObject.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
+        wonderHex.WorldObject.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
 
         GameObject particleEffect = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
-        particleEffect.transform.position = new Vector3(Wonder.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(Wonder.position)), Wonder.GetWorldPosition().y);
+        particleEffect.transform.position = new Vector3(wonderHex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(wonderHex.position)), wonderHex.GetWorldPosition().y);
         particleEffect.GetComponent<ParticleSystem>().Play();
 
         // "Wonder4" must exist under the Library or this throws.

@@ -55,13 +55,13 @@ public class Wonder4 : CardTemplate {
 
     public override bool PlayOnTarget(Player CastingPlayer, List<Vector3i> Position)
     {
-        Hex Wonder = World.GetInstance().hexes[Position[0]];
+        Hex wonderHex = World.GetInstance().hexes[Position[0]];
 
         // Full scale marks the finished wonder.
-        Wonder.WorldObject.transform.localScale = new Vector3(1f, 1f, 1f);
+        wonderHex.WorldObject.transform.localScale = Vector3.one;
 
         GameObject particleEffect = CFX_SpawnSystem.GetNextObject(TargetParticles, true);
-        particleEffect.transform.position = new Vector3(Wonder.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(Wonder.position)), Wonder.GetWorldPosition().y);
+        particleEffect.transform.position = new Vector3(wonderHex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(wonderHex.position)), wonderHex.GetWorldPosition().y);
         particleEffect.GetComponent<ParticleSystem>().Play();
 
         // "Victory" must exist under the Library; the card goes to discard, not straight to hand.

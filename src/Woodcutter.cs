@@ -76,17 +76,17 @@ public class Woodcutter : CardTemplate
 
         // The prefab's own offset is added to the hex position, with height taken from the
         // terrain. World x/y map to Unity x/z.
-        GameObject b = (GameObject)Instantiate(Building, Building.transform.position + new Vector3(hex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(hex.position)), hex.GetWorldPosition().y), Building.transform.rotation);
+        GameObject newBuilding = (GameObject)Instantiate(Building, Building.transform.position + new Vector3(hex.GetWorldPosition().x, World.GetWorldHeightAt(HexCoordinates.HexToWorld3D(hex.position)), hex.GetWorldPosition().y), Building.transform.rotation);
         Chunk chunk = HoneyFramework.Chunk.WorldToChunk(hex.GetWorldPosition());
         // Parented to the chunk's second child, so GetChild(1) must exist on every chunk object.
-        b.transform.SetParent(chunk.chunkObject.transform.GetChild(1));
+        newBuilding.transform.SetParent(chunk.chunkObject.transform.GetChild(1));
         
         // Terrain is reset to definition 0 and foreground data is rebuilt, which removes the
         // forest visuals.
         hex.terrainType = TerrainDefinition.definitions[0];
         hex.GenerateForegroundData();
         
-        hex.WorldObject = b;
+        hex.WorldObject = newBuilding;
 
         CastingPlayer.Buildings.Add(hex.position, hex);
 
